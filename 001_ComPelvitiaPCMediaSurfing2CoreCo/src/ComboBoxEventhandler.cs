@@ -1,0 +1,2 @@
+namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
+}

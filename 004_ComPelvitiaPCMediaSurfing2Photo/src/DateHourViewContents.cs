@@ -1,0 +1,288 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+
+using Com.Pelvitia.PC.MediaSurfing2.Core;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
+
+namespace Com.Pelvitia.PC.MediaSurfing2.Photo
+{
+/// <summary>
+///  写真を撮影日付と時間帯で並べる 3D グリッドの内容を提供します。
+/// </summary>
+public class DateHourViewContents : GridView3DContents
+{
+    /// <summary>
+    /// 必要なデザイナ変数です。
+    /// </summary>
+    private System.ComponentModel.Container components;
+
+    /// <summary>
+    /// 【参照型】 時刻(一日内の)の相関値計算オブジェクト
+    /// </summary>
+    private TimeOfDayCorrelationCalculator m_timeOfDayCalc;
+    /// <summary>
+    /// 【参照型】 日付の相関値計算オブジェクト
+    /// </summary>
+    private DateCorrelationCalculator m_dateCalc;
+
+    private static readonly string s_itemCountFormat;
+    private static readonly string s_dateMothDayFormat;
+
+    #region コンストラクタ
+
+    // 3D Grid View を作成するコンテンツ
+    // 全ての項目を日付と時間帯で割ります
+    public DateHourViewContents(Com.Pelvitia.PC.MediaSurfing2.Core.GridView3DHeaderInfo headerInfo)
+    {
+        bool success = false;
+        try
+        {
+            // The factory must exist before the layout is built, so label presenters can be linked
+            // back to this view.
+            InitializeMyMembers();
+
+            this.HeaderInfo = headerInfo;
+
+            this.ShowOneGroup = false;
+            this.MaximumVisibleTableCount = 10;
+
+            this.CanSelectRow = false; // 行の概念がない
+            this.CanSelectColumn = false; // 列の概念がない
+            this.CanSelectTable = true;   // テーブルの選択を有効にします。
+            this.CanSelectDepth = false; // Depth の選択は無効
+
+            success = true;
+        }
+        finally
+        {
+            if (success == false)
+            {
+                // コンストラクタに成功しなかった場合
+                base.Dispose(true);
+            }
+        }
+    }
+
+    // デザイン時サポートで利用できるコンストラクタ
+    private DateHourViewContents(System.ComponentModel.IContainer container)
+    {
+        bool success = false;
+        try
+        {
+            //
+            // Windows フォーム デザイナ サポートに必要です。
+            //
+            container.Add(this);
+            //
+            InitializeComponent();
+
+            success = true;
+        }
+        finally
+        {
+            if (success == false)
+            {
+                // コンストラクタに成功しなかった場合
+                base.Dispose(true);
+            }
+        }
+    }
+
+    #endregion
+
+
+
+
+    #region Dispose
+
+    // メモリを解法する処理
+    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+    {
+        // このオブジェクトでありメモリを解放する際の定型処理（dispose）
+        if (disposing)  // マネージリソースも解放する場合
+        {
+            try
+            {
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            finally
+            {
+                // Base disposal sits in finally, so it always runs after the container is
+                // disposed.
+                base.Dispose(true);
+            }
+        }
+        else
+        {
+            // ファイナライザ内では、アンマネージリソースだけを Dispose したいときに用いる
+            base.Dispose(false);
+        }
+    }
+
+    #endregion 
+
+
+    /// <summary>
+    /// デザイナ サポートに必要なメソッドです。このメソッドの内容を
+    /// コード エディタで変更しないでください。
+    /// </summary>
+    private void InitializeComponent()
+    {
+        components = new System.ComponentModel.Container();
+    }
+
+
+    #region このクラスで提供しているメソッド
+
+    /// <summary>
+    /// 【プロパティ】 TimeOfDay相関値計算オブジェクトを返します。
+    /// </summary>
+    public TimeOfDayCorrelationCalculator TimeOfDayCalc
+    {
+        get
+        {
+            return this.m_timeOfDayCalc;
+        }
+        set
+        {
+            this.m_timeOfDayCalc = value;
+        }
+    }
+
+    /// <summary>
+    /// 【プロパティ】 日付相関値計算オブジェクトを返します。
+    /// </summary>
+    public DateCorrelationCalculator DateCalc
+    {
+        get
+        {
+            return this.m_dateCalc;
+        }
+        set
+        {
+            this.m_dateCalc = value;
+        }
+    }
+
+    public override string GetZInfoText(int realZ, int logicalGroup, ref bool outHasNextGroupBorder)
+    {
+        if (base.TableGroupList.Items.Count <= 0)
+        {
+            // Labels depend on the first table group's Z layout; with no groups, the call is
+            // rejected.
+            throw new System.InvalidOperationException();
+        }
+
+        GridView3DLayoutParam param = this.LayoutParam;
+         int zType = base.TableGroupList.Items[0].Layout.ZAxisLayoutInfo.GetLogicalAt(realZ);
+
+         // Only the matching logical group gets a label; any other depth position returns null.
+         if (logicalGroup != zType)  // 表示の仕方が変わった場合 (groupがzType次第で変化したとき)
+         {
+             return null;
+         }
+
+        // The lower bound of the logical range is the day's correlation value, which is restored
+        // to a date.
+        int zTypeValue = param.ZAxisSplitParam.ConvertLogicalToCorrelationValueRange(zType).LowerBound;
+
+        DateTime date = this.DateCalc.RestoreRawData(zTypeValue);
+        return date.ToShortDateString();
+    }
+
+    public override string GetZMonthDayText(int realZ, int logicalGroup)
+    {
+        if (base.TableGroupList.Items.Count <= 0)
+        {
+            throw new System.InvalidOperationException();
+        }
+
+        int zType = base.TableGroupList.Items[0].Layout.ZAxisLayoutInfo.GetLogicalAt(realZ);
+
+        if (logicalGroup != zType)  // 表示の仕方が変わった場合 (groupがzType次第で変化したとき)
+        {
+            return null;
+        }
+
+        GridView3DLayoutParam param = this.LayoutParam;
+        int zTypeValue = param.ZAxisSplitParam.ConvertLogicalToCorrelationValueRange(zType).LowerBound;
+
+        DateTime date = this.DateCalc.RestoreRawData(zTypeValue);
+
+        return string.Format(
+            CultureInfo.CurrentUICulture,
+            s_dateMothDayFormat,
+            date
+        );
+    }
+
+    protected override string GetItemCountText(int count)
+    {
+        return string.Format(CultureInfo.InvariantCulture, s_itemCountFormat, count);
+    }
+
+    #endregion
+
+
+    #region 関数
+
+    /// <summary>
+    /// レイアウトパラメータの作成
+    /// </summary>
+    /// <returns></returns>
+    protected override GridView3DLayoutParam CreateLayoutParam()
+    {
+        PhotoThumbnailSettings settings = new PhotoThumbnailSettings();
+
+        return new GridView3DLayoutParam(
+            new LogicalSplitParam(TimeOfDayCalc, true, 86400, false),
+            new LogicalSplitParam(TimeOfDayCalc, true, 3600, false),
+            new LogicalSplitParam(DateCalc, false, 1, false),
+            new LogicalSplitParam(DateCalc, false, 1, false),
+            new SpreadYCellLayoutRule(settings.CurrentItemsCountInRow, true));
+
+    }
+
+    #endregion
+
+    #region 静的メソッドの呼び出し
+
+    /// <summary>
+    /// Format strings are loaded once per type, and the resources are released immediately.
+    /// </summary>
+    static DateHourViewContents()
+    {
+        using (PhotoServiceResources photoServiceResources = new PhotoServiceResources())
+        {
+            s_itemCountFormat = photoServiceResources.GetString("GridVewItemCountFormat");
+            s_dateMothDayFormat = photoServiceResources.GetString("ZInfoFormat.MonthDay");
+        }
+    }
+
+    #endregion
+
+    #region オブジェクト状態のセッター
+
+    private void InitializeMyMembers()
+    {
+        this.PresenterFactory = new GridView3DPresenterFactory<PhotoItemPresenter, DateHourViewAxisLabelPresenter>(
+            null, AdjustAxisLabelPresenter
+        );
+    }
+
+    private void AdjustAxisLabelPresenter(DateHourViewAxisLabelPresenter axisLabelPresenter)
+    {
+        if (axisLabelPresenter != null)
+        {
+            axisLabelPresenter.DateHourView = this;
+        }
+    }
+    #endregion
+
+}
+}
