@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Media.Media3D;
 
-using Com.Pelvitia.PC.MediaSurfing.Viewer;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using System.Threading;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;

@@ -108,7 +108,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         ///<value>
         ///<para>この3次元オブジェクトの3次元上の配置位置。</para>
         ///</value>
-        public System.Windows.Media.Media3D.Point3D Position
+        public override System.Windows.Media.Media3D.Point3D Position
         {
             set
             {
@@ -116,6 +116,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 // Position, Size and Visible act directly on the library object. They throw
                 // NullReferenceException before Create has run or after Release.
                 m_actualCursor.SetPos(ref point);
+                base.Position = value;
             }
         }
 
@@ -135,12 +136,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         ///<value>
         ///<para>このオブジェクトのサイズ。</para>
         ///</value>
-        public System.Windows.Media.Media3D.Size3D Size
+        public override System.Windows.Media.Media3D.Size3D Size
         {
             set
             {
                 GcMvSize3D size = MiraclesHelper.ConvertToGcMvSize3D(value);
                 m_actualCursor.SetSize(ref size);
+                base.Size = value;
             }
         }
 
@@ -486,10 +488,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             {
                 //ここで実際の解放処理を行います。
                 Release();
-            }
-            else
-            {
-                base.Finalize();
             }
         }
 

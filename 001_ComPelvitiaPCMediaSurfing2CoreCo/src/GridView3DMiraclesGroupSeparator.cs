@@ -111,7 +111,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         ///<value>
         ///<para>この3次元オブジェクトの3次元上の配置位置。</para>
         ///</value>
-        public System.Windows.Media.Media3D.Point3D Position
+        public override System.Windows.Media.Media3D.Point3D Position
         {
             set
             {
@@ -119,6 +119,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 // Position, Size and Visible act directly on the library object. They throw
                 // NullReferenceException before Create has run or after Release.
                 m_actualSeparator.SetPos(ref point);
+                base.Position = value;
             }
         }
 
@@ -138,12 +139,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         ///<value>
         ///<para>このオブジェクトのサイズ。</para>
         ///</value>
-        public System.Windows.Media.Media3D.Size3D Size
+        public override System.Windows.Media.Media3D.Size3D Size
         {
             set
             {
                 GcMvSize3D size = MiraclesHelper.ConvertToGcMvSize3D(value);
                 m_actualSeparator.SetSize(ref size);
+                base.Size = value;
             }
         }
 
@@ -382,10 +384,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             {
                 //ここで実際の解放処理を行います。
                 Release();
-            }
-            else
-            {
-                base.Finalize();
             }
         }
 

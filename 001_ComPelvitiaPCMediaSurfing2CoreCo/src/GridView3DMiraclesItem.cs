@@ -100,7 +100,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		/// <summary>
 		/// Sets the position of the item.
 		/// </summary>
-		public Point3D Position
+		public override Point3D Position
 		{
 			set
 			{
@@ -108,18 +108,20 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				// Position, Size and Visible all forward to the object made by Create, so they
 				// must not be used before Create or after Dispose.
 				m_actualItem.SetPos(ref position);
+				base.Position = value;
 			}
 		}
 
 		/// <summary>
 		/// Sets the size of the item.
 		/// </summary>
-		public Size3D Size
+		public override Size3D Size
 		{
 			set
 			{
 				GcMvSize3D size = MiraclesHelper.ConvertToGcMvSize3D(value);
 				m_actualItem.SetSize(ref size);
+				base.Size = value;
 			}
 		}
 
@@ -280,6 +282,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			// The current object count in the scene is passed as this item's index, so the order
 			// of Create calls sets each index.
 			m_actualItem.Init(GridView3D.GcMvControl, s_defaultPosition, itemMvSize, s_defaultVisibility, this, (Int32)(OwnerGridView.GcMvScene.GetObjectList().GetCount()));
+			base.Size = OwnerGridView.ItemSize;
 			// The delegates are kept on the scene object, which holds this item alive for as long
 			// as the scene calls back into it.
 			PrepareDrawCallBack PrepareDrawCallBack = new PrepareDrawCallBack(this.PrepareDrawCallBack);

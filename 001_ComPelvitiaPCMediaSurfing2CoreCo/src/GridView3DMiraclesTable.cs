@@ -48,7 +48,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             get { return m_view; }
         }
 
-        public new Point3D Position
+        public override Point3D Position
         {
             set
             {
@@ -73,15 +73,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                         object1.Position = newObjectPosition;
                     }
                 }
+                base.Position = value;
             }
         }
 
-        public new Size3D Size
+        public override Size3D Size
         {
             set
             {
                 GcMvSize3D SetSize = MiraclesHelper.ConvertToGcMvSize3D(value);
                 m_actualTable.SetSize(ref SetSize);
+                base.Size = value;
                 if (Separator != null)
                 {
                     var object1 = (GridView3DMiraclesGroupSeparator) Separator;
@@ -209,6 +211,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_actualTable.SetSize(ref size3d);
             GcMv3DPoint position3d = CalculatePosition();
             m_actualTable.SetPos(ref position3d);
+            base.Size = MiraclesHelper.ConvertToSize3D(size3d);
+            base.Position = MiraclesHelper.ConvertToPoint3D(position3d);
 
             // Calculate Item's position.
             {
@@ -262,6 +266,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
             GcMvSize3D size3 = CalculateSize();
             GcMv3DPoint point = CalculatePosition();
+            base.Size = MiraclesHelper.ConvertToSize3D(size3);
+            base.Position = MiraclesHelper.ConvertToPoint3D(point);
 
             m_actualTable.Init(GridView3D.GcMvControl, point, size3, s_defaultVisibility, this, OwnerGridView.GcMvScene.GetObjectList().GetCount());
 

@@ -163,7 +163,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                     // verify, save and cancel.
                     m_settingManagerList.Add( settingControlManager );
 
-                    foreach( ISettingControl settingControl in settingControlManager.Controls )
+                    foreach( ISettingControl settingControl in settingControlManager.ControlList )
                     {
                         TabPage tabPage = new TabPage();
                         tabPage.Text = settingControl.DisplayName;

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
-using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject.Util;
-using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents.GestureManager;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 {

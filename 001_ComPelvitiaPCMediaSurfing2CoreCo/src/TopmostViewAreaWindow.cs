@@ -139,7 +139,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
               // Clips the form to the shape of the background image, with BackColor as the color
               // to leave out. It is rebuilt whenever either one changes, and cleared when there is
               // no image.
-              Region = Com.Pelvitia.PC.MediaSurfing.CommonControls.ImageRegion.GetImageRegion(
+              Region = Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.ImageRegion.GetImageRegion(
                   this,
                   BackgroundImage,
                   BackColor);
@@ -154,7 +154,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
       {
           if (BackgroundImage != null)
           {
-              Region = Com.Pelvitia.PC.MediaSurfing.CommonControls.ImageRegion.GetImageRegion(
+              Region = Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.ImageRegion.GetImageRegion(
                   this,
                   BackgroundImage,
                   BackColor);

@@ -27,11 +27,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
 		private DataGridViewTextBoxColumn fileDescriptionDataGridViewTextBoxColumn;
 
-		private Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton CloseButton;
+		private Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton CloseButton;
 
 		private TextBox ModuleListTextBox;
 
-		private Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton ShowModuleListButton;
+		private Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton ShowModuleListButton;
 
 		private Panel ModuleListFramePanel;
 
@@ -86,9 +86,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			originalFilenameDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			fileVersionDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			fileDescriptionDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-			CloseButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton();
+			CloseButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton();
 			ModuleListTextBox = new System.Windows.Forms.TextBox();
-			ShowModuleListButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton();
+			ShowModuleListButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton();
 			ModuleListFramePanel = new System.Windows.Forms.Panel();
 			toolTip1 = new System.Windows.Forms.ToolTip(components);
 			((System.ComponentModel.ISupportInitialize)VersionInfoBindingSource).BeginInit();

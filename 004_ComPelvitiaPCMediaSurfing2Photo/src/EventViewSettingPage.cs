@@ -188,8 +188,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.DisplayOrderLabel = new System.Windows.Forms.Label();
             this.SheetDistributionLabel = new System.Windows.Forms.Label();
             this.ThumbnailDistributionLabel = new System.Windows.Forms.Label();
-            this.StartNewPhotoRadioButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageRadioButton();
-            this.StartOldPhotoRadioButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageRadioButton();
+            this.StartNewPhotoRadioButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageRadioButton();
+            this.StartOldPhotoRadioButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageRadioButton();
             this.SettingDataBindingSource = new System.Windows.Forms.BindingSource( this.components );
             this.SheetDistributionTrackBar = new System.Windows.Forms.TrackBar();
             this.ThumbnailDistributionTrackBar = new System.Windows.Forms.TrackBar();
@@ -197,8 +197,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.SparseLabel2 = new System.Windows.Forms.Label();
             this.DenseLabel1 = new System.Windows.Forms.Label();
             this.DenseLabel2 = new System.Windows.Forms.Label();
-            this.TryButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton();
-            this.PutBackButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton();
+            this.TryButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton();
+            this.PutBackButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton();
             ( (System.ComponentModel.ISupportInitialize)(this.SettingDataBindingSource) ).BeginInit();
             ( (System.ComponentModel.ISupportInitialize)(this.SheetDistributionTrackBar) ).BeginInit();
             ( (System.ComponentModel.ISupportInitialize)(this.ThumbnailDistributionTrackBar) ).BeginInit();

@@ -45,7 +45,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.SheetDistributionTrackBar = new System.Windows.Forms.TrackBar();
             this.ThumbnailDistributionLabel = new System.Windows.Forms.Label();
             this.SheetDistributionLabel = new System.Windows.Forms.Label();
-            this.TryButton = new Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton();
+            this.TryButton = new Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton();
             this.DummyPanel1 = new System.Windows.Forms.Panel();
             this.DummyPanel2 = new System.Windows.Forms.Panel();
             ((System.ComponentModel.ISupportInitialize)(this.ThumbnailDistributionTrackBar)).BeginInit();
@@ -232,7 +232,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         private System.Windows.Forms.TrackBar SheetDistributionTrackBar;
         private System.Windows.Forms.Label ThumbnailDistributionLabel;
         private System.Windows.Forms.Label SheetDistributionLabel;
-        private Com.Pelvitia.PC.MediaSurfing.CommonControls.StateImageButton TryButton;
+        private Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.StateImageButton TryButton;
         private System.Windows.Forms.BindingSource SettingDataBindingSource;
         private System.Windows.Forms.Panel DummyPanel1;
         private System.Windows.Forms.Panel DummyPanel2;

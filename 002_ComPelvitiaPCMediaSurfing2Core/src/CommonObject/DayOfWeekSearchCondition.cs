@@ -149,12 +149,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
             }
         }
 
-        Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents.Framework.DateTimeUtility m_dateTimeUtility = null;
+        Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject.DateTimeUtility m_dateTimeUtility = null;
 
         /// <summary>
         /// 日付ユーティリティ。 日付の判断方法に、0時を新しい日の始めとするか、サーバーの保有時刻データから日の始まりを決定するかを指定します。
         /// </summary>
-        public Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents.Framework.DateTimeUtility DateTimeUtility
+        public Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject.DateTimeUtility DateTimeUtility
         {
             get
             {

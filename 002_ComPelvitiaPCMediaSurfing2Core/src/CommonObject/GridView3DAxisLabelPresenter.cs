@@ -448,7 +448,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 			int realSize;
 			IDisposable brush1;
 			float num7;
-			if (this.m_xLabelOptions != GridView3DAxisLabelPresenterOptions.NoPresent)
+			if (this.m_xLabelOptions != GridView3DAxisLabelPresenterOptions.None)
 			{
 				bool flag = (byte)((this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText ? 1 : 0) != 0;
 				bool flag1 = (byte)((this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground ? 1 : 0) != 0;
@@ -578,7 +578,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 			int realSize;
 			IDisposable brush1;
 			float num7;
-			if (this.m_yLabelOptions != GridView3DAxisLabelPresenterOptions.NoPresent)
+			if (this.m_yLabelOptions != GridView3DAxisLabelPresenterOptions.None)
 			{
 				bool flag = (byte)((this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText ? 1 : 0) != 0;
 				bool flag1 = (byte)((this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground ? 1 : 0) != 0;

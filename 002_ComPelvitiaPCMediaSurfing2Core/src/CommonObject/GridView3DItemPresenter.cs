@@ -441,7 +441,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
         {
             // Only selected items get this border. It is drawn outward by the border width and
             // uses the unscaled width with no colour transform.
-            if ((presentArgs.Target.States & ItemStates.Selected) == ItemStates.Selected)
+            if ((presentArgs.Target.States & GridView3DItemStates.Selected) == GridView3DItemStates.Selected)
             {
                 Rectangle rect = bounds;
                 rect.Inflate(m_itemBorderWidth, m_itemBorderWidth);
@@ -489,7 +489,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 
         protected virtual void PresentItemSelection(ItemPresentArgs presentArgs, Rectangle bounds)
         {
-            if ((presentArgs.Target.States & ItemStates.Selected) == ItemStates.Selected)
+            if ((presentArgs.Target.States & GridView3DItemStates.Selected) == GridView3DItemStates.Selected)
             {
                 using (SolidBrush brush = new SolidBrush(
                     GridView3DItemPresenterResources.GetColor(GridView3DItemPresenterResources.ColorType.Selected)))

@@ -156,5 +156,19 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject {
 			// previous data in place.
 			m_userCustomizedDataTable = setData;
 		}
+
+		/// <summary>
+		/// Saves the user customized data to the specified stream, in the form <see cref="Load"/> reads.
+		/// </summary>
+		/// <param name="stream">The <see cref="T:System.IO.Stream"/> object to which to save the user customized data.</param>
+		/// <exception cref="T:System.ArgumentNullException"><paramref name="stream"/> is <c>null</c>.</exception>
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public void Save(Stream stream) {
+			if (stream == null) {
+				throw new ArgumentNullException("stream");
+			}
+			XmlSerializer serializer = new XmlSerializer(typeof(UserCustomizedData[]));
+			serializer.Serialize(stream, new List<UserCustomizedData>(m_userCustomizedDataTable.Values).ToArray());
+		}
 	}
 }

@@ -1,0 +1,38 @@
+using System;
+using System.Windows.Forms;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
+
+namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
+{
+    /// <summary>
+    /// プログラムの開始
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(Start());
+        }
+
+        /// <summary>
+        /// スプラッシュを表示している間にサービスを作って開始し、メイン ウィンドウを作る。
+        /// </summary>
+        public static MainWindow Start()
+        {
+            using (StartupWindow startupWindow = new StartupWindow())
+            {
+                startupWindow.Show();
+                Application.DoEvents();
+
+                ServiceManager.Services.StartAll();
+
+                MainWindow mainWindow = new MainWindow();
+                startupWindow.Close();
+                return mainWindow;
+            }
+        }
+    }
+}

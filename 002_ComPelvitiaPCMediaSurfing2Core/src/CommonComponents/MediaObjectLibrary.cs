@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
+{
+    /// <summary>
+    /// サービスが扱うメディア要素の集合と、その中で選択されている要素の集合
+    /// </summary>
+    public class MediaObjectLibrary
+    {
+        List<MediaObjectBase> m_objects = new List<MediaObjectBase>();
+        List<MediaObjectBase> m_selectedObjects = new List<MediaObjectBase>();
+
+        /// <summary>選択されている要素が変わったときに発生する</summary>
+        public event EventHandler SelectedObjectsChanged;
+
+        /// <summary>すべての要素</summary>
+        public ReadOnlyCollection<MediaObjectBase> ObjectSet
+        {
+            get
+            {
+                lock (m_objects)
+                {
+                    return new List<MediaObjectBase>(m_objects).AsReadOnly();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 選択されている要素。ドラッグ アンド ドロップのデータにもなるので
+        /// ReadOnlyCollection&lt;MediaObjectBase&gt; の写しを返す。
+        /// </summary>
+        public ReadOnlyCollection<MediaObjectBase> SelectedObjectSet
+        {
+            get { return new List<MediaObjectBase>(m_selectedObjects).AsReadOnly(); }
+        }
+
+        public void AddObject(MediaObjectBase target)
+        {
+            lock (m_objects)
+            {
+                m_objects.Add(target);
+            }
+        }
+
+        public void RemoveObject(MediaObjectBase target)
+        {
+            lock (m_objects)
+            {
+                m_objects.Remove(target);
+            }
+            if (m_selectedObjects.Remove(target))
+            {
+                OnSelectedObjectsChanged();
+            }
+        }
+
+        public void Select(MediaObjectBase target)
+        {
+            if (!m_selectedObjects.Contains(target))
+            {
+                m_selectedObjects.Add(target);
+                OnSelectedObjectsChanged();
+            }
+        }
+
+        public void CancelSelect(MediaObjectBase target)
+        {
+            if (m_selectedObjects.Remove(target))
+            {
+                OnSelectedObjectsChanged();
+            }
+        }
+
+        public void ClearSelectedObjectSet()
+        {
+            if (m_selectedObjects.Count > 0)
+            {
+                m_selectedObjects.Clear();
+                OnSelectedObjectsChanged();
+            }
+        }
+
+        public void SetSelectedObject(List<MediaObjectBase> targets)
+        {
+            m_selectedObjects = new List<MediaObjectBase>(targets);
+            OnSelectedObjectsChanged();
+        }
+
+        protected virtual void OnSelectedObjectsChanged()
+        {
+            EventHandler handler = SelectedObjectsChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+    }
+}
