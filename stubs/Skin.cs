@@ -19,7 +19,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
 
         public string Name { get; private set; }
 
-        // null when there is no entry assembly; SkinResourceManager then uses the class's own.
+        // null when the program's assembly can't be found; SkinResourceManager then uses the class's own.
         public Assembly SkinAssembly { get; private set; }
 
         public override bool Equals(object obj)
@@ -43,8 +43,22 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
 
         private SkinManager()
         {
-            m_selectedSkin = new SkinInfo("Default", Assembly.GetEntryAssembly());
+            m_selectedSkin = new SkinInfo("Default", FindProgramAssembly());
             m_skins.Add(m_selectedSkin);
+        }
+
+        // The program's assembly (MediaSurfing2), loaded before the program first asks for a skin,
+        // also when another host (a test runner) is the entry assembly.
+        private static Assembly FindProgramAssembly()
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.GetName().Name == "MediaSurfing2")
+                {
+                    return assembly;
+                }
+            }
+            return Assembly.GetEntryAssembly();
         }
 
         public static SkinManager Instance

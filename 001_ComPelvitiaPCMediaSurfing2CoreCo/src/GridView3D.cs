@@ -1936,6 +1936,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		/// <param name="e">System.EventArgs</param>
 		protected override void OnSizeChanged(System.EventArgs e)
 		{
+			// Mono sizes the window while the constructor creates the handle, before the
+			// controller exists.
+			if (m_controller == null)
+			{
+				return;
+			}
 			m_controller.OnGridViewSizeChanged();
 		}
 

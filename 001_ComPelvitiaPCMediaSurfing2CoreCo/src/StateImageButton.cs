@@ -299,13 +299,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs mouseEventArg)
         {
+            // The base raises Click only while the button still holds the capture (Mono).
+            base.OnMouseUp(mouseEventArg);
+
             if ((mouseEventArg.Button & MouseButtons.Left) == MouseButtons.Left)
             {
                 m_pushed = false;
                 this.Capture = false;
             }
-
-            base.OnMouseUp(mouseEventArg);
         }
         /// <summary>
         /// 资源释放

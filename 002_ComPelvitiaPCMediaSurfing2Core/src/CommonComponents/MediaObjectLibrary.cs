@@ -9,6 +9,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
     /// </summary>
     public class MediaObjectLibrary
     {
+        readonly object m_sync = new object();
         List<MediaObjectBase> m_objects = new List<MediaObjectBase>();
         List<MediaObjectBase> m_selectedObjects = new List<MediaObjectBase>();
 
@@ -20,7 +21,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         {
             get
             {
-                lock (m_objects)
+                lock (m_sync)
                 {
                     return new List<MediaObjectBase>(m_objects).AsReadOnly();
                 }
@@ -36,9 +37,22 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             get { return new List<MediaObjectBase>(m_selectedObjects).AsReadOnly(); }
         }
 
+        /// <summary>要素の絞り込み条件 (ビューに並べる要素が満たす条件)</summary>
+        public ISearchCondition Filter { get; set; }
+
+        /// <summary>要素を置き換える。選択は解除する。</summary>
+        public void SetObjects(IEnumerable<MediaObjectBase> objects)
+        {
+            lock (m_sync)
+            {
+                m_objects = new List<MediaObjectBase>(objects);
+            }
+            ClearSelectedObjectSet();
+        }
+
         public void AddObject(MediaObjectBase target)
         {
-            lock (m_objects)
+            lock (m_sync)
             {
                 m_objects.Add(target);
             }
@@ -46,7 +60,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         public void RemoveObject(MediaObjectBase target)
         {
-            lock (m_objects)
+            lock (m_sync)
             {
                 m_objects.Remove(target);
             }

@@ -14,7 +14,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
     public abstract class ThumbnailImageLoaderBase : Component
     {
         Queue<MediaObjectBase> m_targets = new Queue<MediaObjectBase>();
-        Thread m_thread;
+        bool m_running;
         volatile bool m_stopRequested;
         int m_imageCount = 1;
         Size m_imageSize = new Size(160, 160);
@@ -48,12 +48,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         /// <summary>画像を一枚読み込むたびに ImageLoadProgressChanged を発生させるかどうか</summary>
         public bool LoaderRaiseEventOnEachImage { get; set; }
 
-        /// <summary>読み込み中かどうか</summary>
-        public bool IsBusy
-        {
-            get { return m_thread != null && m_thread.IsAlive; }
-        }
-
         public virtual bool IsSupportedObject(MediaObjectBase target)
         {
             return target != null;
@@ -73,14 +67,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         /// <summary>登録された要素の読み込みを別スレッドで始める。</summary>
         public void Start()
         {
-            if (this.IsBusy)
+            lock (m_targets)
             {
-                return;
+                m_stopRequested = false;
+                if (m_running)
+                {
+                    return;
+                }
+                m_running = true;
             }
-            m_stopRequested = false;
-            m_thread = new Thread(Run);
-            m_thread.IsBackground = true;
-            m_thread.Start();
+            Thread thread = new Thread(Run);
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         /// <summary>読み込みを止める (読み込み中の要素を終えてから止まる)。</summary>
@@ -95,17 +93,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         void Run()
         {
-            if (!SetUpLoading())
-            {
-                return;
-            }
-            while (!m_stopRequested)
+            bool ready = SetUpLoading();
+            while (true)
             {
                 MediaObjectBase target;
                 lock (m_targets)
                 {
-                    if (m_targets.Count == 0)
+                    if (!ready || m_stopRequested || m_targets.Count == 0)
                     {
+                        m_running = false;
                         return;
                     }
                     target = m_targets.Dequeue();

@@ -25,10 +25,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
         /// <summary>
         /// グリッドに表示する見出し
         /// </summary>
-        public virtual string CaptionText
-        {
-            get { return System.IO.Path.GetFileName(this.PathText); }
-        }
+        public string CaptionText { get; set; }
 
         /// <summary>
         /// 見出しを隠すかどうか

@@ -76,9 +76,25 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
             return property.Attributes.ContainsKey(typeof(UserScopedSettingAttribute));
         }
 
+        /// <summary>
+        /// 設定クラスの SettingsGroupName。無ければ設定クラスの名前 (Mono は GroupName に常に型名を入れる)。
+        /// </summary>
+        static string GetGroupName(SettingsContext context)
+        {
+            Type settingsClass = context["SettingsClassType"] as Type;
+            if (settingsClass != null)
+            {
+                foreach (SettingsGroupNameAttribute attribute in settingsClass.GetCustomAttributes(typeof(SettingsGroupNameAttribute), true))
+                {
+                    return attribute.GroupName;
+                }
+            }
+            return (string)context["GroupName"];
+        }
+
         static RegistryKey OpenKey(SettingsContext context, SettingsProperty property, bool writable)
         {
-            string keyName = BaseKeyName + @"\" + (string)context["GroupName"];
+            string keyName = BaseKeyName + @"\" + GetGroupName(context);
             RegistryKey root = IsUserScoped(property) ? Registry.CurrentUser : Registry.LocalMachine;
             return writable ? root.CreateSubKey(keyName) : root.OpenSubKey(keyName);
         }
