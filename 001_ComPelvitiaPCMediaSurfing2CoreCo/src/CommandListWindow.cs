@@ -1384,13 +1384,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			}
 			CommandListItemManager itemManager = ServiceManager.Services.SelectedItem.CommandListItemManager;
 			ColumnSortType oldOrderType = itemManager.get_OrderType(colHeader);
-			if (oldOrderType == ColumnSortType.None)
+			if (oldOrderType == ColumnSortType.NotSortable)
 			{
 				// ソート対象外の列
 				return;
 			}
 			// Any state other than Ascent (including the first click) becomes Ascent, and Ascent
-			// becomes Descent. Columns whose sort type is None never sort.
+			// becomes Descent. Columns whose sort type is NotSortable never sort.
 			ColumnSortType newOrderType = oldOrderType == ColumnSortType.Ascent ? ColumnSortType.Descent : ColumnSortType.Ascent;
 			itemManager.set_OrderType(colHeader, newOrderType);
 			ServiceManager.Services.SelectedItem.CommandTargets.Sort(itemManager);
@@ -1484,7 +1484,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				if (checkBoxScreenRect.Contains(mp))
 				{
 					// チェックボックス上にポインタがある場合は Hot
-					if (VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Hot))
+					if (VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Hot))
 					{
 						renderer = new VisualStyleRenderer(VisualStyleElement.Header.Item.Hot);
 					}
@@ -1492,7 +1492,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				else
 				{
 					// それ以外は Pressed
-					if (VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Pressed))
+					if (VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Pressed))
 					{
 						renderer = new VisualStyleRenderer(VisualStyleElement.Header.Item.Pressed);
 					}
@@ -1528,12 +1528,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 					}
 				}
 
-				if (isHot && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Hot))
+				if (isHot && VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Hot))
 				{
 					// ホットトラッキング
 					renderer = new VisualStyleRenderer(VisualStyleElement.Header.Item.Hot);
 				}
-				else if (VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Normal))
+				else if (VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Header.Item.Normal))
 				{
 					// Normal
 					renderer = new VisualStyleRenderer(VisualStyleElement.Header.Item.Normal);

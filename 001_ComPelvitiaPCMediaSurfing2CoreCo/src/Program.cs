@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
+using Com.Pelvitia.PC.MediaSurfing2.Photo;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 {
@@ -27,6 +28,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 startupWindow.Show();
                 Application.DoEvents();
 
+                ServiceManager.Services.Add(new PhotoService());
                 ServiceManager.Services.StartAll();
 
                 MainWindow mainWindow = new MainWindow();

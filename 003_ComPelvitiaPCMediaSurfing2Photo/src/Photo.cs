@@ -1403,6 +1403,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
     [Serializable]
     public class PhotoFaceInfo
     {
+        /// <summary>
+        /// 顔の種類 (FaceType) の値
+        /// </summary>
+        public static class FromType
+        {
+            /// <summary>正面の顔 (顔ベクタモデル 0)</summary>
+            public const short Face = 1;
+        }
+
         #region フィールド
         private string m_photoDateTime;
 

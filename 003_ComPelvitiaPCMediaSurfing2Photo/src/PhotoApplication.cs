@@ -607,6 +607,73 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			}
 		}
 
+		#region メタデータ読み込み Method
+
+		// MediaSurfing2.3dmsファイルを読み込む (無ければ空)
+		public void Load()
+		{
+			this.LoadFolderUpdateTime();
+
+			string filePath = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing2.3dms";
+			Dictionary<string, PhotoInfo> items = null;
+			if (File.Exists(filePath))
+			{
+				using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+				{
+					items = ((PhotoApplicationData)new BinaryFormatter().Deserialize(fs)).Items;
+				}
+			}
+			this.SetLoadedItems(items);
+		}
+
+		// MediaSurfing.3dmsファイル (旧版の画像情報) を読み込む (無ければ空)
+		public void LoadOldData()
+		{
+			this.LoadFolderUpdateTime();
+
+			string filePath = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing.3dms";
+			Dictionary<string, PhotoInfo> items = null;
+			if (File.Exists(filePath))
+			{
+				using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+				{
+					items = (Dictionary<string, PhotoInfo>)new BinaryFormatter().Deserialize(fs);
+				}
+			}
+			this.SetLoadedItems(items);
+		}
+
+		void SetLoadedItems(Dictionary<string, PhotoInfo> items)
+		{
+			this.m_items = new Dictionary<string, PhotoInfo>(StringComparer.CurrentCultureIgnoreCase);
+			if (items != null)
+			{
+				foreach (KeyValuePair<string, PhotoInfo> pair in items)
+				{
+					this.m_items[pair.Key] = pair.Value;
+				}
+			}
+			this.m_loaded = true;
+		}
+
+		// FolderTime.datファイルを読み込む (無ければ空)
+		void LoadFolderUpdateTime()
+		{
+			string filePath = System.IO.Path.Combine(this.m_photoFolder, s_folderTimeFileName);
+			this.m_foldeUpdateTimeDictionary = new Dictionary<string, DateTime>(StringComparer.CurrentCultureIgnoreCase);
+			if (File.Exists(filePath))
+			{
+				using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+				{
+					foreach (KeyValuePair<string, DateTime> pair in (Dictionary<string, DateTime>)new BinaryFormatter().Deserialize(fileStream))
+					{
+						this.m_foldeUpdateTimeDictionary[pair.Key] = pair.Value;
+					}
+				}
+			}
+		}
+		#endregion
+
 		void SaveFolderUpdateTime()
 		{
 			string filePath = System.IO.Path.Combine(this.m_photoFolder, s_folderTimeFileName);

@@ -739,7 +739,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 RegistryValueKind registryValueKind = registryKey.GetValueKind(nameString);
                 if (registryValueKind != RegistryValueKind.MultiString)
                 {
-                    registryKey.DeleteValue(nameString);
+                    // Mono reports a missing value as Unknown instead of throwing IOException.
+                    registryKey.DeleteValue(nameString, false);
                 }
             }
             catch (IOException)

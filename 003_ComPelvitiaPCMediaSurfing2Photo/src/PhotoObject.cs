@@ -5,7 +5,6 @@ using System.Text;
 using System.Globalization;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
-using Miracles.Viewer;
 using System.Security.AccessControl;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;

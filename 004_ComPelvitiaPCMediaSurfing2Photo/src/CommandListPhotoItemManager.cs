@@ -88,7 +88,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			}
 			// Descending order reverses the sign of the result, so non-photo items then sort after
 			// photos.
-			if ( columnSortType == ColumnSortType.Descending )
+			if ( columnSortType == ColumnSortType.Descent )
 			{
 				num = -num;
 			}

@@ -35,13 +35,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         {
             // Only marked grid positions get a label, and every X label is drawn, even when labels
             // would overlap.
-            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             this.XTextFormat.Alignment = StringAlignment.Center;
             this.ShouldShowAllXText = true;
             this.XLabelFontIsVertical = false;
 
-            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             // XOR with the masked bit clears DirectionVertical only if it is set, and leaves every
             // other flag alone. For example, if the flags are NoWrap|DirectionVertical, the result

@@ -28,7 +28,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         public DateListViewAxisLabelPresenter()
         {
-            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             this.XTextFormat.Alignment = StringAlignment.Center;
             this.ShouldShowAllXText = true;
@@ -36,7 +36,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             // The Y axis is configured to draw, but GetYText returns no text, so no Y labels ever
             // appear.
-            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             this.YTextFormat.Alignment = StringAlignment.Near;
             this.ShouldShowAllYText = true;

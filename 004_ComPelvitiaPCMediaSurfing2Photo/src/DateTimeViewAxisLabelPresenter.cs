@@ -33,13 +33,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         public DateTimeViewAxisLabelPresenter()
         {
-            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             this.XTextFormat.Alignment = StringAlignment.Center;
             this.ShouldShowAllXText = true;
             this.XLabelFontIsVertical = false;
 
-            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.Draw | GridView3DAxisLabelPresenterOptions.DrawOnlyMarked;
+            this.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentAll;
             this.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
             this.YTextFormat.FormatFlags ^= this.YTextFormat.FormatFlags & StringFormatFlags.DirectionVertical;
             this.YTextFormat.FormatFlags ^= this.YTextFormat.FormatFlags & StringFormatFlags.DirectionRightToLeft;
@@ -54,13 +54,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             TimeSpan begin =  settings.FirstTimeOfDay;
             // The three group starts come from the user settings; by default they are 4:00, 12:00
             // and 18:00.
-            this.m_axisYColorResources.set_BeginningTimes(TimeOfDayAxisLabelResources.TimeGroup.FirstTime, begin);
+            this.m_axisYColorResources[TimeOfDayAxisLabelResources.TimeGroup.Morning] = begin;
 
             TimeSpan daytimeBegin = settings.DaytimeTimeOfDay;
-            this.m_axisYColorResources.set_BeginningTimes(TimeOfDayAxisLabelResources.TimeGroup.Daytime, daytimeBegin);
+            this.m_axisYColorResources[TimeOfDayAxisLabelResources.TimeGroup.Daytime] = daytimeBegin;
 
             TimeSpan nightBegin = settings.NightTimeOfDay;
-            this.m_axisYColorResources.set_BeginningTimes(TimeOfDayAxisLabelResources.TimeGroup.Night, nightBegin);
+            this.m_axisYColorResources[TimeOfDayAxisLabelResources.TimeGroup.Night] = nightBegin;
             this.m_axisXFormat = PhotoServiceResources.GetStringResource("DateTimeViewAxisLabelPresenter.AxisXFormat");   
         }
                 

@@ -29,11 +29,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             bool initialized = false;
             try
             {
-                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 base.ShouldShowAllXText = true;
                 base.XLabelFontIsVertical = false;
-                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 // XOR with the masked bits clears DirectionRightToLeft whether or not it was set,
                 // leaving all other flags unchanged.
@@ -41,7 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 base.YTextFormat.FormatFlags ^= (base.YTextFormat.FormatFlags & StringFormatFlags.DirectionVertical);
                 base.ShouldShowAllYText = true;
                 base.YLabelFontIsVertical = false;
-                base.YLabelRotationAngle = LabelRotation.Rotate000;
+                base.YLabelRotationAngle = LabelRotation.RotationAngle0;
 
                 // Must be created here, because GetXText reads these colours on every draw.
                 m_axisXColorResources = new DayOfWeekAxisLabelResources();

@@ -1,7 +1,6 @@
 using System;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
-using Com.Pelvitia.PC.MediaSurfing2.PhotoResource;
 using System.Windows.Forms;
 using System.Drawing;
 

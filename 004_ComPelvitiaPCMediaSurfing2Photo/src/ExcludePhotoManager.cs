@@ -222,8 +222,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		/// </summary>
 		public void Commit()
 		{
-			// Commit only deletes backup files. Nothing here restores from them, so a rollback
-			// would have to read the .bak files elsewhere.
+			// Commit only deletes backup files; RollBack restores from them.
 			Monitor.Enter(s_thisLock);
 			try
 			{
@@ -263,6 +262,39 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				// transaction separate.
 				m_deletedViewDataFileDictionary.Clear();
 
+				m_transactionActive = false;
+			}
+			finally
+			{
+				Monitor.Exit(s_thisLock);
+			}
+		}
+		#endregion
+
+		#region パブリック メソッド(ロールバック)
+		/// <summary>
+		/// 現在のトランザクションで変更したリストをバックアップから戻し、削除したビューのリストを元に戻します。
+		/// </summary>
+		public void RollBack()
+		{
+			Monitor.Enter(s_thisLock);
+			try
+			{
+				foreach (KeyValuePair<string, string> deleted in m_deletedViewDataFileDictionary)
+				{
+					m_viewDataFileDictionary[deleted.Key] = deleted.Value;
+				}
+				foreach (string fileName in m_viewDataFileDictionary.Values)
+				{
+					if (string.IsNullOrEmpty(fileName) != true && File.Exists(GetBackupFileName(fileName)) == true)
+					{
+						File.Copy(GetBackupFileName(fileName), fileName, true);
+						File.Delete(GetBackupFileName(fileName));
+					}
+				}
+				this.SaveViewDataFileDictionary();
+
+				m_deletedViewDataFileDictionary.Clear();
 				m_transactionActive = false;
 			}
 			finally

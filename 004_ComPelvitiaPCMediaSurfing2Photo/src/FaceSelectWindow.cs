@@ -904,6 +904,31 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         }
 
         /// <summary>
+        /// クラスタリングの進捗を表示する。処理中は中止ボタンの操作を受け付け、
+        /// 終わったら人物リストを設定する。
+        /// </summary>
+        /// <param name="args">進捗</param>
+        public void ClusteringProcessRedraw(IClusteringWindow.ClusteringProcessEventArgs args)
+        {
+            ClusteringProgressBar.Maximum = args.All;
+            ClusteringProgressBar.Value = System.Math.Min(args.Now, args.All);
+            switch (args.Type)
+            {
+                case IClusteringWindow.ClusteringProcessEventArgs.ProcessType.ProcessBegin:
+                    StopButton.Enabled = true;
+                    break;
+                case IClusteringWindow.ClusteringProcessEventArgs.ProcessType.ProcessWorking:
+                    Application.DoEvents();
+                    args.Cancel = m_canceling;
+                    break;
+                case IClusteringWindow.ClusteringProcessEventArgs.ProcessType.ProcessFinish:
+                    StopButton.Enabled = false;
+                    SetFaceGroupToListView(args.PhotoFaceInfoList);
+                    break;
+            }
+        }
+
+        /// <summary>
         /// 決定ボタンが押されたとき
         /// </summary>
         /// <param name="sender"></param>

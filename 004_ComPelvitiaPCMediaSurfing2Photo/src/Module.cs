@@ -1,15 +1,5 @@
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 
-internal class Module
-{
-    /// <summary>
-    /// The field is pinned at a fixed address for its whole lifetime, so code holding a pointer to
-    /// it never sees it moved by the garbage collector.
-    /// </summary>
-    [global::System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static int moduleValue;
-}
-
 namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 {
     /// <summary>

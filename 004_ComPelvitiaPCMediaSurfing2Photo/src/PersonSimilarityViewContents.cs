@@ -6,7 +6,6 @@ using CommonObject = Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;
 using System.ComponentModel;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
-using Collaborators.MyPhoto;
 namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 {
 	/**

@@ -27,13 +27,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             bool initialized = false;
             try
             {
-                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 base.XTextFormat.Alignment = StringAlignment.Center;
                 base.ShouldShowAllXText = true;
                 base.XLabelFontIsVertical = false;
 
-                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 // Clears the right-to-left and vertical bits without touching other flags, so Y
                 // text runs horizontally.
@@ -41,7 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 base.YTextFormat.FormatFlags ^= (base.YTextFormat.FormatFlags & StringFormatFlags.DirectionVertical);
                 base.ShouldShowAllYText = true;
                 base.YLabelFontIsVertical = false;
-                base.YLabelRotationAngle = LabelRotation.Rotate000;
+                base.YLabelRotationAngle = LabelRotation.RotationAngle0;
                 initialized = true;
             }
             finally

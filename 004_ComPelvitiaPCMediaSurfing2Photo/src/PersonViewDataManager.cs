@@ -252,32 +252,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 	#region 今回新しく定義したクラス
 
 	/// <summary>
-	/// 人物で検索するビューの種類。
-	/// </summary>
-	public enum FindViewType
-	{
-		/// <summary>
-		/// 特定個人を指定
-		/// </summary>
-		PersonView,
-
-		/// <summary>
-		///　単一個人(一時ビュー)を指定
-		/// </summary>
-		TemporaryPersonView,
-
-		/// <summary>
-		/// 全員
-		/// </summary>
-		Anybody,
-
-		/// <summary>
-		/// 自動生成した個人全員
-		/// </summary>
-		AllAutoView
-	}
-
-	/// <summary>
 	/// 個人分類データコールバック関数の引数。
 	/// </summary>
 	/// <remarks>

@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 using Com.Pelvitia.PC.MediaSurfing2.Photo;
-using Com.Pelvitia.PC.MediaSurfing2.Properties;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 {

@@ -54,7 +54,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             // A bitmask test, so it is true whenever the Pointing bit is set, even if other state
             // bits are set as well.
-            if ((int)(presentArgs.Target.States & GridObject3DState.Pointing) == (int)GridObject3DState.Pointing)
+            if ((int)(presentArgs.Target.States & GridView3DItemStates.Pointing) == (int)GridView3DItemStates.Pointing)
             {
                 stasusIconImages.Add(GridView3DItemPresenterResources.GetStatusIconImage(GridView3DItemPresenterResources.StatusType.Focus));
             }

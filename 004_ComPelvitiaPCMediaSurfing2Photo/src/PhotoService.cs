@@ -1498,7 +1498,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 }
 
                 // Make the initialize data from the photo folders.
-                RefreshPhotoData(RefreshTarget.New);
+                RefreshPhotoData(RefreshTarget.NewFoldersAndUpdateFiles);
 
                 // Stop this service.
                 Stop();
@@ -1576,7 +1576,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
                     // Both targets: new folders and existing files are rescanned before the
                     // restart.
-                    RefreshPhotoData(RefreshTarget.Both);
+                    RefreshPhotoData(RefreshTarget.All);
 
                     Stop();
                     StartSync();
@@ -3091,12 +3091,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                         {
                             // New only adds new folders; Both also rescans existing files, which
                             // ignore-folder, face-import and auto-rotate changes need.
-                            var target = RefreshTarget.New;
+                            var target = RefreshTarget.NewFoldersAndUpdateFiles;
                             if (settingManager.IsIgnoreFolderSettingChanged
                                 || (settingManager.IsAutoRotateSettingChanged && settingManager.IsAutoRotateEnabled)
                                 || (settingManager.IsFaceImportSettingChanged && settingManager.IsFaceImportEnabled))
                             {
-                                target = RefreshTarget.Both;
+                                target = RefreshTarget.All;
                             }
                             RefreshPhotoData(target);
 
@@ -3768,7 +3768,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     return;
                 }
 
-                RefreshPhotoData(RefreshTarget.Both);
+                RefreshPhotoData(RefreshTarget.All);
 
                 Stop();
                 StartSync();
@@ -3904,7 +3904,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <summary>
         /// The refresh method of photo data.
         /// </summary>
-        /// <param name="target">enum New or Both</param>
+        /// <param name="target">NewFoldersAndUpdateFiles or All</param>
         private void RefreshPhotoData(RefreshTarget target)
         {
             var settings = (PhotoApplicationSettings)null;
@@ -3950,9 +3950,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     settings.Dispose();
                     settings = null;
 
-                    // With target New and nothing pending, the loop stops. With Both, the first
+                    // With target NewFoldersAndUpdateFiles and nothing pending, the loop stops. With All, the first
                     // pass refreshes even with no message.
-                    if ((string.IsNullOrEmpty(message) && target == RefreshTarget.New) ||
+                    if ((string.IsNullOrEmpty(message) && target == RefreshTarget.NewFoldersAndUpdateFiles) ||
                          (!forceYesDialog && (MessageBox.Show(message, PhotoServiceResources.GetStringResource("ApplicationName"),
                                             MessageBoxButtons.YesNo) == DialogResult.No)))
                     {
@@ -3962,7 +3962,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     PhotoApplication.Instance.Refresh(target);
 
                     // Repeat passes only pick up new items.
-                    target = RefreshTarget.New;
+                    target = RefreshTarget.NewFoldersAndUpdateFiles;
 
                     forceYesDialog = false;
 

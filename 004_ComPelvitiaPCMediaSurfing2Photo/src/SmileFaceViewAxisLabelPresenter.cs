@@ -22,13 +22,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             bool initialized = false;
             try
             {
-                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.XLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.XTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 base.XTextFormat.Alignment = StringAlignment.Center;
                 base.ShouldShowAllXText = true;
                 base.XLabelFontIsVertical = false;
 
-                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.ShowString;
+                base.YLabelOptions = GridView3DAxisLabelPresenterOptions.PresentText;
                 base.YTextFormat.FormatFlags |= StringFormatFlags.NoWrap;
                 base.YTextFormat.Alignment = StringAlignment.Near;
                 base.ShouldShowAllYText = true;

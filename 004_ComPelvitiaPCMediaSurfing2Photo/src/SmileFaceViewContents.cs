@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
-using Collaborators.Eizoukan;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 {

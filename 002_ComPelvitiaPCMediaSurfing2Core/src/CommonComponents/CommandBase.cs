@@ -11,7 +11,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
     {
         string m_displayName = string.Empty;
         string m_description = string.Empty;
-        Bitmap m_iconImage;
+        Image m_iconImage;
 
         /// <summary>実行を始めたときに発生する</summary>
         public event EventHandler<CommandEventArgs> ExecutionStarted;
@@ -34,7 +34,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             set { m_description = value; }
         }
 
-        public Bitmap IconImage
+        public Image IconImage
         {
             get { return m_iconImage; }
             set { m_iconImage = value; }

@@ -285,11 +285,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 		/// 設定したうえで <see cref="ContentsView"/> に表示させます。
 		/// </summary>
 		/// <param name="objects">配置するオブジェクト。</param>
+		/// <param name="correlation">計算機と要素から相関値を返す関数 (ライブラリの計算済みの値)。</param>
 		/// <remarks>
 		/// 配置パラメータは <see cref="CreateLayoutParam"/> で作り直します。
 		/// ビューの状態 (<see cref="GridViewState"/>、<see cref="FocusedObject"/>) は戻しません。
 		/// </remarks>
-		public void LayoutObjects(IEnumerable<MediaObjectBase> objects)
+		public void LayoutObjects(IEnumerable<MediaObjectBase> objects, Func<ICorrelationCalculator, MediaObjectBase, int> correlation)
 		{
 			IGridView3D view = m_contentsView;
 			m_layoutParam = this.CreateLayoutParam();
@@ -304,7 +305,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 			}
 
 			GridView3DTableGroupList tableGroupList = view.CreateTableGroupList();
-			this.BuildTableGroups(view, tableGroupList, objects);
+			this.BuildTableGroups(view, tableGroupList, objects, correlation);
 
 			this.SetTableGroupList(tableGroupList);
 			view.AttachTableGroupList(tableGroupList);
@@ -398,7 +399,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 		/// <summary>
 		/// オブジェクトを配置して、テーブルグループ列にテーブルグループ、テーブル、アイテムを加えます。
 		/// </summary>
-		private void BuildTableGroups(IGridView3D view, GridView3DTableGroupList tableGroupList, IEnumerable<MediaObjectBase> objects)
+		private void BuildTableGroups(IGridView3D view, GridView3DTableGroupList tableGroupList, IEnumerable<MediaObjectBase> objects, Func<ICorrelationCalculator, MediaObjectBase, int> correlation)
 		{
 			GridView3DLayoutParam layoutParam = m_layoutParam;
 			LogicalSplitParam xParam = layoutParam.XAxisSplitParam;
@@ -414,12 +415,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 				Placement placement = new Placement();
 				placement.Target = target;
 				placement.Order = order++;
-				placement.XValue = xParam.Calculator.Calculate(target);
-				placement.YValue = yParam.Calculator.Calculate(target);
+				placement.XValue = correlation(xParam.Calculator, target);
+				placement.YValue = correlation(yParam.Calculator, target);
 				placement.XLogical = xParam.GetLogicalPosition(placement.XValue);
 				placement.YLogical = yParam.GetLogicalPosition(placement.YValue);
-				placement.ZLogical = zParam.GetLogicalPosition(zParam.Calculator.Calculate(target));
-				placement.GroupLogical = m_showOneGroup ? 0 : groupParam.GetLogicalPosition(groupParam.Calculator.Calculate(target));
+				placement.ZLogical = zParam.GetLogicalPosition(correlation(zParam.Calculator, target));
+				placement.GroupLogical = m_showOneGroup ? 0 : groupParam.GetLogicalPosition(correlation(groupParam.Calculator, target));
 
 				List<Placement> members;
 				if (!membersOfGroup.TryGetValue(placement.GroupLogical, out members))

@@ -37,6 +37,43 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             get { return new List<MediaObjectBase>(m_selectedObjects).AsReadOnly(); }
         }
 
+        List<ICorrelationCalculator> m_calculators = new List<ICorrelationCalculator>();
+        Dictionary<ICorrelationCalculator, Dictionary<MediaObjectBase, int>> m_correlations = new Dictionary<ICorrelationCalculator, Dictionary<MediaObjectBase, int>>();
+
+        /// <summary>相関値を計算しておく計算機を加える。</summary>
+        public void AddCalculator(ICorrelationCalculator calculator)
+        {
+            m_calculators.Add(calculator);
+        }
+
+        /// <summary>加えた計算機で、すべての要素の相関値を計算し直す。</summary>
+        public void CalculateCorrelations()
+        {
+            Dictionary<ICorrelationCalculator, Dictionary<MediaObjectBase, int>> correlations = new Dictionary<ICorrelationCalculator, Dictionary<MediaObjectBase, int>>();
+            foreach (ICorrelationCalculator calculator in m_calculators)
+            {
+                Dictionary<MediaObjectBase, int> values = new Dictionary<MediaObjectBase, int>();
+                foreach (MediaObjectBase target in this.ObjectSet)
+                {
+                    values[target] = calculator.Calculate(target);
+                }
+                correlations[calculator] = values;
+            }
+            m_correlations = correlations;
+        }
+
+        /// <summary>要素の相関値。計算しておいた値があればそれを、無ければ計算して返す。</summary>
+        public int GetCorrelation(ICorrelationCalculator calculator, MediaObjectBase target)
+        {
+            Dictionary<MediaObjectBase, int> values;
+            int value;
+            if (m_correlations.TryGetValue(calculator, out values) && values.TryGetValue(target, out value))
+            {
+                return value;
+            }
+            return calculator.Calculate(target);
+        }
+
         /// <summary>要素の絞り込み条件 (ビューに並べる要素が満たす条件)</summary>
         public ISearchCondition Filter { get; set; }
 

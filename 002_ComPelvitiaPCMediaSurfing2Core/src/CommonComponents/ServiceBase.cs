@@ -172,7 +172,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
                     }
                 }
             }
-            contents.LayoutObjects(objects);
+            contents.LayoutObjects(objects, m_objectLibrary.GetCorrelation);
             if (contents.GridViewState != null)
             {
                 contents.ContentsView.RestoreState(contents.GridViewState);
@@ -499,6 +499,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
                 SetUpFileOperations();
             }
             m_objectLibrary.SetObjects(m_objectHandlerManager.LoadObjects());
+            m_objectLibrary.CalculateCorrelations();
             OnStarted(new ServiceEventArgs(this));
         }
 

@@ -57,6 +57,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 		/// </summary>
 		public enum StatusType
 		{
+			Network = 5,
+			Focus = 4,
+			Favorite = 3,
 			Warning = 2,
 			Special = 1,
 			CommandTarget = 0
@@ -417,6 +420,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 			names[(int) StatusType.CommandTarget] = "StatusIconCommandTarget";
 			names[(int) StatusType.Special] = "StatusIconSpecial";
 			names[(int) StatusType.Warning] = "StatusIconWarning";
+			names[(int) StatusType.Favorite] = "StatusIconFavorite";
+			names[(int) StatusType.Focus] = "StatusIconFocus";
+			names[(int) StatusType.Network] = "StatusIconNetwork";
 
 			for (int j = 0; j < count; j++)
 			{

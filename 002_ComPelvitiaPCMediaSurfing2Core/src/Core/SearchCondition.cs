@@ -62,20 +62,28 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
         }
 
         /// <summary>
-        /// 無効な条件はすべての要素を満たす。対象のメタデータを持たない要素は有効な条件を満たさない。
+        /// 無効な条件はすべての要素を満たす。扱えない要素は有効な条件を満たさない。
         /// </summary>
-        public bool Satisfy(MediaObjectBase target)
+        public virtual bool Satisfy(MediaObjectBase target)
         {
             if (!this.Active)
             {
                 return true;
             }
-            IMetadata metadata = target.GetMetadata(m_targetMetadataClassName);
-            if (metadata == null || !(metadata.Value is TValue))
+            if (!CanDeal(target))
             {
                 return false;
             }
-            return Satisfy((TValue)metadata.Value);
+            return Satisfy((TValue)target.GetMetadata(m_targetMetadataClassName).Value);
+        }
+
+        /// <summary>
+        /// 要素が対象のメタデータを持ち、条件を判定できるかどうか
+        /// </summary>
+        public virtual bool CanDeal(MediaObjectBase target)
+        {
+            IMetadata metadata = target.GetMetadata(m_targetMetadataClassName);
+            return metadata != null && metadata.Value is TValue;
         }
 
         public abstract bool Satisfy(TValue targetValue);
