@@ -62,6 +62,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                     contents.ContentsView = m_gridView;
                 }
                 service.GridView3DContentsLayoutChanged += Service_GridView3DContentsLayoutChanged;
+                service.Started += Service_Started;
             }
 
             m_menuStrip = new MenuStrip();
@@ -120,8 +121,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
             m_operationPanel.BtnViewDepthPanel.Checked = true;
             m_depthScrollBar.Show();
+            m_depthScrollBar.Location = new Point(this.Right - m_depthScrollBar.Width - 16, this.Top + 120);
             m_operationPanel.BtnViewScrollPanel.Checked = true;
             m_topmostViewAreaWindow.Show();
+            m_topmostViewAreaWindow.Location = new Point(this.Right - m_topmostViewAreaWindow.Width - 16, m_depthScrollBar.Bottom + 8);
 
             foreach (Control control in m_tabPanel.Controls)
             {
@@ -232,11 +235,30 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
         }
 
+        /// <summary>並べ直したビューを、保存した状態が無ければ初めの位置から見せる。</summary>
         void Service_GridView3DContentsLayoutChanged(object sender, ServiceEventArgs e)
         {
-            if (m_depthScrollBar != null && e.Service == m_service)
+            if (e.Service != m_service)
             {
-                m_depthScrollBar.SetTableInfoList(m_service.GridView3DContentsSet.SelectedItem);
+                return;
+            }
+            GridView3DContents contents = m_service.GridView3DContentsSet.SelectedItem;
+            if (contents.GridViewState == null)
+            {
+                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
+            }
+            if (m_depthScrollBar != null)
+            {
+                m_depthScrollBar.SetTableInfoList(contents);
+            }
+        }
+
+        /// <summary>要素を読み込み直して開始したサービスのビューを並べ直す。</summary>
+        void Service_Started(object sender, ServiceEventArgs e)
+        {
+            if (e.Service == m_service)
+            {
+                ShowSelectedContents();
             }
         }
 

@@ -180,11 +180,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			if (string.IsNullOrEmpty(m_photoFolder))
 			{
 				folderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-				folderPath += @"\Pelvitia\3DMediaSurfing\Photo";
+				folderPath = Path.Combine(folderPath, "Pelvitia", "3DMediaSurfing", "Photo");
 			}
 			m_photoFolder = folderPath;
-			m_thumbFolder = folderPath + @"\Thumbnail";
-			m_faceFolder = folderPath + @"\Face";
+			m_thumbFolder = folderPath + Path.DirectorySeparatorChar + "Thumbnail";
+			m_faceFolder = folderPath + Path.DirectorySeparatorChar + "Face";
 			// Folder creation failures are rethrown as IOException with a Japanese message, so
 			// callers only need to catch IOException.
 			try
@@ -1523,7 +1523,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					bool isUnderImageFolders = false;
 					foreach (string imageFolder in imageFoldersPath)
 					{
-						if (file.StartsWith(imageFolder + "\\", true, CultureInfo.CurrentUICulture))
+						if (file.StartsWith(imageFolder + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture))
 						{
 							isUnderImageFolders = true;
 							break;
@@ -1559,7 +1559,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					bool isContained = false;
 					foreach (string folderPath in folderPathList)
 					{
-						if (file.StartsWith(folderPath + "\\", true, CultureInfo.CurrentUICulture))
+						if (file.StartsWith(folderPath + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture))
 						{
 							isContained = true;
 							break;
@@ -1711,7 +1711,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					m_reservedIndexList.Add(photoDateTimeAndTempId);
 					this.m_mutex.ReleaseMutex();
 
-					string tempThumbFilePath = this.m_thumbFolder + @"\" +
+					string tempThumbFilePath = this.m_thumbFolder + Path.DirectorySeparatorChar +
 						photoDateTime + tempId.ToString("000000") + ".jpg";
 
 					// A leftover thumbnail with the same name is removed first.
@@ -1751,7 +1751,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					temp = eventArgs.Dialog.StartTime;
 					photoInfo.ImportDateTime = temp;
 					photoInfo.IsImportFaces = eventArgs.ImportFaceFlag;
-					string tempFaceFilePath = this.m_faceFolder + @"\" +
+					string tempFaceFilePath = this.m_faceFolder + Path.DirectorySeparatorChar +
 						photoDateTime + tempId.ToString("000000") + "_";
 
 					List<string> tempFaceFilePathList = new List<string>();
@@ -1902,7 +1902,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
 								uint photoNumber = pi.SequentialNumber;
 								string tempFaceFilePath = this.m_faceFolder +
-												@"\" + pi.PhotoDateTime +
+												Path.DirectorySeparatorChar + pi.PhotoDateTime +
 												photoNumber.ToString("000000") + "_";
 
 								List<string> tempFaceFilePathList = new List<string>();
@@ -2049,9 +2049,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			{
 				SetFolderUpdateTime(imageFolder);
 
-				if (!imageFolder.EndsWith(@"\"))
+				if (!imageFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					imageFolder = imageFolder + @"\";
+					imageFolder = imageFolder + Path.DirectorySeparatorChar;
 				}
 
 				if (searchOption == SearchOption.AllDirectories)
@@ -2110,7 +2110,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			{
 				foreach (string path in this.m_items.Keys)
 				{
-					if (path.StartsWith(folderPath + @"\", true, CultureInfo.CurrentUICulture))
+					if (path.StartsWith(folderPath + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture))
 					{
 						fileList.Add(path);
 					}
@@ -2273,7 +2273,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				List<string> filePathKeys = new List<string>();
 				foreach (string filePath in this.m_items.Keys)
 				{
-					if (filePath.StartsWith(folderPath + @"\", true, CultureInfo.CurrentUICulture) == TRUE)
+					if (filePath.StartsWith(folderPath + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture) == TRUE)
 					{
 						filePathKeys.Add(filePath);
 					}
@@ -2366,7 +2366,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		{
 			int versionIs2 = 0;
 
-			if (File.Exists(this.m_photoFolder + @"\" + @"MediaSurfing.3dms"))
+			if (File.Exists(this.m_photoFolder + Path.DirectorySeparatorChar + @"MediaSurfing.3dms"))
 			{
 				versionIs2 = 1;
 			}
@@ -2383,13 +2383,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
 			try
 			{
-				string target = this.m_photoFolder + @"\" + @"Face";
-				string rename = this.m_photoFolder + @"\" + @"Face_Old";
+				string target = this.m_photoFolder + Path.DirectorySeparatorChar + @"Face";
+				string rename = this.m_photoFolder + Path.DirectorySeparatorChar + @"Face_Old";
 				Directory.Move(target, rename);
 				Directory.CreateDirectory(target);
 
-				target = this.m_photoFolder + @"\" + @"Thumbnail";
-				rename = this.m_photoFolder + @"\" + @"Thumbnail_Old";
+				target = this.m_photoFolder + Path.DirectorySeparatorChar + @"Thumbnail";
+				rename = this.m_photoFolder + Path.DirectorySeparatorChar + @"Thumbnail_Old";
 				Directory.Move(target, rename);
 				Directory.CreateDirectory(target);
 
@@ -2410,18 +2410,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			{
 				string target, rename, file;
 
-				file = this.m_photoFolder + @"\" + "MediaSurfing2.3dms";
+				file = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing2.3dms";
 				File.Delete(file);
-				file = this.m_photoFolder + @"\" + "MediaSurfing2.bak";
+				file = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing2.bak";
 				File.Delete(file);
 
-				target = this.m_photoFolder + @"\" + @"Face";
-				rename = this.m_photoFolder + @"\" + @"Face_Old";
+				target = this.m_photoFolder + Path.DirectorySeparatorChar + @"Face";
+				rename = this.m_photoFolder + Path.DirectorySeparatorChar + @"Face_Old";
 				Directory.Delete(target, true);
 				Directory.Move(rename, target);
 
-				target = this.m_photoFolder + @"\" + @"Thumbnail";
-				rename = this.m_photoFolder + @"\" + @"Thumbnail_Old";
+				target = this.m_photoFolder + Path.DirectorySeparatorChar + @"Thumbnail";
+				rename = this.m_photoFolder + Path.DirectorySeparatorChar + @"Thumbnail_Old";
 				Directory.Delete(target, true);
 				Directory.Move(rename, target);
 			}
@@ -2438,14 +2438,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			{
 				string file, folder;
 
-				file = this.m_photoFolder + @"\" + "MediaSurfing.3dms";
+				file = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing.3dms";
 				File.Delete(file);
-				file = this.m_photoFolder + @"\" + "MediaSurfing.bak";
+				file = this.m_photoFolder + Path.DirectorySeparatorChar + "MediaSurfing.bak";
 				File.Delete(file);
 
-				folder = this.m_photoFolder + @"\Face_Old";
+				folder = this.m_photoFolder + Path.DirectorySeparatorChar + "Face_Old";
 				Directory.Delete(folder, true);
-				folder = this.m_photoFolder + @"\Thumbnail_Old";
+				folder = this.m_photoFolder + Path.DirectorySeparatorChar + "Thumbnail_Old";
 				Directory.Delete(folder, true);
 			}
 			catch (Exception)

@@ -1184,7 +1184,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             string imageFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 
             //マイピクチャに「顔写真」フォルダが無い場合新規で作る
-            string faceFolderPath = imageFolderPath + "\\" + s_faceFolder;
+            string faceFolderPath = Path.Combine(imageFolderPath, s_faceFolder);
             if (!Directory.Exists(faceFolderPath))
             {
                 try
