@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,38 +26,6 @@ namespace MediaSurfing2.Tests
                 }
                 return Path.Combine(folder, "bin", "Debug", "net48", "MediaSurfing2.exe");
             }
-        }
-
-        /// <summary>Runs a piece of the user interface on an STA thread of its own.</summary>
-        internal static void RunOnUiThread(Action action)
-        {
-            Exception failure = null;
-            Thread thread = new Thread(delegate ()
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    failure = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-            {
-                throw new Exception("UI thread failed", failure);
-            }
-        }
-
-        /// <summary>Clicks a control as the mouse does (a check box toggles, then Click is raised).</summary>
-        internal static void Click(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(control, new object[] { EventArgs.Empty });
-            Application.DoEvents();
         }
 
         static string TopLevelWindows()

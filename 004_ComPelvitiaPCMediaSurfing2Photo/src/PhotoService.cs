@@ -1790,6 +1790,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             dateHourViewInfo.AxisDescriptionText = PhotoServiceResources.GetStringResource("DateHourViewAxisDescription");
             m_dateHourView = new DateHourViewContents(dateHourViewInfo);
 
+            GridView3DHeaderInfo smileFaceViewInfo = new GridView3DHeaderInfo();
+            smileFaceViewInfo.DisplayName = PhotoServiceResources.GetStringResource("SmileFaceViewDisplayName");
+            smileFaceViewInfo.Description = PhotoServiceResources.GetStringResource("SmileFaceViewDescription");
+            smileFaceViewInfo.DisplayImage = (Image)PhotoServiceResources.GetBitmapResource("mode-view_phs");
+            smileFaceViewInfo.AxisDescriptionText = PhotoServiceResources.GetStringResource("SmileFaceViewAxisDescription");
+            m_smileFaceView = new SmileFaceViewContents(smileFaceViewInfo);
+
             m_timeOfDayCalcForDateListView = new TimeOfDayCorrelationCalculator(PhotographingDateTimeMetadata.MyClassName);
             m_eventCalcZ = new PhotoEventCorrelationCalculatorZ(PhotographingDateTimeMetadata.MyClassName);
             m_eventCalcY = new PhotoEventCorrelationCalculatorY(PhotographingDateTimeMetadata.MyClassName);
@@ -1798,6 +1805,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             m_timeOfDayCalc = new TimeOfDayCorrelationCalculator(PhotographingDateTimeMetadata.MyClassName);
             m_timeOfDayCalcForDateTimeViewX = new TimeOfDayCorrelationCalculator(PhotographingDateTimeMetadata.MyClassName);
             m_probabilityCalc = new PhotoFaceListCorrelationCalculator(FaceListMetadata.MyClassName);
+            m_smileScoreCalc = new PhotoSmileScoreCorrelationCalculator(FaceListMetadata.MyClassName);
 
             // Must run after the calculators are created, because it sets their reference dates
             // and units.
@@ -1813,6 +1821,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             m_dateHourView.DateCalc = m_dateCalc;
             // The date-hour view shares the list view's seconds-based time-of-day calculator.
             m_dateHourView.TimeOfDayCalc = m_timeOfDayCalcForDateListView;
+            m_smileFaceView.TimeOfDayCalc = m_timeOfDayCalcForDateListView;
+            m_smileFaceView.DateCalc = m_dateCalc;
+            m_smileFaceView.SmileScoreCalc = m_smileScoreCalc;
 
             // Every calculator is registered with the library so CalculateCorrelations updates
             // them all together.
@@ -1824,6 +1835,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             ObjectLibrary.AddCalculator(m_timeOfDayCalc);
             ObjectLibrary.AddCalculator(m_timeOfDayCalcForDateTimeViewX);
             ObjectLibrary.AddCalculator(m_probabilityCalc);
+            ObjectLibrary.AddCalculator(m_smileScoreCalc);
 
             SetDisplayModeImage();
         }
@@ -2264,6 +2276,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         TimeOfDayCorrelationCalculator m_timeOfDayCalc;
         TimeOfDayCorrelationCalculator m_timeOfDayCalcForDateListView;
         PhotoSmileScoreCorrelationCalculator m_smileScoreCalc;
+        SmileFaceViewContents m_smileFaceView;
         PhotoFaceListCorrelationCalculator m_probabilityCalc;
 
         PhotoSearchConditionManager m_searchConditionManager;
@@ -2471,6 +2484,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 GridView3DContentsSet.Add(m_eventView);
                 GridView3DContentsSet.Add(m_dateTimeView);
                 GridView3DContentsSet.Add(m_dateHourView);
+                GridView3DContentsSet.Add(m_smileFaceView);
 
                 // The temporary view is created once and reused afterwards; it can only be
                 // selected when it has at least one face.
