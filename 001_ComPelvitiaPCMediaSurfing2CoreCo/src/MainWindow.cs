@@ -117,7 +117,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_operationPanel.ViewOperationPanel += OperationPanel_ViewOperationPanel;
             m_operationPanel.ThumbnailSizeChanged += OperationPanel_ThumbnailSizeChanged;
             m_operationPanel.Show();
-            m_operationPanel.Location = new Point(this.Left + 16, this.Bottom - m_operationPanel.Height - 16);
+            m_operationPanel.Location = new Point(this.Left + 16, this.Bottom + 8);
 
             m_operationPanel.BtnViewDepthPanel.Checked = true;
             m_depthScrollBar.Show();
