@@ -617,11 +617,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         #region プロテクトメソッド
 
         /// <summary>
-        /// 絞込みウィンドウが閉じたら、条件の変更通知の購読をやめます。
+        /// 絞込みウィンドウが閉じたら、条件の変更通知の購読をやめ、OK・適用で保存していない変更
+        /// （キャンセル、閉じるボタン）を捨てて保存した条件に戻します。
         /// </summary>
         protected override void OnOwnerFormClosed()
         {
             DetachConditions();
+            m_controller.Load();
             base.OnOwnerFormClosed();
         }
 

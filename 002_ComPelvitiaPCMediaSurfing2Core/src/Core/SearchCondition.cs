@@ -33,6 +33,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
         string m_targetMetadataClassName;
         bool m_active;
         TCondition m_savedCondition;
+        bool m_savedActive;
         bool m_saved;
 
         protected SearchCondition(string targetMetadataClassName)
@@ -90,18 +91,24 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
 
         public abstract void LoadDefault();
 
+        /// <summary>今の条件を、有効かどうかとともに保存する</summary>
         public void Save()
         {
             m_savedCondition = SaveCondition();
+            m_savedActive = m_active;
             m_saved = true;
         }
 
+        /// <summary>保存した条件と有効かどうかに戻す。保存したことがなければ初期の条件にする。</summary>
         public void Load()
         {
-            if (m_saved)
+            if (!m_saved)
             {
-                LoadCondition(m_savedCondition);
+                LoadDefault();
+                return;
             }
+            LoadCondition(m_savedCondition);
+            this.Active = m_savedActive;
         }
 
         protected abstract TCondition SaveCondition();
