@@ -19,7 +19,7 @@ namespace MediaSurfing2.Tests
         {
             get
             {
-                string folder = AppDomain.CurrentDomain.BaseDirectory;
+                string folder = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
                 while (!File.Exists(Path.Combine(folder, "MediaSurfing2.csproj")))
                 {
                     folder = Path.GetDirectoryName(folder.TrimEnd(Path.DirectorySeparatorChar));

@@ -93,6 +93,10 @@ namespace MediaSurfing2.Tests
                 settings.UpdateFiles = new string[0];
                 settings.Save();
             }
+            // no auto surfing started by the idle timer while the tests run
+            CommonAutoSurfingSettings autoSurfing = new CommonAutoSurfingSettings();
+            autoSurfing.Enabled = false;
+            autoSurfing.Save();
             Service = new PhotoService();
             ServiceManager.Services.Add(Service);
             ServiceManager.Services.StartAll();

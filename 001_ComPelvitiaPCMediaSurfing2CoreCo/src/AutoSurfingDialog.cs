@@ -51,6 +51,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         [System.Runtime.InteropServices.DllImport("User32.DLL", SetLastError = true)]
         public static unsafe extern bool SystemParametersInfo(UInt32 uiAction, UInt32 uiParam, void* pvParam, UInt32 fWinIni);
 
+        private static readonly Int32 SPI_GETSCREENSAVEACTIVE = 0x0010;
         private static readonly Int32 SPI_SETSCREENSAVEACTIVE = 0x0011;
 
 
@@ -135,8 +136,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
             m_targetGridView.SelectObjectOnCursorMove = false;
 
-            // Saves the view state before the tour changes it. It is restored only when the worker
-            // completes without cancellation.
+            // Saves the view state before the tour changes it. It is restored when the worker
+            // completes.
             m_gridViewRestoreData = m_targetGridView.Controller.Save();
 
             foreach (MediaObjectBase objBase in ServiceManager.Services.SelectedItem.ObjectLibrary.SelectedObjectSet)
@@ -189,7 +190,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             GridView3D gridViewOfThis = m_targetGridView;
             AutoSurfingWorker.RunWorkerAsync(new AutoSurfingWorkerArgs(gridViewOfThis.TableGroupList, gridViewOfThis.Controller.FrontTable, m_searchCondition));
 
-            // Turns the screensaver off while the tour runs. OnFormClosing turns it back on.
+            // Turns the screensaver off while the tour runs. OnFormClosing sets it back to what it
+            // was.
+            Int32 screenSaverActive = 0;
+            SystemParametersInfo((UInt32)SPI_GETSCREENSAVEACTIVE, 0, &screenSaverActive, 0u);
+            m_screenSaverActive = (UInt32)screenSaverActive;
             SystemParametersInfo((UInt32)SPI_SETSCREENSAVEACTIVE, 0, (void*)0, 0u);
         }
 
@@ -227,9 +232,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 }
             }
 
-            // This runs even when the close was cancelled above. It is a second switch-on,
-            // matching the one done in OnLoad.
-            SystemParametersInfo((UInt32)SPI_SETSCREENSAVEACTIVE, 1, (void*)0, 0);
+            // This runs even when the close was cancelled above, and again on the final close.
+            SystemParametersInfo((UInt32)SPI_SETSCREENSAVEACTIVE, m_screenSaverActive, (void*)0, 0);
         }
 
         /// <summary>
@@ -432,7 +436,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             
             // After a cancel, an item left magnified or zoomed in mid-browse is put back first,
-            // using the popup or zoom path it was shown with.
+            // using the popup or zoom path it was shown with; then the saved view is restored.
             if (e.Cancelled)
             {
                 GridView3DItem browsingItem = m_browsingItem;
@@ -452,7 +456,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                     }
                 }
             }
-            else
+
             {
                 foreach (MediaObjectBase objBase in ServiceManager.Services.SelectedItem.ObjectLibrary.SelectedObjectSet)
                 {
@@ -685,6 +689,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
         private MethodInvoker m_jumpToFirstTableInvoker;
 
+        private UInt32 m_screenSaverActive;
         private Boolean m_serviceHasPopupWindow;
         private Double m_itemMagnificationRatio;
         private Size m_itemMagnificationSize;

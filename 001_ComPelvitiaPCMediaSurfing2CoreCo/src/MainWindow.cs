@@ -11,7 +11,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
     /// 操作パネル、モード タブ、奥行きスクロールバー、上面視点の窓、コマンド トレイ、
     /// プロパティ ウィンドウをつなぐ。
     /// </summary>
-    public class MainWindow : Form
+    public class MainWindow : Form, IMessageFilter
     {
         GridView3D m_gridView;
         MenuStrip m_menuStrip;
@@ -23,7 +23,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         PropertyWindow m_propertyWindow;
         CommandListWindow m_commandListWindow;
         CommandListSmallWindow m_commandListSmallWindow;
+        AxisDescriptionWindow m_axisDescriptionWindow;
         ServiceBase m_service;
+        CommonAutoSurfingSettings m_autoSurfingSettings = new CommonAutoSurfingSettings();
+        Timer m_autoSurfingTimer = new Timer();
+        DateTime m_lastInputTime = DateTime.Now;
 
         public MainWindow()
         {
@@ -39,6 +43,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_gridView.ItemMouseEntered += GridView_ItemMouseEntered;
             m_gridView.ItemMouseLeaved += GridView_ItemMouseLeaved;
             m_gridView.ItemRotate += GridView_ItemRotate;
+            m_gridView.EnableThumbnailTextInfo = true;
+            m_gridView.StartPopupPreviewTime = 200;
+            m_gridView.ClosePopupPreviewTime = 10000;
 
             m_tabPanel = new FlowLayoutPanel();
             m_tabPanel.Dock = DockStyle.Top;
@@ -71,6 +78,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             this.Controls.Add(m_tabPanel);
             this.Controls.Add(m_menuStrip);
             this.MainMenuStrip = m_menuStrip;
+
+            Application.AddMessageFilter(this);
+            m_autoSurfingTimer.Interval = 1000;
+            m_autoSurfingTimer.Tick += AutoSurfingTimer_Tick;
+            m_autoSurfingTimer.Start();
         }
 
         public GridView3D GridView
@@ -116,6 +128,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_operationPanel.ViewScrollPanel += OperationPanel_ViewScrollPanel;
             m_operationPanel.ViewOperationPanel += OperationPanel_ViewOperationPanel;
             m_operationPanel.ThumbnailSizeChanged += OperationPanel_ThumbnailSizeChanged;
+            m_operationPanel.BtnScrollUp.Click += delegate { m_gridView.Controller.ScrollY(-1); };
+            m_operationPanel.BtnScrollDown.Click += delegate { m_gridView.Controller.ScrollY(1); };
+            m_operationPanel.BtnScrollLeft.Click += delegate { m_gridView.Controller.ScrollX(-1); };
+            m_operationPanel.BtnScrollRight.Click += delegate { m_gridView.Controller.ScrollX(1); };
+            m_operationPanel.BtnScrollForward.Click += delegate { m_gridView.Controller.ScrollZ(1); };
+            m_operationPanel.BtnScrollBackward.Click += delegate { m_gridView.Controller.ScrollZ(-1); };
             m_operationPanel.Show();
             m_operationPanel.Location = new Point(this.Left + 16, this.Bottom - m_operationPanel.Height - 16);
 
@@ -193,10 +211,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_menuStrip.Items.Clear();
             AddMenu("ファイル(&F)", m_service.FileOperations);
             AddMenu("操作(&O)", m_service.AdditionalObjectOperations);
-            AddMenu("ヘルプ(&H)", m_service.AdditionalObjectHelpOperationsAtCurrentView);
+            ToolStripMenuItem help = AddMenu("ヘルプ(&H)", m_service.AdditionalObjectHelpOperationsAtCurrentView);
+            help.DropDownItems.Add("バージョン情報(&A)...", null, delegate { ShowVersionInfo(); });
+            help.Enabled = true;
         }
 
-        void AddMenu(string text, List<Operation> operations)
+        ToolStripMenuItem AddMenu(string text, List<Operation> operations)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
             foreach (Operation operation in operations)
@@ -206,6 +226,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             menu.DropDownItemClicked += MenuStrip_ItemClicked;
             menu.Enabled = menu.DropDownItems.Count > 0;
             m_menuStrip.Items.Add(menu);
+            return menu;
+        }
+
+        /// <summary>製品名、バージョン、著作権とモジュールの一覧を見せる。</summary>
+        public void ShowVersionInfo()
+        {
+            using (VersionInfoWindow window = new VersionInfoWindow())
+            {
+                window.StartPosition = FormStartPosition.CenterParent;
+                window.ShowDialog(this);
+            }
         }
 
         void MenuStrip_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
@@ -222,7 +253,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             ModeViewTab tab = (ModeViewTab)sender;
             if (tab.Selected)
             {
-                SelectService(tab.Service);
+                using (ShowModeChangingWindow(true))
+                {
+                    SelectService(tab.Service);
+                }
             }
         }
 
@@ -233,6 +267,43 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             {
                 tab.Selected = true;
             }
+            ShowAxisDescription(tab.Service.GridView3DContentsSet.SelectedItem.HeaderInfo);
+        }
+
+        /// <summary>設定が許せば、ビューの軸の説明を見せる (前の説明は閉じる)。</summary>
+        void ShowAxisDescription(GridView3DHeaderInfo headerInfo)
+        {
+            if (m_axisDescriptionWindow != null && !m_axisDescriptionWindow.IsDisposed)
+            {
+                m_axisDescriptionWindow.Close();
+            }
+            if (!AxisDescriptionWindowSettings.Instance.ShowAxisDescriptionWindow)
+            {
+                return;
+            }
+            m_axisDescriptionWindow = new AxisDescriptionWindow();
+            m_axisDescriptionWindow.DescriptionImage = headerInfo.AxisDescriptionImage;
+            m_axisDescriptionWindow.DescriptionText = headerInfo.AxisDescriptionText;
+            m_axisDescriptionWindow.StartPosition = FormStartPosition.Manual;
+            m_axisDescriptionWindow.Location = CenterOf(m_axisDescriptionWindow.Size);
+            m_axisDescriptionWindow.Show(this);
+        }
+
+        /// <summary>モードの切替中 (true) か再読み込み中 (false) であることを知らせる窓を出す。</summary>
+        ModeChangingWindow ShowModeChangingWindow(bool modeChanging)
+        {
+            ModeChangingWindow window = new ModeChangingWindow();
+            window.ModeChanging = modeChanging;
+            window.Location = CenterOf(window.Size);
+            window.Show();
+            window.Update();
+            return window;
+        }
+
+        /// <summary>この窓の中央に置く窓の位置</summary>
+        Point CenterOf(Size size)
+        {
+            return new Point(this.Left + (this.Width - size.Width) / 2, this.Top + (this.Height - size.Height) / 2);
         }
 
         /// <summary>並べ直したビューを、保存した状態が無ければ初めの位置から見せる。</summary>
@@ -258,7 +329,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             if (e.Service == m_service)
             {
-                ShowSelectedContents();
+                using (ShowModeChangingWindow(false))
+                {
+                    ShowSelectedContents();
+                }
             }
         }
 
@@ -382,7 +456,20 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             else
             {
                 ShowCommandListWindow(true);
+                ShowGuideLine(m_commandListWindow);
             }
+        }
+
+        /// <summary>操作パネルのボタンから開いた窓の閉じるボタンへ、誘導線をしばらく引く。</summary>
+        void ShowGuideLine(SubWindowBase window)
+        {
+            LineAnimationWindow line = new LineAnimationWindow(m_operationPanel.LinePointCloseButton, window.LinePointCloseButton);
+            line.Show(this);
+            line.LineAnimationDrawLine();
+            Timer timer = new Timer();
+            timer.Interval = 1000;
+            timer.Tick += delegate { timer.Dispose(); line.Close(); };
+            timer.Start();
         }
 
         void OperationPanel_ThumbnailSizeChanged(object sender, EventArgs e)
@@ -394,6 +481,47 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_service.GridViewItemSize = m_operationPanel.ThumbnailSize;
             ApplyItemCount();
             m_service.LayoutSelectedContents();
+        }
+
+        #endregion
+
+        #region オートサーフィン
+
+        /// <summary>キーとマウスの入力の時刻を覚える (入力は止めない)。</summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            if ((m.Msg >= 0x100 && m.Msg <= 0x108) || (m.Msg >= 0x200 && m.Msg <= 0x20E))
+            {
+                m_lastInputTime = DateTime.Now;
+            }
+            return false;
+        }
+
+        /// <summary>入力の無いまま設定の時間 (分) が経つと、オートサーフィンを始める。</summary>
+        void AutoSurfingTimer_Tick(object sender, EventArgs e)
+        {
+            if (m_autoSurfingSettings.Enabled && DateTime.Now - m_lastInputTime >= TimeSpan.FromMinutes(m_autoSurfingSettings.WaitTime))
+            {
+                StartAutoSurfing();
+            }
+        }
+
+        /// <summary>
+        /// サービスが許せば、選択されたビューの要素を (検索条件を満たすものだけ) 順に拡大して見せ、
+        /// 停止されるまで待つ。
+        /// </summary>
+        public void StartAutoSurfing()
+        {
+            m_autoSurfingTimer.Stop();
+            if (m_service != null && m_gridView.Controller.FrontTable != null && m_service.OnAutoSurfingStart())
+            {
+                using (AutoSurfingDialog dialog = new AutoSurfingDialog(m_gridView, m_service.SearchCondition))
+                {
+                    dialog.ShowDialog(this);
+                }
+            }
+            m_lastInputTime = DateTime.Now;
+            m_autoSurfingTimer.Start();
         }
 
         #endregion

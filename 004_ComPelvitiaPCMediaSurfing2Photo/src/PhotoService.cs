@@ -1643,8 +1643,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             if (window != null)
             {
                 // The owner is cleared before Close, so closing the popup does not bring its owner
-                // window to the front.
+                // window to the front. It is enabled again first: Mono does not close a disabled form.
                 window.Owner = null;
+                window.Enabled = true;
                 m_autoSurfingPopupWindow.Close();
                 m_autoSurfingPopupWindow = null;
             }

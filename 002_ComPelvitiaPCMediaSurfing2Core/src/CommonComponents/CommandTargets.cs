@@ -50,7 +50,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
                     registered.Add(target);
                 }
             }
-            if (registered.Count > 0)
+            // トレイに知らせるのは、サービスのトレイの一覧だけ (一時の一覧は知らせない)
+            if (registered.Count > 0 && m_service.CommandTargets == this)
             {
                 m_service.OnCommandTargetRegistered(new CommandTargetRegistrationEventArgs(registered));
             }
@@ -72,7 +73,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
                     unregistered.Add(target);
                 }
             }
-            if (unregistered.Count > 0)
+            if (unregistered.Count > 0 && m_service.CommandTargets == this)
             {
                 m_service.OnCommandTargetUnregistered(new CommandTargetRegistrationEventArgs(unregistered));
             }
