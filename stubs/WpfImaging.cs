@@ -129,7 +129,7 @@ namespace System.Windows.Media.Imaging
 
         // System.Drawing on Mono hands property values over in the file's own byte order, so the
         // order is read from the TIFF header: at the start of a TIFF file, or in a JPEG's EXIF APP1.
-        private static bool IsBigEndianExif(byte[] bytes)
+        internal static bool IsBigEndianExif(byte[] bytes)
         {
             if (bytes.Length >= 2 && bytes[0] == 'M' && bytes[1] == 'M')
             {

@@ -39,6 +39,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_gridView.ItemMouseEntered += GridView_ItemMouseEntered;
             m_gridView.ItemMouseLeaved += GridView_ItemMouseLeaved;
             m_gridView.ItemRotate += GridView_ItemRotate;
+            // 設定したときだけグリッドはポップアップのタイマーを作る
+            m_gridView.StartPopupPreviewTime = 200;
+            m_gridView.ClosePopupPreviewTime = 10000;
+            m_gridView.ContextMenuStrip = new ContextMenuStrip();
+            m_gridView.ContextMenuStrip.Opening += delegate (object sender, System.ComponentModel.CancelEventArgs e)
+            {
+                FillObjectMenu(m_gridView.ContextMenuStrip.Items);
+                e.Cancel = false;
+            };
+            m_gridView.ContextMenuStrip.ItemClicked += MenuStrip_ItemClicked;
 
             m_tabPanel = new FlowLayoutPanel();
             m_tabPanel.Dock = DockStyle.Top;
@@ -71,6 +81,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             this.Controls.Add(m_tabPanel);
             this.Controls.Add(m_menuStrip);
             this.MainMenuStrip = m_menuStrip;
+            this.KeyPreview = true;
         }
 
         public GridView3D GridView
@@ -192,11 +203,75 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             m_menuStrip.Items.Clear();
             AddMenu("ファイル(&F)", m_service.FileOperations);
-            AddMenu("操作(&O)", m_service.AdditionalObjectOperations);
+            ToolStripMenuItem objectMenu = AddMenu("操作(&O)", ObjectOperations());
+            objectMenu.DropDownOpening += delegate { FillObjectMenu(objectMenu.DropDownItems); };
+            m_gridView.MainMenuRootMenuItem = objectMenu;
             AddMenu("ヘルプ(&H)", m_service.AdditionalObjectHelpOperationsAtCurrentView);
         }
 
-        void AddMenu(string text, List<Operation> operations)
+        /// <summary>
+        /// 選択した要素の操作 (サービスにできるもの) と、サービスが加える操作。
+        /// 削除は Shift を押していれば完全に削除する (サービスがキーを見る)。
+        /// </summary>
+        List<Operation> ObjectOperations()
+        {
+            ServiceBase service = m_service;
+            List<MediaObjectBase> selected = new List<MediaObjectBase>(service.ObjectLibrary.SelectedObjectSet);
+            List<Operation> operations = new List<Operation>();
+            if (service.CanCopyMediaObjects)
+            {
+                operations.Add(NewOperation("コピー(&C)", selected.Count > 0, service.CopyMediaObjects));
+            }
+            if (service.CanDeleteMediaObjects)
+            {
+                operations.Add(NewOperation("削除(&D)", selected.Count > 0, service.DeleteMediaObjects));
+            }
+            if (service.CanMarkMediaObjects)
+            {
+                operations.Add(NewOperation("マークを付ける(&M)", selected.Count > 0, delegate { service.SetMark(selected); }));
+                operations.Add(NewOperation("マークを外す(&U)", selected.Count > 0, delegate { service.ResetMark(selected); }));
+            }
+            if (service.CanHideMediaObjects)
+            {
+                operations.Add(NewOperation("このビューで非表示にする(&H)", selected.Count > 0, delegate { service.Hide(selected); }));
+                operations.Add(NewOperation("非表示にした項目を戻す(&R)...", service.IsAnyMediaObjectsHidden, service.ShowHiddenObjects));
+            }
+            operations.AddRange(service.AdditionalObjectOperations);
+            return operations;
+        }
+
+        static Operation NewOperation(string text, bool enabled, MethodInvoker action)
+        {
+            Operation operation = new Operation(delegate { action(); });
+            operation.DisplayName = text;
+            operation.Enabled = enabled;
+            return operation;
+        }
+
+        /// <summary>開くときの選択で操作のメニューを作り直す。</summary>
+        void FillObjectMenu(ToolStripItemCollection items)
+        {
+            items.Clear();
+            foreach (Operation operation in ObjectOperations())
+            {
+                items.Add(OperationMenuItemCreator.CreateMenuItem(operation));
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (m_service != null && e.KeyCode == Keys.Delete && m_service.CanDeleteMediaObjects)
+            {
+                m_service.DeleteMediaObjects();
+            }
+            else if (m_service != null && e.KeyData == (Keys.Control | Keys.C) && m_service.CanCopyMediaObjects)
+            {
+                m_service.CopyMediaObjects();
+            }
+        }
+
+        ToolStripMenuItem AddMenu(string text, List<Operation> operations)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
             foreach (Operation operation in operations)
@@ -206,6 +281,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             menu.DropDownItemClicked += MenuStrip_ItemClicked;
             menu.Enabled = menu.DropDownItems.Count > 0;
             m_menuStrip.Items.Add(menu);
+            return menu;
         }
 
         void MenuStrip_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
@@ -274,6 +350,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 m_propertyWindow.Owner = this;
                 m_propertyWindow.Show();
                 m_service.ShowPropertyWindow = true;
+                // 作った窓にも要素の変化 (顔の一覧など) を知らせる
+                m_service.PropertyProvider.SourceObject = e.MediaObject;
             }
         }
 

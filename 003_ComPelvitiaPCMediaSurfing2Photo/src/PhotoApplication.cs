@@ -1079,7 +1079,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 								"yyyy:MM:dd HH:mm:ss")).CopyTo(
 								propItem.Value, 0);
 							image.SetPropertyItem(propItem);
-							image.Save(tempPath);
+							JpegPropertyItems.Save(image, tempPath, pi.Path);
 						}
 						// The original creation time is copied to the new file, so that creation
 						// time alone does not mark the file as modified.

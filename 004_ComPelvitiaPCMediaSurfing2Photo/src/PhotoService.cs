@@ -1026,10 +1026,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         {
             PhotoObject photoObject = (PhotoObject)@object;
 
-            if (leftRight == RotateDirection.Right)
+            if (leftRight == RotateDirection.Left)
             {
-                // Roll is a quarter-turn index from 0 to 3. Right steps 0→3→2→1→0; the default arm
-                // maps 1 and any out-of-range value to 0.
+                // Roll is a quarter-turn index from 0 to 3, counted clockwise. Left steps
+                // 0→3→2→1→0; the default arm maps 1 and any out-of-range value to 0.
                 switch (photoObject.PhotoInfo.Roll)
                 {
                     case 3:
@@ -1048,7 +1048,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             }
             else
             {
-                // Left steps the other way, 0→1→2→3→0; the default arm maps 3 and any out-of-range
+                // Right steps the other way, 0→1→2→3→0; the default arm maps 3 and any out-of-range
                 // value to 0.
                 switch (photoObject.PhotoInfo.Roll)
                 {

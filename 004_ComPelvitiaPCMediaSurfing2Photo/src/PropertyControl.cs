@@ -162,6 +162,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 CommonComponents.PropertyWindowContentsProvider cp = sender as CommonComponents.PropertyWindowContentsProvider;
                 this.m_provider = cp;
 
+                // Mono's binding source does not follow the provider to its new text items, so
+                // the grid is bound to them here.
+                this.TextPropertyDataGridView.DataMember = string.Empty;
+                this.TextPropertyDataGridView.DataSource = cp.TextItems;
+
                 GetRotate();
 
                 PhotoObject ph = cp.SourceObject as PhotoObject;

@@ -195,6 +195,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         {
             e.TargetObject.ThumbnailImage = e.ThumbnailImages[0];
             e.TargetObject.RemoveMetadata(InternalMetadataClassNames.GridView3DItemVisualCache);
+            // 読み込んだ画像でビューを描き直す (ローダーのスレッドから)
+            Control view = m_contentsSet.SelectedItem == null ? null : m_contentsSet.SelectedItem.ContentsView as Control;
+            if (view != null && view.IsHandleCreated)
+            {
+                view.BeginInvoke(new MethodInvoker(view.Invalidate));
+            }
         }
 
         #endregion
@@ -578,8 +584,25 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         {
         }
 
+        /// <summary>要素の画像が変わったことを知らせ、画像を捨てた要素 (回転した写真など) を読み込み直す。</summary>
         protected virtual void OnThumbnailImageUpdated(ServiceEventArgs e)
         {
+            GridView3DContents contents = m_contentsSet.SelectedItem;
+            if (contents != null)
+            {
+                List<MediaObjectBase> withoutImage = new List<MediaObjectBase>();
+                foreach (GridView3DTable table in contents.AllTables)
+                {
+                    foreach (GridView3DItem item in table.Items)
+                    {
+                        if (item.MediaObject.ThumbnailImage.ActualImage == null)
+                        {
+                            withoutImage.Add(item.MediaObject);
+                        }
+                    }
+                }
+                m_imageLoaderManager.Load(withoutImage);
+            }
             Raise(ThumbnailImageUpdated, e);
         }
 

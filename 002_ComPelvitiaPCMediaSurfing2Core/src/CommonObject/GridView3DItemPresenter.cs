@@ -315,6 +315,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
         {
             Graphics graphics = presentArgs.Graphics;
             ThumbnailImageData thumb = presentArgs.Target.MediaObject.ThumbnailImage;
+            // An item whose thumbnail is not loaded yet (or was dropped to be loaded again, as a
+            // rotated photo's is) is drawn without it until the loader brings it.
+            if (thumb.ActualImage == null)
+            {
+                return;
+            }
 
             System.Drawing.Imaging.ImageAttributes attr = presentArgs.ImageAttributes;
 

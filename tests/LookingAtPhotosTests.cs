@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Com.Pelvitia.PC.MediaSurfing2.Core;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
+using Com.Pelvitia.PC.MediaSurfing2.Photo;
+using Xunit;
+
+namespace MediaSurfing2.Tests
+{
+    /// <summary>
+    /// Looking at photos from the grid: the property window, the preview, the hover popup,
+    /// rotating, marking, hiding and unhiding, deleting and copying, on photos of the tests' own.
+    /// </summary>
+    public class LookingAtPhotosTests
+    {
+        /// <summary>A photo of the test's own, imported by Refresh, with a red block at its top left and a face.</summary>
+        static PhotoObject Import(string name, DateTime taken)
+        {
+            PhotoLibraryTests.EnsureImported();
+            string path = TestPhotos.Write(PhotoProgram.PhotoFolder, name, taken, "Pentax", "K-1 II", Color.SkyBlue);
+            using (Bitmap marked = new Bitmap(path))
+            using (Graphics g = Graphics.FromImage(marked))
+            {
+                g.FillRectangle(Brushes.Red, 0, 0, 100, 60);
+                g.FillEllipse(Brushes.SaddleBrown, 128, 100, 12, 8);
+                g.FillEllipse(Brushes.SaddleBrown, 160, 100, 12, 8);
+                g.FillEllipse(Brushes.Brown, 138, 140, 24, 8);
+                marked.Save(path + ".tmp", ImageFormat.Jpeg);
+            }
+            byte[] exif = File.ReadAllBytes(path), pixels = File.ReadAllBytes(path + ".tmp");
+            int app1 = 4 + (exif[4] << 8 | exif[5]);
+            File.WriteAllBytes(path, exif.Take(app1).Concat(pixels.Skip(2)).ToArray());
+            File.Delete(path + ".tmp");
+            PhotoProgram.Refresh();
+            return (PhotoObject)PhotoProgram.Service.ObjectLibrary.ObjectSet.First(o => o.PathText == path);
+        }
+
+        static GridView3DItem ItemOf(MediaObjectBase photo)
+        {
+            return PhotoProgram.Items().FirstOrDefault(i => i.MediaObject == photo);
+        }
+
+        /// <summary>Calls the grid's protected handler, as the control's own input does.</summary>
+        static void Grid(string handler, EventArgs e)
+        {
+            typeof(GridView3D).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(PhotoProgram.Window.GridView, new object[] { e });
+            Application.DoEvents();
+        }
+
+        /// <summary>The item brought to the front of the grid and its rectangle on screen.</summary>
+        static Rectangle Show(MediaObjectBase photo)
+        {
+            GridView3D grid = PhotoProgram.Window.GridView;
+            grid.Controller.JumpToInitialPosition(photo);
+            Application.DoEvents();
+            return (Rectangle)typeof(GridView3D).GetMethod("GetItemRectangle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { ItemOf(photo) });
+        }
+
+        static void Wait(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Answers the next window of type T (a modal dialog) by the action, once it shows.</summary>
+        static void WhenShown<T>(Action<T> answer) where T : Form
+        {
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Dispose();
+                    answer(form);
+                }
+            };
+            timer.Start();
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        [Fact]
+        public void ClickShowsThePhotosExifInThePropertyWindowAndItsDateTakenCanBeChanged()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("property.jpg", new DateTime(2015, 4, 5, 6, 7, 8));
+                Grid("OnItemClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+
+                PropertyWindow window = Application.OpenForms.OfType<PropertyWindow>().Single(w => w.Visible);
+                DataGridView rows = Find<DataGridView>(window, "TextPropertyDataGridView");
+                Dictionary<string, string> text = rows.Rows.Cast<DataGridViewRow>().ToDictionary(r => (string)r.Cells[0].Value, r => (string)r.Cells[1].Value);
+                Assert.Equal("2015年04月05日(Sun) 06時07分08秒", text["撮影日時"]);
+                Assert.Equal("320 x 240", text["画像サイズ"]);
+                Assert.Equal("Pentax", text["カメラの製造元"]);
+                Assert.Equal("K-1 II", text["カメラのモデル"]);
+                Assert.Single(Find<ImageListControl>(window, "FacePictureBox").Items);
+
+                PhotoObject other = (PhotoObject)PhotoProgram.Service.ObjectLibrary.ObjectSet.First(o => o.PathText.EndsWith("a.jpg"));
+                Grid("OnItemClicked", new GridView3DItemClickedEventArgs(ItemOf(other)));
+                Assert.Equal(other.PathText, rows.Rows[3].Cells[1].Value);
+                Grid("OnItemClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+                Assert.Equal(photo.PathText, rows.Rows[3].Cells[1].Value);
+
+                WhenShown<PropertyEditWindow>(delegate (PropertyEditWindow edit)
+                {
+                    Find<DateTimePicker>(edit, "PhotographingDateTimePicker").Value = new DateTime(2016, 8, 9, 10, 11, 12);
+                    Find<Button>(edit, "OkButton").PerformClick();
+                });
+                Find<Button>(window, "EditButton").PerformClick();
+
+                Exif exif = new Exif(photo.PathText);
+                Assert.Equal("20160809101112", exif.DateTimeOriginal);
+                Assert.Equal("K-1 II", exif.Model);
+                Assert.Equal(new DateTime(2016, 8, 9, 10, 11, 12), photo.PhotoInfo.PhotographingDateTime);
+                Assert.Equal(new DateTime(2016, 8, 9), ((PhotographingDateTimeMetadata)photo.GetMetadata(PhotographingDateTimeMetadata.MyClassName)).Value.Date);
+                Assert.Equal("2016年08月09日(Tue) 10時11分12秒", rows.Rows[0].Cells[1].Value);
+            });
+        }
+
+        [Fact]
+        public void DoubleClickOpensThePreviewWhichTurnsFitsAndHandsThePhotoToTheEditor()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("preview.jpg", new DateTime(2015, 5, 6, 7, 8, 9));
+                string editor = Path.Combine(PhotoProgram.Root, "editor.sh"), edited = Path.Combine(PhotoProgram.Root, "edited.txt");
+                File.WriteAllText(editor, "#!/bin/sh\ncat \"$1\" > " + edited + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + editor).WaitForExit();
+                Environment.SetEnvironmentVariable("MEDIASURFING2_RETOUCH", editor);
+                try
+                {
+                    Grid("OnItemClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+                    Grid("OnItemDoubleClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+                    PhotoPreviewWindow preview = Application.OpenForms.OfType<PhotoPreviewWindow>().Single(w => w.Visible);
+                    Assert.Same(photo, preview.Object);
+
+                    preview.OriginalSizeRadioButton.Checked = true;
+                    preview.ClientSize = new Size(300, 250);
+                    Application.DoEvents();
+                    Assert.True(Find<HScrollBar>(preview, "HScrollBar").Visible);
+                    preview.AdjustWindowRadioButton.Checked = true;
+                    Application.DoEvents();
+                    Assert.False(Find<HScrollBar>(preview, "HScrollBar").Visible);
+
+                    Find<Button>(preview, "RightButton").PerformClick();
+                    Assert.Equal(1, photo.PhotoInfo.Roll);
+                    Find<Button>(preview, "LeftButton").PerformClick();
+                    Assert.Equal(0, photo.PhotoInfo.Roll);
+
+                    Find<Button>(preview, "EditButton").PerformClick();
+                    Wait(() => File.Exists(edited) && new FileInfo(edited).Length > 0);
+                    Assert.Equal(photo.PathText, File.ReadAllText(edited).Trim());
+                    preview.Close();
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("MEDIASURFING2_RETOUCH", null);
+                }
+            });
+        }
+
+        [Fact]
+        public void RestingTheMouseOnAnItemShowsItsPopupUntilTheMouseLeaves()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("popup.jpg", new DateTime(2015, 6, 7, 8, 9, 10));
+                Rectangle item = Show(photo);
+                Point centre = new Point(item.X + item.Width / 2, item.Y + item.Height / 2);
+
+                Grid("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, centre.X, centre.Y, 0));
+                Wait(() => Application.OpenForms.OfType<PopupPreviewWindow>().Any(w => w.Visible));
+                PopupPreviewWindow popup = Application.OpenForms.OfType<PopupPreviewWindow>().Single();
+                Assert.True(popup.Visible);
+                Assert.Same(photo, popup.Object);
+
+                Grid("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, 1, 0));
+                Assert.False(popup.Visible);
+            });
+        }
+    }
+}
