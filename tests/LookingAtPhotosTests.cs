@@ -73,14 +73,15 @@ namespace MediaSurfing2.Tests
             }
         }
 
-        /// <summary>Answers the next window of type T (a modal dialog) by the action, once it shows.</summary>
+        /// <summary>Answers the next new window of type T (a modal dialog) by the action, once it shows.</summary>
         static void WhenShown<T>(Action<T> answer) where T : Form
         {
+            List<Form> before = Application.OpenForms.Cast<Form>().ToList();
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !before.Contains(f));
                 if (form != null)
                 {
                     timer.Dispose();
@@ -193,6 +194,107 @@ namespace MediaSurfing2.Tests
 
                 Grid("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, 1, 0));
                 Assert.False(popup.Visible);
+            });
+        }
+
+        /// <summary>Whether the photo's grid thumbnail, once loaded again, has its red block in the given corner.</summary>
+        static bool RedAt(PhotoObject photo, bool right, bool bottom)
+        {
+            Wait(() => photo.ThumbnailImage.ActualImage != null);
+            Bitmap thumbnail = photo.ThumbnailImage.ActualImage;
+            Color corner = thumbnail.GetPixel(right ? thumbnail.Width - 3 : 2, bottom ? thumbnail.Height - 3 : 2);
+            return corner.R > 200 && corner.G < 80 && corner.B < 80;
+        }
+
+        [Fact]
+        public void GridPropertyPanelAndPreviewTurnThePhotoClockwiseForRight()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("rotate.jpg", new DateTime(2015, 7, 8, 9, 10, 11));
+                Rectangle item = Show(photo);
+                Point leftTop = new Point(item.X + item.Width / 4, item.Y + item.Height / 4);
+                Point rightTop = new Point(item.X + item.Width * 3 / 4, item.Y + item.Height / 4);
+                Assert.True(RedAt(photo, false, false));
+
+                // dragging over the item from its left top to its right top turns it to the right
+                Grid("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, leftTop.X, leftTop.Y, 0));
+                Grid("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, rightTop.X, rightTop.Y, 0));
+                Assert.Equal(1, photo.PhotoInfo.Roll);
+                Assert.True(RedAt(photo, true, false));
+
+                PropertyWindow window = Application.OpenForms.OfType<PropertyWindow>().Single(w => w.Visible);
+                Find<Button>(window, "RightButton").PerformClick();
+                Assert.Equal(2, photo.PhotoInfo.Roll);
+                Assert.True(RedAt(photo, true, true));
+
+                Grid("OnItemDoubleClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+                PhotoPreviewWindow preview = Application.OpenForms.OfType<PhotoPreviewWindow>().Single(w => w.Visible);
+                Find<Button>(preview, "RightButton").PerformClick();
+                Assert.Equal(3, photo.PhotoInfo.Roll);
+                Assert.True(RedAt(photo, false, true));
+                preview.Close();
+            });
+        }
+
+        [Fact]
+        public void MarkedPhotosAreListedAndHiddenOnesComeBackOnlyThroughTheReviveWindow()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("hide.jpg", new DateTime(2015, 8, 9, 10, 11, 12));
+                PhotoService service = PhotoProgram.Service;
+                service.SetMark(photo);
+                Assert.Contains(photo, service.MarkedObjects);
+                Assert.True(photo.PhotoInfo.IsCheck);
+                service.ResetMark(photo);
+                Assert.DoesNotContain(photo, service.MarkedObjects);
+
+                service.Hide(photo);
+                Assert.Null(ItemOf(photo));
+                Assert.True(service.IsAnyMediaObjectsHidden);
+
+                // a settings session that brings the photo back, then is cancelled, hides it again
+                SettingControlManagerBase session = service.SettingControlManager;
+                ExcludePhotoManager lists = session.ControlList.OfType<PersonViewSettingPage>().Single().ExcludePhotoManager;
+                lists.SetExcludePhotoList(service.GridView3DContentsSet.SelectedItem, new List<PhotoInfo.PhotoInfoID>());
+                Assert.False(service.IsAnyMediaObjectsHidden);
+                session.Cancel();
+                Assert.True(service.IsAnyMediaObjectsHidden);
+
+                WhenShown<DeletedPhotoReviveWindow>(delegate (DeletedPhotoReviveWindow revive)
+                {
+                    Find<Button>(revive, "AllReviveButton").PerformClick();
+                    Find<Button>(revive, "AcceptButton").PerformClick();
+                });
+                service.ShowHiddenObjects();
+                Assert.NotNull(ItemOf(photo));
+                Assert.False(service.IsAnyMediaObjectsHidden);
+            });
+        }
+
+        [Fact]
+        public void CopyPutsTheSelectedFilesOnTheClipboardAndDeleteMovesThemToTheTrash()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("delete.jpg", new DateTime(2015, 9, 10, 11, 12, 13));
+                PhotoService service = PhotoProgram.Service;
+                service.ObjectLibrary.SetSelectedObject(new List<MediaObjectBase> { photo });
+                service.CopyMediaObjects();
+                Assert.Equal(new[] { photo.PathText }, Clipboard.GetFileDropList().Cast<string>());
+
+                WhenShown<Form>(delegate (Form question)
+                {
+                    question.DialogResult = DialogResult.Yes;
+                });
+                service.DeleteMediaObjects();
+
+                Assert.False(File.Exists(photo.PathText));
+                Assert.True(File.Exists(Path.Combine(PhotoProgram.Root, "data", "Trash", "files", "delete.jpg")));
+                Assert.DoesNotContain(photo, service.ObjectLibrary.ObjectSet);
+                Assert.Null(ItemOf(photo));
+                Assert.False(PhotoApplication.Instance.Items.ContainsKey(photo.PathText));
             });
         }
     }
