@@ -207,7 +207,7 @@ namespace MediaSurfing2.Tests
         }
 
         [Fact]
-        public void GridPropertyPanelAndPreviewTurnThePhotoClockwiseForRight()
+        public void GridPropertyPanelAndPreviewTurnThePhotoClockwiseForRightAndBackForLeft()
         {
             Ui.Run(delegate
             {
@@ -234,6 +234,10 @@ namespace MediaSurfing2.Tests
                 Assert.Equal(3, photo.PhotoInfo.Roll);
                 Assert.True(RedAt(photo, false, true));
                 preview.Close();
+
+                PhotoProgram.Service.Rotate(RotateDirection.Left, photo);
+                Assert.Equal(2, photo.PhotoInfo.Roll);
+                Assert.True(RedAt(photo, true, true));
             });
         }
 

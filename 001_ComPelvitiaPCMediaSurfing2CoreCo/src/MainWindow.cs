@@ -81,7 +81,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             this.Controls.Add(m_tabPanel);
             this.Controls.Add(m_menuStrip);
             this.MainMenuStrip = m_menuStrip;
-            this.KeyPreview = true;
         }
 
         public GridView3D GridView
@@ -258,19 +257,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
         }
 
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (m_service != null && e.KeyCode == Keys.Delete && m_service.CanDeleteMediaObjects)
-            {
-                m_service.DeleteMediaObjects();
-            }
-            else if (m_service != null && e.KeyData == (Keys.Control | Keys.C) && m_service.CanCopyMediaObjects)
-            {
-                m_service.CopyMediaObjects();
-            }
-        }
-
         ToolStripMenuItem AddMenu(string text, List<Operation> operations)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
@@ -344,9 +330,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             m_service.LastClickedItem = e.MediaObject;
             m_service.PropertyProvider.SourceObject = e.MediaObject;
-            if (m_service.PropertyViewItem != null && (m_propertyWindow == null || m_propertyWindow.IsDisposed))
+            if (m_propertyWindow == null || m_propertyWindow.IsDisposed)
             {
-                m_propertyWindow = new PropertyWindow(m_service);
+                // PropertyViewItem は読むたびに新しいパネルを作るので、窓だけが読む (無ければ例外)
+                try
+                {
+                    m_propertyWindow = new PropertyWindow(m_service);
+                }
+                catch (ArgumentNullException)
+                {
+                    return;
+                }
                 m_propertyWindow.Owner = this;
                 m_propertyWindow.Show();
                 m_service.ShowPropertyWindow = true;
