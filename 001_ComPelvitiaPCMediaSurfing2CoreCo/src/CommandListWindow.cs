@@ -557,6 +557,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			{
 				CommandButtonFlowLayoutPanel.Tag = service;
 				CommandButtonFlowLayoutPanel.Controls.Clear();
+				// 右クリックでコマンドの選択とコマンドヘルプを開く
+				if (CommandButtonFlowLayoutPanel.ContextMenuStrip == null)
+				{
+					CommandButtonFlowLayoutPanel.ContextMenuStrip = new ContextMenuStrip(this.components);
+					CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add("コマンドの選択...", null, SelectCommandMenuItem_Click);
+					CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add("コマンドヘルプ", null, CommandHelpMenuItem_Click);
+				}
 				DescriptionToolTip.RemoveAll();
 				// サービスのコマンドを追加
 				foreach (CommandBase command in service.Commands.Items)
@@ -580,6 +587,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 					button.Text = command.DisplayName;
 					// ボタンがクリックされたときのイベントハンドラを登録
 					button.Click += new EventHandler(ExecuteButton_Click);
+					button.ContextMenuStrip = CommandButtonFlowLayoutPanel.ContextMenuStrip;
 					// ボタンをパネルに追加
 					CommandButtonFlowLayoutPanel.Controls.Add(button);
 					// ボタンの説明を設定
@@ -739,8 +747,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				}
 				else
 				{
-					// 実行対象がある場合
-					command.Execute(targets);
+					// 実行対象がある場合 (コマンドの誤りはメッセージで知らせる)
+					command.ExecutionErrorOccurred += Command_ExecutionErrorOccurred;
+					try
+					{
+						command.Execute(targets);
+					}
+					finally
+					{
+						command.ExecutionErrorOccurred -= Command_ExecutionErrorOccurred;
+					}
 				}
 			}
 		}
@@ -975,6 +991,52 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		}
 
 		#endregion
+
+		/// <summary>
+		/// コマンドの実行中に誤りが起きたときに、そのメッセージを表示します。
+		/// </summary>
+		private void Command_ExecutionErrorOccurred(object sender, CommandEventArgs e)
+		{
+			using (CommandListWindowResources resources = new CommandListWindowResources())
+			{
+				MessageBox.Show(e.Message, resources.GetString("MessageTitle"));
+			}
+		}
+
+		/// <summary>
+		/// コピー先選択ウィンドウで選んだコマンドをボタンで選択した状態にします。
+		/// </summary>
+		private void SelectCommandMenuItem_Click(object sender, EventArgs e)
+		{
+			using (CommandListCopyWindow window = new CommandListCopyWindow(this.ServiceManager))
+			{
+				if (window.ShowDialog(this) == DialogResult.OK && window.TargetCommand != null)
+				{
+					this.SelectCommand(window.TargetCommand);
+				}
+			}
+		}
+
+		/// <summary>
+		/// コマンドの名前のメニューと、その下に説明を並べたコマンドヘルプを開きます。
+		/// </summary>
+		private void CommandHelpMenuItem_Click(object sender, EventArgs e)
+		{
+			CommandHelpWindow window = new CommandHelpWindow();
+			using (MenuStrip menu = new MenuStrip())
+			{
+				foreach (CommandBase command in ServiceManager.Services.SelectedItem.Commands.Items)
+				{
+					ToolStripMenuItem item = new ToolStripMenuItem(command.DisplayName);
+					item.DropDownItems.Add(command.Description);
+					menu.Items.Add(item);
+				}
+				window.SetMenu(menu);
+			}
+			window.Owner = this;
+			window.Location = new Point(this.Right, this.Top);
+			window.Show();
+		}
 
 		#endregion コマンド項目系イベント
 
@@ -1787,6 +1849,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			// CheckedItemCountValueLabel
 			// 
 			this.CheckedItemCountValueLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.CheckedItemCountValueLabel.AutoSize = true;
 			this.CheckedItemCountValueLabel.Location = new System.Drawing.Point(52, 298);
 			this.CheckedItemCountValueLabel.Name = "CheckedItemCountValueLabel";
 			this.CheckedItemCountValueLabel.Size = new System.Drawing.Size(35, 12);
@@ -1807,6 +1870,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			// ItemCountValueLabel
 			// 
 			this.ItemCountValueLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.ItemCountValueLabel.AutoSize = true;
 			this.ItemCountValueLabel.Location = new System.Drawing.Point(138, 298);
 			this.ItemCountValueLabel.Name = "ItemCountValueLabel";
 			this.ItemCountValueLabel.Size = new System.Drawing.Size(35, 12);

@@ -63,6 +63,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 }
                 service.GridView3DContentsLayoutChanged += Service_GridView3DContentsLayoutChanged;
                 service.Started += Service_Started;
+                service.ThumbnailImageUpdated += Service_ThumbnailImageUpdated;
+                service.MediaObjectCaptionChanged += Service_MediaObjectCaptionChanged;
             }
 
             m_menuStrip = new MenuStrip();
@@ -417,6 +419,34 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 m_commandListSmallWindow.Owner = this;
                 m_commandListSmallWindow.WindowModeChanged += delegate { BeginInvoke(new MethodInvoker(delegate { ShowCommandListWindow(true); })); };
                 m_commandListSmallWindow.Show();
+            }
+        }
+
+        /// <summary>グリッドとコマンド トレイを要素の今のサムネイル画像で描き直す (ローダーのスレッドからも呼ばれる)。</summary>
+        void Service_ThumbnailImageUpdated(object sender, ServiceEventArgs e)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new EventHandler<ServiceEventArgs>(Service_ThumbnailImageUpdated), sender, e);
+                return;
+            }
+            m_gridView.Invalidate();
+            if (m_commandListWindow != null && !m_commandListWindow.IsDisposed)
+            {
+                m_commandListWindow.UpdateListViewItemImageList();
+            }
+            if (m_commandListSmallWindow != null && !m_commandListSmallWindow.IsDisposed)
+            {
+                m_commandListSmallWindow.UpdateListViewItemImageList();
+            }
+        }
+
+        /// <summary>コマンド トレイの文字 (撮影日時など) を書き直す。</summary>
+        void Service_MediaObjectCaptionChanged(object sender, ServiceEventArgs e)
+        {
+            if (m_commandListWindow != null && !m_commandListWindow.IsDisposed)
+            {
+                m_commandListWindow.UpdateListViewItemText();
             }
         }
 

@@ -349,6 +349,59 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		}
 
 		/// <summary>
+		/// Writes a copy of a JPEG file whose EXIF DateTimeOriginal (36867) value is the given
+		/// time, leaving every other byte as it was. False when the file has no such tag.
+		/// </summary>
+		static bool WriteDateTimeOriginal(string sourcePath, string destinationPath, DateTime dateTime)
+		{
+			byte[] bytes = File.ReadAllBytes(sourcePath);
+			int tiff = -1;
+			// Walks the segments before the image data (SOS) to the APP1 "Exif" segment.
+			for (int pos = 2; tiff < 0 && pos + 10 < bytes.Length && bytes[pos] == 0xFF && bytes[pos + 1] != 0xDA; pos += 2 + ((bytes[pos + 2] << 8) | bytes[pos + 3]))
+			{
+				if (bytes[pos + 1] == 0xE1 && Encoding.ASCII.GetString(bytes, pos + 4, 4) == "Exif")
+				{
+					tiff = pos + 10;
+				}
+			}
+			if (tiff < 0)
+			{
+				return false;
+			}
+			bool littleEndian = bytes[tiff] == (byte)'I';
+			Func<int, int, int> read = (offset, size) =>
+			{
+				int value = 0;
+				for (int i = 0; i < size; i++)
+				{
+					value |= bytes[tiff + offset + (littleEndian ? size - 1 - i : i)] << (8 * (size - 1 - i));
+				}
+				return value;
+			};
+			// The offset of the entry of a tag in the IFD at the given offset, or -1.
+			Func<int, int, int> findEntry = (ifd, tag) =>
+			{
+				for (int i = 0, count = read(ifd, 2); i < count; i++)
+				{
+					if (read(ifd + 2 + 12 * i, 2) == tag)
+					{
+						return ifd + 2 + 12 * i;
+					}
+				}
+				return -1;
+			};
+			int exifIfdEntry = findEntry(read(4, 4), 34665);
+			int dateEntry = exifIfdEntry < 0 ? -1 : findEntry(read(exifIfdEntry + 8, 4), 36867);
+			if (dateEntry < 0)
+			{
+				return false;
+			}
+			Encoding.ASCII.GetBytes(dateTime.ToString("yyyy:MM:dd HH:mm:ss", CultureInfo.InvariantCulture)).CopyTo(bytes, tiff + read(dateEntry + 8, 4));
+			File.WriteAllBytes(destinationPath, bytes);
+			return true;
+		}
+
+		/// <summary>
 		/// Returns the capture time as "yyyyMMddHHmmss". If the EXIF value does not parse in that
 		/// exact format, including when it is null, the file's last write time is used instead.
 		/// </summary>
@@ -1079,7 +1132,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 								"yyyy:MM:dd HH:mm:ss")).CopyTo(
 								propItem.Value, 0);
 							image.SetPropertyItem(propItem);
-							image.Save(tempPath);
+							// libgdiplus (Mono) leaves the EXIF block out when it saves a JPEG, so
+							// where the file has the tag the new time goes into a copy of its bytes.
+							if (!WriteDateTimeOriginal(pi.Path, tempPath, temp))
+							{
+								image.Save(tempPath);
+							}
 						}
 						// The original creation time is copied to the new file, so that creation
 						// time alone does not mark the file as modified.

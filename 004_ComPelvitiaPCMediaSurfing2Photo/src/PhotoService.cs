@@ -1850,6 +1850,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             ImageLoaderManager.ManagerContinuesOnImageLoaded = true;
             ImageLoaderManager.ManagerContinuesOnImageLoadFailed = true;
             ImageLoaderManager.AddLoader(new PhotoThumbnailImageLoader());
+            // The base adds the user thumbnail loader after this one, so it is tried first.
+            base.SetUpImageLoaders();
 
             ImageLoaderManager.ImageLoaded += new EventHandler<ThumbnailImageLoaderImageLoadedEventArgs>(HandleThumbnailImageLoaded);
         }
@@ -1905,6 +1907,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         protected override void SetUpPropertyProviders()
         {
+            // The base adds the user thumbnail preview first, so it wins over the photo's own.
+            base.SetUpPropertyProviders();
             PropertyProvider.TextItemProviders.Add(PhotoObject.TextItemProvider);
 
             var previewItemProvider = new PropertyWindowItemProvider<MediaObjectBase, PropertyWindowPreviewItem>(new Converter<MediaObjectBase, PropertyWindowPreviewItem>(LocalImagePreviewItem.ProvideLocalImagePreviewItem));

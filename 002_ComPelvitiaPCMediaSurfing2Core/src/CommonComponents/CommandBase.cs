@@ -66,15 +66,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         /// <summary>
         /// 実行対象の要素に対してコマンドを実行する。
-        /// 実行できないときは、実行せずに誤りを通知する。
+        /// 必要なアプリケーションが無いなど実行できないときは、コマンド自身がその旨の誤りを通知する。
         /// </summary>
         public void Execute(CommandTargets targets)
         {
-            if (!this.CanExecute)
-            {
-                OnExecutionErrorOccurred(new CommandEventArgs(this, this.DisplayName));
-                return;
-            }
             ExecuteCommand(targets);
         }
 

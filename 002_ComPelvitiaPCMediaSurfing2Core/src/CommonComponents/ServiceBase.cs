@@ -191,10 +191,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             }
         }
 
+        /// <summary>読み込んだ画像を要素のサムネイル画像にして知らせる (ローダーのスレッドで呼ばれる)。</summary>
         void ImageLoaderManager_ImageLoaded(object sender, ThumbnailImageLoaderImageLoadedEventArgs e)
         {
             e.TargetObject.ThumbnailImage = e.ThumbnailImages[0];
             e.TargetObject.RemoveMetadata(InternalMetadataClassNames.GridView3DItemVisualCache);
+            OnThumbnailImageUpdated(new ServiceEventArgs(this));
         }
 
         #endregion
@@ -519,16 +521,39 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         {
         }
 
+        /// <summary>利用者が指定したサムネイル画像のローダーを加える (先に加えたローダーより先に試される)。</summary>
         protected virtual void SetUpImageLoaders()
         {
+            m_imageLoaderManager.AddLoader(new UserThumbnailImageLoader());
         }
 
+        /// <summary>サムネイル画像を指定するコマンドと元に戻すコマンドを加える。</summary>
         protected virtual void SetUpCommands()
         {
+            UserThumbnailCommandBase[] commands = { new SettingUserThumbnailCommand(), new ResettingUserThumbnailCommand() };
+            foreach (UserThumbnailCommandBase command in commands)
+            {
+                command.SetSupportedTypes(new Type[] { typeof(MediaObjectBase) });
+                command.ExecutionEnded += UserThumbnailCommand_ExecutionEnded;
+                m_commands.Add(command);
+            }
         }
 
+        /// <summary>利用者が指定したサムネイル画像のプレビューの提供者を加える (先に加えた提供者が先に試される)。</summary>
         protected virtual void SetUpPropertyProviders()
         {
+            m_propertyProvider.PreviewItemProviders.Add(new UserThumbnailPreviewItemProvider());
+        }
+
+        /// <summary>サムネイル画像を指定し直した (元に戻した) 対象の画像を読み込み直して知らせる。</summary>
+        void UserThumbnailCommand_ExecutionEnded(object sender, CommandEventArgs e)
+        {
+            m_imageLoaderManager.Load(m_commandTargets.SelectedTargets);
+            OnThumbnailImageUpdated(new ServiceEventArgs(this));
+            if (m_propertyProvider.SourceObject != null && m_commandTargets.SelectedTargets.Contains(m_propertyProvider.SourceObject))
+            {
+                m_propertyProvider.SourceObject = m_propertyProvider.SourceObject;
+            }
         }
 
         protected virtual void SetUpSpecialWindowSet()

@@ -41,7 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
         /// <summary>
         /// ユーザーデータテーブルファイルのパスを取得します。
         /// </summary>
-        private static readonly String s_userDataTableFilePath = @"Pelvitia\3DMediaSurfing\";
+        private static readonly String s_userDataTableFilePath = Path.Combine("Pelvitia", "3DMediaSurfing");
         
         /// <summary>
         /// ユーザーデータテーブルファイルの名前を取得します。

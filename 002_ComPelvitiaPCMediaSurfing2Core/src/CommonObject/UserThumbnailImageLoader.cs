@@ -87,8 +87,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
         /// <exception cref="System.ArgumentNullException">target が null 参照 (Visual Basic では Nothing) です。</exception>
         public override Boolean IsSupportedObject(MediaObjectBase target)
         {
-            // The settings are read lazily on first use; if that read fails the manager can still
-            // be null and the next line then throws.
+            // The settings are read lazily on first use; while there is no settings file the
+            // manager stays null, no object is supported, and the file is looked for again next
+            // time.
             if (this.m_userDataManager == null)
             {
                 this.SetUpLoading();
@@ -96,7 +97,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 
             // The answer depends on the settings as loaded the first time; later changes to the
             // file are not seen until a new loader is made.
-            Boolean retval = this.m_userDataManager.HasUserCustomizedData(target);
+            Boolean retval = this.m_userDataManager != null && this.m_userDataManager.HasUserCustomizedData(target);
             return retval;
         }
 
