@@ -1008,11 +1008,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		/// </summary>
 		private void SelectCommandMenuItem_Click(object sender, EventArgs e)
 		{
+			CommandBase targetCommand = null;
 			using (CommandListCopyWindow window = new CommandListCopyWindow(this.ServiceManager))
 			{
-				if (window.ShowDialog(this) == DialogResult.OK && window.TargetCommand != null)
+				// 閉じる前に読む (Mono のツリービューは閉じると選択を失う)
+				window.FormClosing += delegate { if (window.DialogResult == DialogResult.OK) targetCommand = window.TargetCommand; };
+				if (window.ShowDialog(this) == DialogResult.OK && targetCommand != null)
 				{
-					this.SelectCommand(window.TargetCommand);
+					this.SelectCommand(targetCommand);
 				}
 			}
 		}
@@ -1023,18 +1026,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		private void CommandHelpMenuItem_Click(object sender, EventArgs e)
 		{
 			CommandHelpWindow window = new CommandHelpWindow();
-			using (MenuStrip menu = new MenuStrip())
+			// SetMenu moves the items; the menu is not disposed, since Mono would dispose them with it
+			MenuStrip menu = new MenuStrip();
+			foreach (CommandBase command in ServiceManager.Services.SelectedItem.Commands.Items)
 			{
-				foreach (CommandBase command in ServiceManager.Services.SelectedItem.Commands.Items)
-				{
-					ToolStripMenuItem item = new ToolStripMenuItem(command.DisplayName);
-					item.DropDownItems.Add(command.Description);
-					menu.Items.Add(item);
-				}
-				window.SetMenu(menu);
+				ToolStripMenuItem item = new ToolStripMenuItem(command.DisplayName);
+				item.DropDownItems.Add(command.Description);
+				menu.Items.Add(item);
 			}
+			window.SetMenu(menu);
 			window.Owner = this;
-			window.Location = new Point(this.Right, this.Top);
+			// トレイの右に、画面からはみ出さないように置く
+			window.Location = new Point(Math.Min(this.Right, Screen.FromControl(this).WorkingArea.Right - window.Width), this.Top);
 			window.Show();
 		}
 
