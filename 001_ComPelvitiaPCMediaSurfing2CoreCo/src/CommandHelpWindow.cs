@@ -46,8 +46,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            // Undoes any menu merge into this window's menu once it closes.
-            ToolStripManager.RevertMerge(this.MainMenu);
+            // Undoes any menu merge into this window's menu once it closes. With no merge to undo,
+            // Windows does nothing and Mono throws ArgumentNullException, which is passed over.
+            try
+            {
+                ToolStripManager.RevertMerge(this.MainMenu);
+            }
+            catch (System.ArgumentNullException)
+            {
+            }
         }
 
         private void InitializeComponent()
