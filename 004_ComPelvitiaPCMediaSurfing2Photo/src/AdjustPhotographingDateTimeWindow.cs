@@ -232,7 +232,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.OkButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.OkButton.Location = new System.Drawing.Point(200, 180);
             this.OkButton.Name = "OkButton";
-            this.OkButton.Size = new System.Drawing.Size(75, 23);
+            this.OkButton.Size = new System.Drawing.Size(75, 25);
             this.OkButton.TabIndex = 9;
             this.OkButton.Text = "OK";
             this.OkButton.UseVisualStyleBackColor = true;
@@ -242,7 +242,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.CancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.CancelBtn.Location = new System.Drawing.Point(285, 180);
             this.CancelBtn.Name = "CancelBtn";
-            this.CancelBtn.Size = new System.Drawing.Size(75, 23);
+            this.CancelBtn.Size = new System.Drawing.Size(75, 25);
             this.CancelBtn.TabIndex = 10;
             this.CancelBtn.Text = "キャンセル";
             this.CancelBtn.UseVisualStyleBackColor = true;
