@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
 using Com.Pelvitia.PC.MediaSurfing2.Photo;
+using Com.Pelvitia.PC.MediaSurfing2.TVVideo;
 
 namespace MediaSurfing2.Tests
 {
@@ -66,7 +67,7 @@ namespace MediaSurfing2.Tests
 
     /// <summary>
     /// The program as its start joins it, with PhotoService over a photo folder of the test's own
-    /// (data under a temporary XDG_DATA_HOME), created once for the run.
+    /// (data under a temporary XDG_DATA_HOME) and TVVideoService, created once for the run.
     /// </summary>
     internal static class PhotoProgram
     {
@@ -95,6 +96,7 @@ namespace MediaSurfing2.Tests
             }
             Service = new PhotoService();
             ServiceManager.Services.Add(Service);
+            ServiceManager.Services.Add(new TVVideoService());
             ServiceManager.Services.StartAll();
             Window = new MainWindow();
             Window.Show();

@@ -63,6 +63,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 }
                 service.GridView3DContentsLayoutChanged += Service_GridView3DContentsLayoutChanged;
                 service.Started += Service_Started;
+                service.ThumbnailImageUpdated += Service_ThumbnailImageUpdated;
             }
 
             m_menuStrip = new MenuStrip();
@@ -137,7 +138,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         }
 
         /// <summary>
-        /// サービスを選択し、そのメニュー、特別な窓、コマンド トレイ、選択されたビューを表示する。
+        /// サービスを選択し、そのメニュー、コマンド トレイ、選択されたビュー、特別な窓を表示する。
         /// </summary>
         void SelectService(ServiceBase service)
         {
@@ -154,7 +155,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 manager.GridView = m_gridView;
                 m_specialWindowPanel.Controls.Add(manager.CheckBox);
             }
-            service.StartSpecialWindow(this, m_gridView);
 
             m_operationPanel.ThumbnailSize = service.GridViewItemSize;
             ApplyItemCount();
@@ -163,6 +163,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 ShowCommandListWindow(service.CommandListWindowSettings.CommandListWindowState != FormWindowState.Minimized);
             }
             ShowSelectedContents();
+            // after the grid shows this service's items: the special windows read its front table
+            service.StartSpecialWindow(this, m_gridView);
         }
 
         /// <summary>選択されたビューを並べる (選ばれていなければ最初のビューを選ぶ)。</summary>
@@ -243,13 +245,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 return;
             }
             GridView3DContents contents = m_service.GridView3DContentsSet.SelectedItem;
-            if (contents.GridViewState == null)
-            {
-                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
-            }
+            // before the jump: it selects an item, and the bar repaints from its tables (the
+            // tables of the service shown before are gone from the grid)
             if (m_depthScrollBar != null)
             {
                 m_depthScrollBar.SetTableInfoList(contents);
+            }
+            if (contents.GridViewState == null)
+            {
+                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
             }
         }
 
@@ -259,6 +263,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             if (e.Service == m_service)
             {
                 ShowSelectedContents();
+            }
+        }
+
+        /// <summary>読み込まれたサムネイル画像を見せるため、グリッドを描き直す (読み込みのスレッドからも呼ばれる)。</summary>
+        void Service_ThumbnailImageUpdated(object sender, ServiceEventArgs e)
+        {
+            if (e.Service == m_service)
+            {
+                m_gridView.BeginInvoke(new MethodInvoker(m_gridView.Invalidate));
             }
         }
 

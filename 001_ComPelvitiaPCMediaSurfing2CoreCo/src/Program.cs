@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Photo;
+using Com.Pelvitia.PC.MediaSurfing2.TVVideo;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 {
@@ -29,6 +30,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 Application.DoEvents();
 
                 ServiceManager.Services.Add(new PhotoService());
+                ServiceManager.Services.Add(new TVVideoService());
                 ServiceManager.Services.StartAll();
 
                 MainWindow mainWindow = new MainWindow();

@@ -92,7 +92,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo {
 		/// イベントハンドラの登録に失敗した場合はfalse。</returns>
 		protected override bool SetUpLoading() {
 			// A fresh player is created on each setup with DebugMode off, replacing the one
-			// cleared in the constructor.
+			// cleared in the constructor or the one of the previous setup, disposed here.
+			DisposeMyMembers();
 			m_dsPlayer = new Com.Pelvitia.PC.MediaSurfing.Collaborators.DirectShow.Player();
 			// 
 			// m_dsPlayer
@@ -221,6 +222,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo {
 			if (m_dsPlayer != null) {
 				m_dsPlayer.Dispose();
 			}
+			m_dsPlayer = null;
 		}
 
 		/// <summary>

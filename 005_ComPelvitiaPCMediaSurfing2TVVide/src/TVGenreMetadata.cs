@@ -219,9 +219,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
         /// <returns>ジャンルのキー．</returns>
         public static int CreateGenreKey(short mainCategoryCode, short subCategoryCode)
         {
-            // Example: main category 3 with sub category 5 gives 3 * 32766 + 5 = 98303. With
-            // short.MaxValue for both, the result is 1073676289, which still fits in an int.
-            return mainCategoryCode * 32766 + subCategoryCode;
+            // Each main category gets 32768 keys, one for each sub code 0..short.MaxValue (the
+            // main category entry itself), so no two code pairs share a key. Example: main 3 with
+            // sub 5 gives 3 * 32768 + 5 = 98309; short.MaxValue for both gives 1073741823.
+            return mainCategoryCode * 32768 + subCategoryCode;
         }
 
         /// <summary>

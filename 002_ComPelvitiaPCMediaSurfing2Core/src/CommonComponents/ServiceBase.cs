@@ -151,11 +151,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         /// <summary>
         /// 選択されているビューに、絞り込み条件を満たし、ビューに並ぶ要素を並べ直す。
+        /// グリッドはサービスで共有するので、選択されているサービスだけが並べる
+        /// (モード タブでビューを選ぶと、サービスが選択されてから並ぶ)。
         /// </summary>
         public void LayoutSelectedContents()
         {
             GridView3DContents contents = m_contentsSet.SelectedItem;
-            if (contents == null || contents.ContentsView == null)
+            if (contents == null || contents.ContentsView == null || ServiceManager.Services.SelectedItem != this)
             {
                 return;
             }
@@ -195,6 +197,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
         {
             e.TargetObject.ThumbnailImage = e.ThumbnailImages[0];
             e.TargetObject.RemoveMetadata(InternalMetadataClassNames.GridView3DItemVisualCache);
+            OnThumbnailImageUpdated(new ServiceEventArgs(this));
         }
 
         #endregion

@@ -318,6 +318,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 
             System.Drawing.Imaging.ImageAttributes attr = presentArgs.ImageAttributes;
 
+            // An item is laid out before its loader sets the thumbnail; until then it has no
+            // image to fit and nothing is drawn here.
+            if (thumb.ActualImage == null)
+            {
+                return;
+            }
+
             // The thumbnail is fitted inside bounds at its own aspect ratio. The four edge lines
             // below are drawn around this fitted rectangle, not around bounds.
             Rectangle actualRect = GraphicsUtility.GetLettorBoxRectangle(thumb.ActualImageSize, bounds);
