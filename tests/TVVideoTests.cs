@@ -9,6 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing.Collaborators.DirectShow;
 using Com.Pelvitia.PC.MediaSurfing.Collaborators.TVRecorder;
+using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
 using Com.Pelvitia.PC.MediaSurfing2.TVVideo;
@@ -67,18 +68,16 @@ namespace MediaSurfing2.Tests
         }
 
         /// <summary>
-        /// Shows the TV view as a user does (its button in the TV mode tab), then the photo mode
-        /// again; the photo library has its photos, so the grid changes from one service's tables
-        /// to the other's.
+        /// Shows the TV view as a user does (its button in the TV mode tab, every time), then the
+        /// photo mode again; the photo library has its photos, so the grid changes from one
+        /// service's tables to the other's.
         /// </summary>
         static void InTVView(Action action)
         {
             TVVideoService service = Service;
             PhotoLibraryTests.EnsureImported();
             List<ModeViewTab> tabs = All<ModeViewTab>(PhotoProgram.Window).ToList();
-            RadioButton button = All<RadioButton>(tabs.Single(t => t.Service == service)).Single();
-            button.Checked = false;
-            Ui.Click(button);
+            Ui.Click(All<RadioButton>(tabs.Single(t => t.Service == service)).Single());
             try
             {
                 action();
@@ -135,6 +134,26 @@ namespace MediaSurfing2.Tests
             });
         }
 
+        /// <summary>Whether the item's picture on the grid, as last drawn, holds red (dimmed on a table behind the front one).</summary>
+        static bool ShowsRed(GridView3DItem item)
+        {
+            Metadata<Image> shown = item.MediaObject.GetMetadata(InternalMetadataClassNames.GridView3DItemVisualCache) as Metadata<Image>;
+            if (shown == null)
+            {
+                return false;
+            }
+            Bitmap picture = (Bitmap)shown.Value;
+            for (int y = 0; y < picture.Height; y += 2)
+            {
+                Color color = picture.GetPixel(picture.Width / 2, y);
+                if (color.R > 100 && color.G < 40 && color.B < 40)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         [Fact]
         public void EachRecordingShowsAFrameOrElseItsGenreIcon()
         {
@@ -142,8 +161,10 @@ namespace MediaSurfing2.Tests
             {
                 InTVView(delegate
                 {
+                    // read again as at the start: no recording has its thumbnail yet
+                    Service.Start();
                     DateTime end = DateTime.Now.AddSeconds(30);
-                    while (Items().Any(i => i.MediaObject.ThumbnailImage.ActualImage == null) && DateTime.Now < end)
+                    while ((Items().Any(i => i.MediaObject.ThumbnailImage.ActualImage == null) || !ShowsRed(Item("月曜ドラマ"))) && DateTime.Now < end)
                     {
                         Application.DoEvents();
                     }
@@ -152,6 +173,8 @@ namespace MediaSurfing2.Tests
                     Assert.Equal(new Size(320, 240), frame.Size);
                     Color red = frame.GetPixel(160, 120);
                     Assert.True(red.R > 200 && red.G < 60 && red.B < 60, red.ToString());
+                    // and the grid was drawn again with it
+                    Assert.True(ShowsRed(Item("月曜ドラマ")));
 
                     // no file to take a frame from: the blank genre icon
                     Bitmap icon = Item("プロ野球中継").MediaObject.ThumbnailImage.ActualImage;

@@ -84,10 +84,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         protected virtual void OnSelectedChanged(EventArgs e)
         {
             // Keeps at most one selected tab among siblings; each deselection raises
-            // SelectedChanged on that sibling before this tab's own event.
+            // SelectedChanged on that sibling before this tab's own event. A deselected tab's
+            // view button is unchecked, so clicking it again selects its mode again.
             if (this.Selected == true)
             {
                 DeselectOtherTabs();
+            }
+            else
+            {
+                foreach (RadioButton viewButton in this.ViewSelectionFlowLayoutPanel.Controls)
+                {
+                    viewButton.Checked = false;
+                }
             }
 
             if (this.SelectedChanged != null)

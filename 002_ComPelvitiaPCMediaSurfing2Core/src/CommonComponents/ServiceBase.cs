@@ -151,13 +151,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         /// <summary>
         /// 選択されているビューに、絞り込み条件を満たし、ビューに並ぶ要素を並べ直す。
-        /// グリッドはサービスで共有するので、選択されているサービスだけが並べる
-        /// (モード タブでビューを選ぶと、サービスが選択されてから並ぶ)。
         /// </summary>
         public void LayoutSelectedContents()
         {
             GridView3DContents contents = m_contentsSet.SelectedItem;
-            if (contents == null || contents.ContentsView == null || ServiceManager.Services.SelectedItem != this)
+            if (contents == null || contents.ContentsView == null)
             {
                 return;
             }
