@@ -266,6 +266,21 @@ namespace MediaSurfing2.Tests
         }
 
         [Fact]
+        public void TheCommandTrayOpensInTheTVMode()
+        {
+            Ui.Run(delegate
+            {
+                InTVView(delegate
+                {
+                    Ui.Click(PhotoProgram.Window.OperationPanel.Controls.Find("BtnViewOperationPanel", true).Single());
+                    CommandListWindow tray = Application.OpenForms.OfType<CommandListWindow>().Single();
+                    Assert.True(tray.Visible);
+                    tray.Close();
+                });
+            });
+        }
+
+        [Fact]
         public void TheGenreTableKeepsMainCategoriesApartFromTheNextOnesSubCategories()
         {
             // the main category entry of news (sub code short.MaxValue) and sports' first sub category

@@ -45,7 +45,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
 
         protected override CommandListItemManager CreateCommandListItemManager()
         {
-            return null;
+            return new TVVideoCommandListItemManager();
         }
 
         protected override void SetUpObjectHandlers()
@@ -101,6 +101,58 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             items.Add(new PropertyWindowTextItem(TVVideoResources.GetString("BroadcastStationItemName"), ((BroadcastStationMetadata)target.GetMetadata(BroadcastStationMetadata.MyClassName)).Value.Name));
             items.Add(new PropertyWindowTextItem(TVVideoResources.GetString("GenreItemName"), (genre.MainCategoryName + " " + genre.SubCategoryName).Trim()));
             return new PropertyWindowTextItemCollection(items);
+        }
+    }
+
+    /// <summary>
+    /// コマンド トレイの一覧の TV 録画の行: 画像と番組名 (番組名の列で並べ替える)
+    /// </summary>
+    public class TVVideoCommandListItemManager : CommandListItemManager
+    {
+        public TVVideoCommandListItemManager()
+        {
+            ColumnHeader image = new ColumnHeader();
+            image.Text = string.Empty;
+            image.Width = 80;
+            HeaderOrderTypeDictionary.Add(image, ColumnSortType.NotSortable);
+            ColumnHeader title = new ColumnHeader();
+            title.Text = TVVideoResources.GetString("TitleItemName");
+            title.Width = 160;
+            HeaderOrderTypeDictionary.Add(title, ColumnSortType.None);
+        }
+
+        public override int Compare(MediaObjectBase x, MediaObjectBase y)
+        {
+            if (CurrentSortColumn == null || get_OrderType(CurrentSortColumn) < ColumnSortType.Ascent)
+            {
+                return 0;
+            }
+            int result = string.Compare(x.CaptionText, y.CaptionText, StringComparison.CurrentCulture);
+            return get_OrderType(CurrentSortColumn) == ColumnSortType.Descent ? -result : result;
+        }
+
+        public override ListViewItem CreateListViewItem(MediaObjectBase target, ImageList imageList)
+        {
+            ListViewItem item = new ListViewItem();
+            item.ImageIndex = imageList.Images.Count;
+            item.Tag = target;
+            item.SubItems.Add(target.CaptionText);
+            imageList.Images.Add(CreateListViewImage(target.ThumbnailImage, imageList.ImageSize));
+            return item;
+        }
+
+        public override void UpdateListViewItemImage(MediaObjectBase target, ListViewItem item, ImageList imageList)
+        {
+            imageList.Images[item.ImageIndex] = CreateListViewImage(target.ThumbnailImage, imageList.ImageSize);
+        }
+
+        public override void UpdateListViewItemText(MediaObjectBase target, ListViewItem item)
+        {
+            item.SubItems[1].Text = target.CaptionText;
+        }
+
+        public override void SaveHeaderState()
+        {
         }
     }
 
