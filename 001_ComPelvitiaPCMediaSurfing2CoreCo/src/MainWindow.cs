@@ -165,7 +165,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         }
 
         /// <summary>
-        /// サービスを選択し、そのメニュー、特別な窓、コマンド トレイ、選択されたビューを表示する。
+        /// サービスを選択し、そのメニュー、コマンド トレイ、選択されたビュー、特別な窓を表示する。
         /// </summary>
         void SelectService(ServiceBase service)
         {
@@ -182,7 +182,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 manager.GridView = m_gridView;
                 m_specialWindowPanel.Controls.Add(manager.CheckBox);
             }
-            service.StartSpecialWindow(this, m_gridView);
 
             m_operationPanel.ThumbnailSize = service.GridViewItemSize;
             ApplyItemCount();
@@ -191,6 +190,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 ShowCommandListWindow(service.CommandListWindowSettings.CommandListWindowState != FormWindowState.Minimized);
             }
             ShowSelectedContents();
+            // after the grid shows this service's items: the special windows read its front table
+            service.StartSpecialWindow(this, m_gridView);
         }
 
         /// <summary>選択されたビューを並べる (選ばれていなければ最初のビューを選ぶ)。</summary>
@@ -375,13 +376,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 return;
             }
             GridView3DContents contents = m_service.GridView3DContentsSet.SelectedItem;
-            if (contents.GridViewState == null)
-            {
-                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
-            }
+            // before the jump: it selects an item, and the bar repaints from its tables (the
+            // tables of the service shown before are gone from the grid)
             if (m_depthScrollBar != null)
             {
                 m_depthScrollBar.SetTableInfoList(contents);
+            }
+            if (contents.GridViewState == null)
+            {
+                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
             }
         }
 
