@@ -326,7 +326,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             using (SettingWindow window = new SettingWindow())
             {
-                window.SettingsChanged += delegate { ApplyItemCount(); m_service.LayoutSelectedContents(); };
+                window.SettingsChanged += delegate { m_operationPanel.ThumbnailSize = m_service.GridViewItemSize; ApplyItemCount(); m_service.LayoutSelectedContents(); };
                 window.ShowDialog(this);
             }
         }

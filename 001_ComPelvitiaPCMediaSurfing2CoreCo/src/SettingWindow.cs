@@ -238,6 +238,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
             this.Cursor = Cursors.Default;
 
+            OnSettingsChanged( EventArgs.Empty );
+
             // Setting the result closes a modal dialog.
             DialogResult = DialogResult.OK;
         }

@@ -85,8 +85,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		[XmlIgnore]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<PhotoFaceInfo> Faces
 		{
-			// The base type has no faces, so each call returns a new empty read-only list.
-			get	{ return new List<PhotoFaceInfo>().AsReadOnly(); }
+			// A face view's own list (hidden by its Faces) is reached here too; other types have none.
+			get
+			{
+				PersonViewFaceData faceData = this as PersonViewFaceData;
+				return faceData != null ? faceData.ReadOnlyFaces : new List<PhotoFaceInfo>().AsReadOnly();
+			}
 		}
 		#endregion
 

@@ -135,6 +135,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		/// <summary>
 		/// 読み取り専用の顔データの集合を取得します。
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public virtual ReadOnlyCollection<PhotoFaceInfo> ReadOnlyFaces
 		{
 			get

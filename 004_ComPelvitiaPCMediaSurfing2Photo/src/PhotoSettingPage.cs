@@ -5,6 +5,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
 
 namespace Com.Pelvitia.PC.MediaSurfing2.Photo
@@ -13,7 +14,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
     /// 写真設定ページコントロールクラス
     /// </summary>
     /// <remarks>
-    /// <see cref="PhotoApplicationSettings"/> の写真フォルダ、除外するフォルダ名、顔の検出、自動回転を編集します。
+    /// <see cref="PhotoApplicationSettings"/> の写真フォルダ、除外するフォルダ名、顔の検出、自動回転と、
+    /// <see cref="PhotoThumbnailSettings"/> のサムネイルの大きさを編集します。
     /// 編集はこのページの中だけで行い、<see cref="Save"/> で設定に書き込み、<see cref="Cancel"/> で捨てます。
     /// </remarks>
     public class PhotoSettingPage : SettingControlBase
@@ -57,6 +59,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         private CheckBox AutoRotateCheckBox;
         /// <summary>
+        /// グリッドのサムネイルの大きさのグループと、大・中・小の選択
+        /// </summary>
+        private GroupBox ThumbnailSizeGroupBox;
+        private RadioButton LargeThumbnailRadioButton;
+        private RadioButton MediumThumbnailRadioButton;
+        private RadioButton SmallThumbnailRadioButton;
+        /// <summary>
         /// コンポーネント
         /// </summary>
         private System.ComponentModel.IContainer components = null;
@@ -84,6 +93,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// ページを開いたときの自動回転の設定
         /// </summary>
         private bool m_originalAutoRotate;
+
+        /// <summary>
+        /// ページを開いたときのグリッドのサムネイルの大きさ
+        /// </summary>
+        private ThumbnailSize m_originalThumbnailSize;
 
         /// <summary>
         /// 編集中の写真フォルダ
@@ -127,6 +141,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     m_originalImportFace = settings.ImportFace;
                     m_originalAutoRotate = settings.AutoRotate;
                 }
+                m_originalThumbnailSize = new PhotoThumbnailSettings().Size;
 
                 ShowOriginalSettings();
 
@@ -175,6 +190,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.IgnoreFolderTextBox = new System.Windows.Forms.TextBox();
             this.FaceImportCheckBox = new System.Windows.Forms.CheckBox();
             this.AutoRotateCheckBox = new System.Windows.Forms.CheckBox();
+            this.ThumbnailSizeGroupBox = new System.Windows.Forms.GroupBox();
+            this.LargeThumbnailRadioButton = new System.Windows.Forms.RadioButton();
+            this.MediumThumbnailRadioButton = new System.Windows.Forms.RadioButton();
+            this.SmallThumbnailRadioButton = new System.Windows.Forms.RadioButton();
             this.ImageFolderGroupBox.SuspendLayout();
             this.IgnoreFolderGroupBox.SuspendLayout();
             this.SuspendLayout();
@@ -274,6 +293,42 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.AutoRotateCheckBox.Text = "撮影したときの向きに合わせて写真を自動で回転する";
             this.AutoRotateCheckBox.UseVisualStyleBackColor = true;
             // 
+            // ThumbnailSizeGroupBox
+            // 
+            this.ThumbnailSizeGroupBox.Controls.Add(this.LargeThumbnailRadioButton);
+            this.ThumbnailSizeGroupBox.Controls.Add(this.MediumThumbnailRadioButton);
+            this.ThumbnailSizeGroupBox.Controls.Add(this.SmallThumbnailRadioButton);
+            this.ThumbnailSizeGroupBox.Location = new System.Drawing.Point(404, 242);
+            this.ThumbnailSizeGroupBox.Name = "ThumbnailSizeGroupBox";
+            this.ThumbnailSizeGroupBox.Size = new System.Drawing.Size(160, 48);
+            this.ThumbnailSizeGroupBox.TabIndex = 4;
+            this.ThumbnailSizeGroupBox.TabStop = false;
+            this.ThumbnailSizeGroupBox.Text = "サムネイルの大きさ";
+            // 
+            // LargeThumbnailRadioButton
+            // 
+            this.LargeThumbnailRadioButton.Location = new System.Drawing.Point(8, 20);
+            this.LargeThumbnailRadioButton.Name = "LargeThumbnailRadioButton";
+            this.LargeThumbnailRadioButton.Size = new System.Drawing.Size(46, 20);
+            this.LargeThumbnailRadioButton.TabIndex = 0;
+            this.LargeThumbnailRadioButton.Text = "大";
+            // 
+            // MediumThumbnailRadioButton
+            // 
+            this.MediumThumbnailRadioButton.Location = new System.Drawing.Point(58, 20);
+            this.MediumThumbnailRadioButton.Name = "MediumThumbnailRadioButton";
+            this.MediumThumbnailRadioButton.Size = new System.Drawing.Size(46, 20);
+            this.MediumThumbnailRadioButton.TabIndex = 1;
+            this.MediumThumbnailRadioButton.Text = "中";
+            // 
+            // SmallThumbnailRadioButton
+            // 
+            this.SmallThumbnailRadioButton.Location = new System.Drawing.Point(108, 20);
+            this.SmallThumbnailRadioButton.Name = "SmallThumbnailRadioButton";
+            this.SmallThumbnailRadioButton.Size = new System.Drawing.Size(46, 20);
+            this.SmallThumbnailRadioButton.TabIndex = 2;
+            this.SmallThumbnailRadioButton.Text = "小";
+            // 
             // PhotoSettingPage
             // 
             // Scales with the settings window it is placed in, so it keeps fitting its tab.
@@ -282,6 +337,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             this.Controls.Add(this.IgnoreFolderGroupBox);
             this.Controls.Add(this.FaceImportCheckBox);
             this.Controls.Add(this.AutoRotateCheckBox);
+            this.Controls.Add(this.ThumbnailSizeGroupBox);
             this.DisplayName = "写真";
             this.Name = "PhotoSettingPage";
             this.Size = new System.Drawing.Size(578, 298);
@@ -428,6 +484,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 settings.AutoRotate = AutoRotateCheckBox.Checked;
                 settings.Save();
             }
+
+            PhotoThumbnailSettings thumbnailSettings = new PhotoThumbnailSettings();
+            thumbnailSettings.Size = LargeThumbnailRadioButton.Checked ? ThumbnailSize.Large
+                : SmallThumbnailRadioButton.Checked ? ThumbnailSize.Small : ThumbnailSize.Medium;
+            thumbnailSettings.Save();
         }
 
         /// <summary>
@@ -456,6 +517,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             IgnoreFolderTextBox.Lines = m_originalIgnoreFolders;
             FaceImportCheckBox.Checked = m_originalImportFace;
             AutoRotateCheckBox.Checked = m_originalAutoRotate;
+            LargeThumbnailRadioButton.Checked = m_originalThumbnailSize == ThumbnailSize.Large;
+            MediumThumbnailRadioButton.Checked = m_originalThumbnailSize == ThumbnailSize.Medium;
+            SmallThumbnailRadioButton.Checked = m_originalThumbnailSize == ThumbnailSize.Small;
         }
 
         /// <summary>
