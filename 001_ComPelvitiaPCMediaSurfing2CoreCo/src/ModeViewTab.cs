@@ -21,6 +21,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
         private bool m_selected;
 
+        /// <summary>選択されたビューのボタンをチェックしている間 true (ビューを選び直さない)</summary>
+        private bool m_checkingSelectedView;
+
         /// <summary>
         /// サービスを指定してModeViewTab型の新しいインスタンスを作成する。
         /// </summary>
@@ -38,6 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             // Must follow BindService, because the buttons are built from Service, which reads the
             // binding source.
             this.CreateViewSelectionButtons();
+            service.SelectedGridView3DContentsChanged += Service_SelectedGridView3DContentsChanged;
         }
 
         /// <summary>
@@ -228,13 +232,54 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 viewButton.CheckedChanged += new EventHandler(ViewSelectinButton_CheckChanged);
                 this.ViewSelectionFlowLayoutPanel.Controls.Add(viewButton);
             }
+
+            // The buttons stay on one row: the tab widens with them.
+            int width = 0;
+            foreach (Control button in this.ViewSelectionFlowLayoutPanel.Controls)
+            {
+                width += button.PreferredSize.Width + button.Margin.Horizontal;
+            }
+            int grow = width - this.ViewSelectionFlowLayoutPanel.ClientSize.Width;
+            if (grow > 0)
+            {
+                this.ViewSelectionFlowLayoutPanel.Width += grow;
+                this.Width += grow;
+            }
+        }
+
+        /// <summary>
+        /// ビューの一覧が変わったらボタンを作り直し、選択されたビューのボタンをチェックして名前を表示する。
+        /// </summary>
+        private void Service_SelectedGridView3DContentsChanged(object sender, ServiceEventArgs e)
+        {
+            Control.ControlCollection buttons = this.ViewSelectionFlowLayoutPanel.Controls;
+            bool changed = buttons.Count != Service.GridView3DContentsSet.Count;
+            for (int index = 0; !changed && index < buttons.Count; index++)
+            {
+                changed = buttons[index].Tag != Service.GridView3DContentsSet.Items[index];
+            }
+            if (changed)
+            {
+                buttons.Clear();
+                this.CreateViewSelectionButtons();
+            }
+            m_checkingSelectedView = true;
+            foreach (RadioButton button in buttons)
+            {
+                button.Checked = button.Tag == Service.GridView3DContentsSet.SelectedItem;
+            }
+            m_checkingSelectedView = false;
+            if (Service.GridView3DContentsSet.SelectedItem != null)
+            {
+                BindView(Service.GridView3DContentsSet.SelectedItem.HeaderInfo);
+            }
         }
 
         private void ViewSelectinButton_CheckChanged(object sender, EventArgs e)
         {
             RadioButton button = (RadioButton)sender;
             // Unchecking a button also raises CheckedChanged; only the newly checked one acts.
-            if (button.Checked == true)
+            if (button.Checked == true && !m_checkingSelectedView)
             {
                 GridView3DContents targetView = (GridView3DContents)button.Tag;
                 // The selection is stored before ViewChanged fires, so handlers see the new view;

@@ -201,6 +201,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                     }
 
                     SettingTabControl.SelectedTab = activeTabPage;
+
+                    // A page that scales with a font other than its designer's may come out larger
+                    // than its tab; the window grows so the largest page fits.
+                    Size grow = Size.Empty;
+                    foreach ( TabPage page in SettingTabControl.TabPages )
+                    {
+                        Control control = page.Controls[0];
+                        grow.Width = Math.Max( grow.Width, control.Right - page.ClientSize.Width );
+                        grow.Height = Math.Max( grow.Height, control.Bottom - page.ClientSize.Height );
+                    }
+                    this.ClientSize += grow;
                 }
                 else	// 設定するものがない場合、共通設定を設定ウィンドウに直接置く
                 {

@@ -531,6 +531,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             // The grouping choice is saved on every close, whether OK or Cancel was pressed.
             photoSettings.ClassifyFaces = ClassifyCheckBox.Checked;
             photoSettings.Save();
+            base.OnFormClosed(e);
         }
 
         /// <summary>

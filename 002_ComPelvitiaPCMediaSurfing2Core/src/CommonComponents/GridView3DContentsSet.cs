@@ -75,11 +75,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 		}
 
 		/// <summary>
-		/// コンテンツを一覧の最後に加えます。
+		/// コンテンツを一覧の最後に加えます。表示先のないコンテンツは、一覧の先頭のコンテンツと同じビューに表示します。
 		/// </summary>
 		/// <param name="contents">加えるコンテンツ。</param>
 		public void Add(GridView3DContents contents)
 		{
+			if (contents.ContentsView == null && m_items.Count > 0)
+			{
+				contents.ContentsView = m_items[0].ContentsView;
+			}
 			m_items.Add(contents);
 		}
 
