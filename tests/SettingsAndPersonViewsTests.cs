@@ -89,6 +89,53 @@ namespace MediaSurfing2.Tests
             WithDialogs(delegate { Ui.Click(Find<Control>(panel, "BtnSettings")); }, handlers);
         }
 
+        /// <summary>
+        /// In the settings window's person page: Add, then in its window the name, the birth date and,
+        /// through the face picker, the faces of every half-year group; then the settings' OK.
+        /// </summary>
+        internal static void AddPersonView(string name, params Action<Form>[] more)
+        {
+            List<Action<Form>> handlers = new List<Action<Form>>
+            {
+                delegate (Form window)
+                {
+                    Ui.Click(Find<Button>(Page<PersonViewSettingPage>(window), "AddNewViewButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                },
+                delegate (Form window)
+                {
+                    Find<TextBox>(window, "ViewNameTextBox").Text = name;
+                    Find<TextBox>(window, "BirthYearTextBox").Text = "2015";
+                    Find<TextBox>(window, "BirthMonthTextBox").Text = "4";
+                    Find<TextBox>(window, "BirthDaysTextBox").Text = "1";
+                    Ui.Click(Find<Button>(window, "SelectFaceButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                },
+                delegate (Form picker)
+                {
+                    ListBox groups = Find<ListBox>(picker, "GroupListBox");
+                    for (int index = 0; index < groups.Items.Count; index++)
+                    {
+                        groups.SelectedIndex = index;
+                        Application.DoEvents();
+                        foreach (ListViewItem face in Find<ListView>(picker, "FaceSelectListView").Items)
+                        {
+                            face.Selected = true;
+                        }
+                        Ui.Click(Find<Button>(picker, "SelectButton"));
+                    }
+                    Ui.Click(Find<Button>(picker, "AcceptButton"));
+                },
+            };
+            handlers.AddRange(more);
+            Settings(handlers.ToArray());
+        }
+
+        internal static PersonSimilarityViewContents View(string name)
+        {
+            return PhotoProgram.Service.GridView3DContentsSet.Items.OfType<PersonSimilarityViewContents>().FirstOrDefault(v => v.ViewData.Name == name);
+        }
+
         [Fact]
         public void SettingsAreShownKeptAcrossARestartAndActedOn()
         {
@@ -120,6 +167,170 @@ namespace MediaSurfing2.Tests
                     Assert.Equal(new[] { "Original", "Backup" }, settings.IgnoreFolders);
                     Assert.Contains(added, settings.ImageFolders);
                 }
+            });
+        }
+    
+
+        [Fact]
+        public void TryShowsTheEventViewsGroupingAndCancelLeavesSettingsAndHiddenPhotos()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                AddPersonView("Carol");
+                GridView3DContentsSet views = PhotoProgram.Service.GridView3DContentsSet;
+                ExcludePhotoManager hiding = new ExcludePhotoManager();
+                List<PhotoInfo.PhotoInfoID> hidden = hiding.GetExcludePhotoList(View("Carol"));
+                hidden.Add(PhotoApplication.Instance.Items.Values.First().GetID());
+                hiding.SetExcludePhotoList(View("Carol"), hidden);
+                GridView3DContents eventView = views.Items.First(v => v is EventViewContents);
+                views.SelectedItem = eventView;
+                int saved = new EventViewSettings().SheetDistributionValue;
+                double magnification = PhotoEventCorrelationTableCalculator.Instance.MagnificationZ;
+
+                Settings(delegate (Form window)
+                {
+                    PersonViewSettingPage personPage = Page<PersonViewSettingPage>(window);
+                    ListBox list = Find<ListBox>(personPage, "PersonViewListBox");
+                    list.SelectedItem = list.Items.Cast<PersonViewDataBase>().First(d => d.Name == "Carol");
+                    Ui.Click(Find<Button>(personPage, "DeleteViewButton"));
+                    Assert.DoesNotContain(list.Items.Cast<PersonViewDataBase>(), d => d.Name == "Carol");
+
+                    TrackBar bar = Find<TrackBar>(Page<EventViewSettingPage>(window), "SheetDistributionTrackBar");
+                    bar.Value = bar.Value == bar.Maximum ? bar.Minimum : bar.Maximum;
+                    Ui.Click(Find<Button>(window, "TryButton"));
+                    Assert.Same(eventView, views.SelectedItem);
+                    Assert.Equal(bar.Value, PhotoEventCorrelationTableCalculator.Instance.MagnificationZ);
+                    Ui.Click(Find<Button>(window, "CancelBtn"));
+                });
+
+                Assert.Equal(saved, new EventViewSettings().SheetDistributionValue);
+                Assert.Equal(magnification, PhotoEventCorrelationTableCalculator.Instance.MagnificationZ);
+                Assert.Equal(hidden, new ExcludePhotoManager().GetExcludePhotoList(View("Carol")));
+            });
+        }
+
+        [Fact]
+        public void APersonViewIsSavedReloadedAndLaidOutWithItsIcon()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                AddPersonView("Dana");
+
+                PersonViewFaceData saved = new PersonViewDataManager2().ViewDataSet.OfType<PersonViewFaceData>().Single(d => d.Name == "Dana");
+                Assert.True(saved.Faces.Count > 1);
+                Assert.Equal(new DateTime(2015, 4, 1), saved.BirthDate);
+                Assert.Same(saved.Faces[0], saved.RepresentativeFace);
+                Assert.Equal(saved.Faces, ((PersonViewDataBase)saved).Faces);
+
+                PersonSimilarityViewContents view = View("Dana");
+                Assert.NotNull(view.HeaderInfo.DisplayImage);
+                ModeViewTab tab = PhotoServiceTests.FindTab(PhotoProgram.Window);
+                RadioButton button = Find<FlowLayoutPanel>(tab, "ViewSelectionFlowLayoutPanel").Controls.OfType<RadioButton>().Single(b => b.Tag == view);
+                Ui.Click(button);
+                Assert.Same(view, PhotoProgram.Service.GridView3DContentsSet.SelectedItem);
+                Assert.Equal(PhotoProgram.Service.ObjectLibrary.ObjectSet.Count, PhotoProgram.Items().Count);
+            });
+        }
+
+        [Fact]
+        public void ACombinationOfPersonViewsIsSavedAsAGroup()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                AddPersonView("Erin");
+                AddPersonView("Finn");
+                Settings(delegate (Form window)
+                {
+                    Ui.Click(Find<Button>(Page<PersonViewCombinationSettingPage>(window), "AddNewViewButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                }, delegate (Form window)
+                {
+                    Find<TextBox>(window, "ViewNameTextBox").Text = "Erin and Finn";
+                    CheckedListBox members = Find<CheckedListBox>(window, "SelectCombinationCheckedListBox");
+                    for (int index = 0; index < members.Items.Count; index++)
+                    {
+                        members.SetItemChecked(index, members.Items[index].ToString() == "Erin" || members.Items[index].ToString() == "Finn");
+                    }
+                    Ui.Click(Find<RadioButton>(window, "ContainsAnyRadioButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                });
+
+                PersonViewDataGroup group = new PersonViewDataManager2().ViewDataSet.OfType<PersonViewDataGroup>().Single(d => d.Name == "Erin and Finn");
+                Assert.False(group.IsAndOperation);
+                Assert.Equal(new[] { "Erin", "Finn" }, group.ViewSet.Select(v => v.Name).OrderBy(n => n));
+                Assert.Equal(group.ViewSet.Sum(v => v.Faces.Count), group.Faces.Count);
+                Assert.NotEmpty(group.Faces);
+                PersonSimilarityViewContents view = View("Erin and Finn");
+                PhotoProgram.Service.GridView3DContentsSet.SelectedItem = view;
+                Assert.NotEmpty(PhotoProgram.Items());
+            });
+        }
+
+        [Fact]
+        public void ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView()
+        {
+            Ui.Run(ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView_Body);
+        }
+
+        internal void ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView_Body()
+        {
+            {
+                PhotoLibraryTests.EnsureImported();
+                PhotoProgram.Service.GridView3DContentsSet.SelectedItem = PhotoProgram.Service.GridView3DContentsSet.Items.First(v => v is DateListViewContents);
+                PersonWindow personWindow = Application.OpenForms.OfType<PersonWindow>().Single();
+                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(Find<DoubleBufferedControl>(personWindow), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 34, 34, 0) });
+                MediaObjectBase focused = PhotoProgram.Window.GridView.Controller.FocusedItem.MediaObject;
+
+                WithDialogs(delegate { Ui.Click(personWindow.SearchButton); }, delegate (Form window)
+                {
+                    Ui.Click(Find<CheckBox>(window, "SaveNameCheckBox"));
+                    Find<TextBox>(window, "ViewNameTextBox").Text = "Gus";
+                    Ui.Click(Find<RadioButton>(window, "DisplayOrderOldRadioButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                }, Answer(DialogResult.OK));
+
+                PhotoFaceInfo face = personWindow.SelectedFaces.Single();
+                Assert.Contains(face, ((FaceListMetadata)focused.GetMetadata(FaceListMetadata.MyClassName)).Value);
+                PersonSimilarityViewContents temporary = (PersonSimilarityViewContents)PhotoProgram.Service.GridView3DContentsSet.SelectedItem;
+                Assert.True(face.KeyDateEquals(((PersonViewFaceData)temporary.ViewData).Faces.Single()));
+                Assert.True(temporary.ViewData.IsDateOrderAscending);
+                Assert.Contains(PhotoProgram.Items(), i => i.MediaObject == focused);
+                Assert.True(face.KeyDateEquals(((PersonViewFaceData)View("Gus").ViewData).RepresentativeFace));
+            }
+        }
+
+        [Fact]
+        public void ADuplicateOrEmptyPersonViewNameIsRefused()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                AddPersonView("Gail");
+                AddPersonView("Hank");
+                Settings(delegate (Form window)
+                {
+                    ListBox list = Find<ListBox>(Page<PersonViewSettingPage>(window), "PersonViewListBox");
+                    list.SelectedItem = list.Items.Cast<PersonViewDataBase>().First(d => d.Name == "Hank");
+                    Ui.Click(Find<Button>(window, "AddCopyViewButton"));
+                    Ui.Click(Find<Button>(window, "CancelBtn"));
+                }, delegate (Form window)
+                {
+                    TextBox name = Find<TextBox>(window, "ViewNameTextBox");
+                    name.Text = "Gail";
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                    Assert.True(window.Visible);
+                    Assert.Equal("Hank", name.Text);
+                    name.Text = string.Empty;
+                    Assert.False(Find<Button>(window, "AcceptButton").Enabled);
+                    Ui.Click(Find<Button>(window, "CancelButton"));
+                }, Answer(DialogResult.OK));
+
+                Assert.NotNull(View("Hank"));
+                Assert.Single(new PersonViewDataManager2().ViewDataSet, d => d.Name == "Gail");
             });
         }
     }

@@ -243,13 +243,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 return;
             }
             GridView3DContents contents = m_service.GridView3DContentsSet.SelectedItem;
-            if (contents.GridViewState == null)
-            {
-                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
-            }
+            // The depth bar gets the new tables first: the jump selects an item, which repaints it.
             if (m_depthScrollBar != null)
             {
                 m_depthScrollBar.SetTableInfoList(contents);
+            }
+            if (contents.GridViewState == null)
+            {
+                m_gridView.Controller.JumpToInitialPosition(contents.FocusedObject);
             }
         }
 

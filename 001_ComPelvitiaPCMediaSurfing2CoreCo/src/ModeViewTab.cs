@@ -41,7 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             // Must follow BindService, because the buttons are built from Service, which reads the
             // binding source.
             this.CreateViewSelectionButtons();
-            service.SelectedGridView3DContentsChanged += Service_SelectedGridView3DContentsChanged;
+            service.GridView3DContentsLayoutChanged += Service_GridView3DContentsLayoutChanged;
         }
 
         /// <summary>
@@ -248,9 +248,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         }
 
         /// <summary>
-        /// ビューの一覧が変わったらボタンを作り直し、選択されたビューのボタンをチェックして名前を表示する。
+        /// ビューを並べるたびに、ビューの一覧が変わっていればボタンを作り直し、選択されたビューのボタンをチェックして名前を表示する。
         /// </summary>
-        private void Service_SelectedGridView3DContentsChanged(object sender, ServiceEventArgs e)
+        private void Service_GridView3DContentsLayoutChanged(object sender, ServiceEventArgs e)
         {
             Control.ControlCollection buttons = this.ViewSelectionFlowLayoutPanel.Controls;
             bool changed = buttons.Count != Service.GridView3DContentsSet.Count;

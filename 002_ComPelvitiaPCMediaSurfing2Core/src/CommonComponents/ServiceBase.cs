@@ -173,13 +173,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
                 }
             }
             contents.LayoutObjects(objects, m_objectLibrary.GetCorrelation);
+            m_imageLoaderManager.Load(withoutImage);
+            OnGridView3DContentsLayoutChanged(contents);
+            Raise(GridView3DContentsLayoutChanged, new ServiceEventArgs(this));
+            // Restored once the listeners have the new tables: restoring selects items, which repaints them.
             if (contents.GridViewState != null)
             {
                 contents.ContentsView.RestoreState(contents.GridViewState);
             }
-            m_imageLoaderManager.Load(withoutImage);
-            OnGridView3DContentsLayoutChanged(contents);
-            Raise(GridView3DContentsLayoutChanged, new ServiceEventArgs(this));
         }
 
         /// <summary>すべてのビューの保存した表示状態を捨てる。</summary>
