@@ -113,22 +113,65 @@ namespace MediaSurfing2.Tests
                 },
                 delegate (Form picker)
                 {
+                    // The face stand-in groups the faces on a thread of its own and reports back
+                    // through the window's message loop, so each step waits on a timer for the
+                    // report instead of holding the loop.
+                    Find<CheckBox>(picker, "ClassifyCheckBox").Checked = true;
                     ListBox groups = Find<ListBox>(picker, "GroupListBox");
-                    for (int index = 0; index < groups.Items.Count; index++)
+                    int index = 0;
+                    Timer steps = new Timer { Interval = 50 };
+                    steps.Tick += delegate
                     {
-                        groups.SelectedIndex = index;
-                        Application.DoEvents();
+                        steps.Stop();
+                        if (Find<Button>(picker, "StopButton").Enabled)
+                        {
+                            steps.Start();
+                            return;
+                        }
                         foreach (ListViewItem face in Find<ListView>(picker, "FaceSelectListView").Items)
                         {
                             face.Selected = true;
                         }
                         Ui.Click(Find<Button>(picker, "SelectButton"));
-                    }
-                    Ui.Click(Find<Button>(picker, "AcceptButton"));
+                        if (++index < groups.Items.Count)
+                        {
+                            groups.SelectedIndex = index;
+                            steps.Start();
+                        }
+                        else
+                        {
+                            steps.Dispose();
+                            Ui.Click(Find<Button>(picker, "AcceptButton"));
+                        }
+                    };
+                    steps.Start();
                 },
             };
             handlers.AddRange(more);
             Settings(handlers.ToArray());
+        }
+
+        /// <summary>
+        /// Runs body on the UI thread on the imported photos, and shows again the view shown
+        /// before, as the other tests expect it.
+        /// </summary>
+        static void Run(Action body)
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                GridView3DContentsSet views = PhotoProgram.Service.GridView3DContentsSet;
+                GridView3DContents shown = views.SelectedItem;
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    views.SelectedItem = views.Items.Contains(shown) ? shown : views.Items.First(v => v.GetType() == shown.GetType());
+                    PhotoProgram.Service.LayoutSelectedContents();
+                }
+            });
         }
 
         internal static PersonSimilarityViewContents View(string name)
@@ -139,13 +182,19 @@ namespace MediaSurfing2.Tests
         [Fact]
         public void SettingsAreShownKeptAcrossARestartAndActedOn()
         {
-            Ui.Run(delegate
+            Run(delegate
             {
-                PhotoLibraryTests.EnsureImported();
                 string added = Path.Combine(PhotoProgram.Root, "Added");
                 Directory.CreateDirectory(added);
                 TestPhotos.Write(added, "added.jpg", new DateTime(2018, 8, 8, 8, 0, 0), "Sony", "Sony A7", Color.Navy);
-                ThumbnailSize size = PhotoProgram.Service.GridViewItemSize == ThumbnailSize.Large ? ThumbnailSize.Small : ThumbnailSize.Large;
+                ThumbnailSize original = PhotoProgram.Service.GridViewItemSize;
+                ThumbnailSize size = original == ThumbnailSize.Large ? ThumbnailSize.Small : ThumbnailSize.Large;
+                bool oldFirst = new EventViewSettings().IsDisplayOrderDateAscending;
+                string ignored;
+                using (PhotoApplicationSettings settings = new PhotoApplicationSettings())
+                {
+                    ignored = string.Join("\r\n", settings.IgnoreFolders);
+                }
 
                 Settings(delegate (Form window)
                 {
@@ -167,6 +216,21 @@ namespace MediaSurfing2.Tests
                     Assert.Equal(new[] { "Original", "Backup" }, settings.IgnoreFolders);
                     Assert.Contains(added, settings.ImageFolders);
                 }
+
+                // the folder removed and the rest put back: its photos leave the grid
+                Settings(delegate (Form window)
+                {
+                    PhotoSettingPage page = Page<PhotoSettingPage>(window);
+                    Find<ListBox>(page).SelectedItem = added;
+                    Ui.Click(Find<Button>(page, "DeleteFolderButton"));
+                    Find<TextBox>(page, "IgnoreFolderTextBox").Text = ignored;
+                    Ui.Click(Find<RadioButton>(page, original + "ThumbnailRadioButton"));
+                    Ui.Click(Find<RadioButton>(Page<EventViewSettingPage>(window), oldFirst ? "StartOldPhotoRadioButton" : "StartNewPhotoRadioButton"));
+                    Ui.Click(Find<Button>(window, "AcceptButton"));
+                }, Answer(DialogResult.Yes));
+
+                Assert.DoesNotContain(PhotoProgram.Items(), i => i.MediaObject.PathText.EndsWith("added.jpg"));
+                Assert.Equal(original, PhotoProgram.Service.GridViewItemSize);
             });
         }
     
@@ -174,9 +238,8 @@ namespace MediaSurfing2.Tests
         [Fact]
         public void TryShowsTheEventViewsGroupingAndCancelLeavesSettingsAndHiddenPhotos()
         {
-            Ui.Run(delegate
+            Run(delegate
             {
-                PhotoLibraryTests.EnsureImported();
                 AddPersonView("Carol");
                 GridView3DContentsSet views = PhotoProgram.Service.GridView3DContentsSet;
                 ExcludePhotoManager hiding = new ExcludePhotoManager();
@@ -213,9 +276,8 @@ namespace MediaSurfing2.Tests
         [Fact]
         public void APersonViewIsSavedReloadedAndLaidOutWithItsIcon()
         {
-            Ui.Run(delegate
+            Run(delegate
             {
-                PhotoLibraryTests.EnsureImported();
                 AddPersonView("Dana");
 
                 PersonViewFaceData saved = new PersonViewDataManager2().ViewDataSet.OfType<PersonViewFaceData>().Single(d => d.Name == "Dana");
@@ -230,16 +292,16 @@ namespace MediaSurfing2.Tests
                 RadioButton button = Find<FlowLayoutPanel>(tab, "ViewSelectionFlowLayoutPanel").Controls.OfType<RadioButton>().Single(b => b.Tag == view);
                 Ui.Click(button);
                 Assert.Same(view, PhotoProgram.Service.GridView3DContentsSet.SelectedItem);
-                Assert.Equal(PhotoProgram.Service.ObjectLibrary.ObjectSet.Count, PhotoProgram.Items().Count);
+                // every photo with a face; a photo without one has no similarity to the view's faces
+                Assert.Equal(PhotoProgram.Service.ObjectLibrary.ObjectSet.Count(o => ((FaceListMetadata)o.GetMetadata(FaceListMetadata.MyClassName)).Value.Count > 0), PhotoProgram.Items().Count);
             });
         }
 
         [Fact]
         public void ACombinationOfPersonViewsIsSavedAsAGroup()
         {
-            Ui.Run(delegate
+            Run(delegate
             {
-                PhotoLibraryTests.EnsureImported();
                 AddPersonView("Erin");
                 AddPersonView("Finn");
                 Settings(delegate (Form window)
@@ -272,13 +334,12 @@ namespace MediaSurfing2.Tests
         [Fact]
         public void ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView()
         {
-            Ui.Run(ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView_Body);
+            Run(ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView_Body);
         }
 
         internal void ThePersonWindowsSearchShowsThatFacesPhotosAndSavesTheView_Body()
         {
             {
-                PhotoLibraryTests.EnsureImported();
                 PhotoProgram.Service.GridView3DContentsSet.SelectedItem = PhotoProgram.Service.GridView3DContentsSet.Items.First(v => v is DateListViewContents);
                 PersonWindow personWindow = Application.OpenForms.OfType<PersonWindow>().Single();
                 typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
@@ -306,9 +367,8 @@ namespace MediaSurfing2.Tests
         [Fact]
         public void ADuplicateOrEmptyPersonViewNameIsRefused()
         {
-            Ui.Run(delegate
+            Run(delegate
             {
-                PhotoLibraryTests.EnsureImported();
                 AddPersonView("Gail");
                 AddPersonView("Hank");
                 Settings(delegate (Form window)

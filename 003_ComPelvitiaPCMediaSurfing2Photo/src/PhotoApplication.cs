@@ -1250,16 +1250,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				RefreshWorkerModList(
 					  new RefreshFoldersProgressDialog.RefreshProcessEventArgs(eventArgs));
 
-				// Each worker is waited on in turn while UI messages keep being pumped.
+				// Each worker is waited on in turn. This runs on the refresh worker's thread, which
+				// has no windows: pumping messages here would handle the UI thread's window events.
 				while (true)
 				{
 					foreach (BackgroundWorker bw in m_backgroundModWorkers)
 					{
 						while (bw.IsBusy)
 						{
-							Application.DoEvents();
+							Thread.Sleep(1);
 						}
-						Application.DoEvents();
+						Thread.Sleep(1);
 					}
 					break;
 				}
@@ -1316,11 +1317,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					{
 						if (bw.IsBusy)
 						{
-							Application.DoEvents();
+							Thread.Sleep(1);
 							busy = false;
 						}
 					}
-					Application.DoEvents();
+					Thread.Sleep(1);
 					if (busy) break;
 				}
 				eventArgs.FileFolderNow = this.m_fileFolderNow;

@@ -378,8 +378,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             if (this.InvokeRequired)
             {
                 this.Invoke(new RefreshProcessEventHandler(this.RefreshProcessRedraw), new object[] { args });
-                // Runs on the worker thread after the marshalled call returns.
-                Application.DoEvents();
             }
             else
             {
