@@ -153,7 +153,8 @@ namespace MediaSurfing2.Tests
 
         /// <summary>
         /// Runs body on the UI thread on the imported photos, and shows again the view shown
-        /// before, as the other tests expect it.
+        /// before (one of the fixed views, which outlive a rebuild of the view set), as the other
+        /// tests expect it.
         /// </summary>
         static void Run(Action body)
         {
@@ -168,7 +169,7 @@ namespace MediaSurfing2.Tests
                 }
                 finally
                 {
-                    views.SelectedItem = views.Items.Contains(shown) ? shown : views.Items.First(v => v.GetType() == shown.GetType());
+                    views.SelectedItem = shown;
                     PhotoProgram.Service.LayoutSelectedContents();
                 }
             });
