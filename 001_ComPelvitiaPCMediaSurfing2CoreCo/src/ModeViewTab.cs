@@ -268,7 +268,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
             if (changed)
             {
-                buttons.Clear();
+                // Disposing a button also takes it out of the panel.
+                while (buttons.Count > 0)
+                {
+                    buttons[0].Dispose();
+                }
                 this.CreateViewSelectionButtons();
             }
             m_checkingSelectedView = true;
