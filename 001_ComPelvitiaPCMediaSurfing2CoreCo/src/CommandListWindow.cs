@@ -561,8 +561,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				if (CommandButtonFlowLayoutPanel.ContextMenuStrip == null)
 				{
 					CommandButtonFlowLayoutPanel.ContextMenuStrip = new ContextMenuStrip(this.components);
-					CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add("コマンドの選択...", null, SelectCommandMenuItem_Click);
-					CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add("コマンドヘルプ", null, CommandHelpMenuItem_Click);
+					using (CommandListWindowResources resources = new CommandListWindowResources())
+					{
+						CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add(resources.GetString("SelectCommandMenuItem.Text"), null, SelectCommandMenuItem_Click);
+						CommandButtonFlowLayoutPanel.ContextMenuStrip.Items.Add(resources.GetString("CommandHelpMenuItem.Text"), null, CommandHelpMenuItem_Click);
+					}
 				}
 				DescriptionToolTip.RemoveAll();
 				// サービスのコマンドを追加

@@ -15,7 +15,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 	/// </remarks>
 	public abstract class GridView3DTable : IDisposable
 	{
-		private readonly Size m_logicalSize;
 		private readonly Size m_physicalSize;
 		private readonly int m_physicalZPosition;
 		private readonly GridView3DAxisLabel m_axisLabel;
@@ -37,18 +36,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 		/// <param name="axisLabel">軸ラベル。</param>
 		protected GridView3DTable(Size logicalSize, Size physicalSize, int physicalZPosition, GridView3DAxisLabel axisLabel)
 		{
-			m_logicalSize = logicalSize;
 			m_physicalSize = physicalSize;
 			m_physicalZPosition = physicalZPosition;
 			m_axisLabel = axisLabel;
-		}
-
-		/// <summary>
-		/// テーブルの論理サイズ (X 軸、Y 軸の論理位置の数) を取得します。
-		/// </summary>
-		public Size LogicalSize
-		{
-			get { return m_logicalSize; }
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 	/// 同じ論理位置 (X, Y) のセルに入る複数のアイテムを、行を増やして (Y 方向に) 並べる規則を表します。
 	/// </summary>
 	/// <remarks>
-	/// セルのアイテムは左上から一行に <see cref="ItemsPerRow"/> 個ずつ並び、入りきらない分は次の行に続きます。
+	/// セルのアイテムは左上から一行に itemsPerRow 個ずつ並び、入りきらない分は次の行に続きます。
 	/// 論理位置 Y の行数は、その行のセルのうち最も多くの行を要するセルに合わせます。
 	/// </remarks>
 	public class SpreadYCellLayoutRule
@@ -26,22 +26,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 		{
 			m_itemsPerRow = Math.Max(1, itemsPerRow);
 			m_fixesCellWidth = fixesCellWidth;
-		}
-
-		/// <summary>
-		/// セルの一行に並べるアイテムの最大数を取得します。
-		/// </summary>
-		internal int ItemsPerRow
-		{
-			get { return m_itemsPerRow; }
-		}
-
-		/// <summary>
-		/// 論理位置 X の幅を常に <see cref="ItemsPerRow"/> 個分にするかどうかを取得します。
-		/// </summary>
-		internal bool FixesCellWidth
-		{
-			get { return m_fixesCellWidth; }
 		}
 
 		/// <summary>

@@ -171,7 +171,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
     /// </summary>
     public class ThumbnailImageLoaderImageLoadedEventArgs : EventArgs
     {
-        ThumbnailImageLoaderBase m_loader;
         MediaObjectBase m_targetObject;
         ReadOnlyCollection<ThumbnailImageData> m_thumbnailImages;
 
@@ -188,14 +187,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
 
         public ThumbnailImageLoaderImageLoadedEventArgs(ThumbnailImageLoaderBase loader, MediaObjectBase targetObject, List<ThumbnailImageData> thumbnailImages)
         {
-            m_loader = loader;
             m_targetObject = targetObject;
             m_thumbnailImages = thumbnailImages.AsReadOnly();
-        }
-
-        public ThumbnailImageLoaderBase Loader
-        {
-            get { return m_loader; }
         }
 
         public MediaObjectBase TargetObject
