@@ -342,6 +342,7 @@ namespace MediaSurfing2.Tests
         {
             {
                 PhotoProgram.Service.GridView3DContentsSet.SelectedItem = PhotoProgram.Service.GridView3DContentsSet.Items.First(v => v is DateListViewContents);
+                Assert.Equal(10, PhotoProgram.Window.GridView.MaximumVisibleTableCount);
                 PersonWindow personWindow = Application.OpenForms.OfType<PersonWindow>().Single();
                 typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(Find<DoubleBufferedControl>(personWindow), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 34, 34, 0) });
@@ -360,6 +361,7 @@ namespace MediaSurfing2.Tests
                 PersonSimilarityViewContents temporary = (PersonSimilarityViewContents)PhotoProgram.Service.GridView3DContentsSet.SelectedItem;
                 Assert.True(face.KeyDateEquals(((PersonViewFaceData)temporary.ViewData).Faces.Single()));
                 Assert.True(temporary.ViewData.IsDateOrderAscending);
+                Assert.False(PhotoProgram.Window.OperationPanel.BtnSearch.Enabled);
                 Assert.Contains(PhotoProgram.Items(), i => i.MediaObject == focused);
                 Assert.True(face.KeyDateEquals(((PersonViewFaceData)View("Gus").ViewData).RepresentativeFace));
             }

@@ -376,6 +376,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 return;
             }
             GridView3DContents contents = m_service.GridView3DContentsSet.SelectedItem;
+            // ビューの設定: 一度に見せるテーブルの数と、検索できるかどうか
+            m_gridView.MaximumVisibleTableCount = contents.MaximumVisibleTableCount;
+            m_operationPanel.BtnSearch.Enabled = contents.CanSearch;
             // before the jump: it selects an item, and the bar repaints from its tables (the
             // tables of the service shown before are gone from the grid)
             if (m_depthScrollBar != null)
