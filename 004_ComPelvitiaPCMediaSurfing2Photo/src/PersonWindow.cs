@@ -402,7 +402,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             // PersonWindow
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.ClientSize = new System.Drawing.Size(172, 270);
+            // 20 more than the layout needs: Mono draws a tool window's caption inside the window,
+            // which takes that much from the client area and would cut off the search button.
+            this.ClientSize = new System.Drawing.Size(172, 290);
             this.ControlBox = true;
             this.Controls.Add(this.PersonSearchButton);
             this.Controls.Add(this.VscrollBar);
