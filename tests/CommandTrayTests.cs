@@ -34,7 +34,7 @@ namespace MediaSurfing2.Tests
             });
         }
 
-        static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             Type type = owner.GetType();
             while (type.GetField(name, Private) == null)
@@ -45,7 +45,7 @@ namespace MediaSurfing2.Tests
         }
 
         /// <summary>The large tray the main window shows, opened from the operation panel when closed.</summary>
-        static CommandListWindow Tray()
+        internal static CommandListWindow Tray()
         {
             CommandListWindow tray = Application.OpenForms.OfType<CommandListWindow>().FirstOrDefault();
             if (tray == null)
@@ -85,13 +85,13 @@ namespace MediaSurfing2.Tests
         }
 
         /// <summary>Clicks the tray's button of a command.</summary>
-        static void Run(CommandListWindow tray, CommandBase command)
+        internal static void Run(CommandListWindow tray, CommandBase command)
         {
             Ui.Click(Field<Control>(tray, "CommandButtonFlowLayoutPanel").Controls.Cast<Control>().Single(b => b.Tag == command));
         }
 
         /// <summary>Answers the next dialog of type T from inside its own message loop.</summary>
-        static void WhenShown<T>(Action<T> answer) where T : class
+        internal static void WhenShown<T>(Action<T> answer) where T : class
         {
             Timer timer = new Timer();
             timer.Interval = 100;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,6 +13,7 @@ using Com.Pelvitia.PC.MediaSurfing.Collaborators.TVRecorder;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
+using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;
 using Com.Pelvitia.PC.MediaSurfing2.TVVideo;
 using Xunit;
 
@@ -122,6 +124,7 @@ namespace MediaSurfing2.Tests
                 InTVView(delegate
                 {
                     Assert.Same(Service, ServiceManager.Services.SelectedItem);
+                    Assert.Equal("奥行き: 録画日 / 横: ジャンル", Application.OpenForms.OfType<AxisDescriptionWindow>().Single().DescriptionText);
                     Assert.Same(PhotoProgram.Window.GridView, Service.GridView3DContentsSet.SelectedItem.ContentsView);
                     Assert.Equal(new[] { "サッカー日本代表", "ニュース7", "プロ野球中継", "月曜ドラマ" }, Items().Select(i => i.MediaObject.CaptionText).OrderBy(t => t));
 
@@ -261,6 +264,113 @@ namespace MediaSurfing2.Tests
                         Search(0, null);
                     }
                     Assert.Equal(4, Titles().Length);
+                });
+            });
+        }
+
+        [Fact]
+        public void AReversedRecordingPeriodIsRefusedWithItsMessage()
+        {
+            Ui.Run(delegate
+            {
+                InTVView(delegate
+                {
+                    string message = null;
+                    bool stayedOpen = false;
+                    try
+                    {
+                        PhotoProgram.Window.BeginInvoke(new MethodInvoker(delegate
+                        {
+                            SearchConditionWindow window = Application.OpenForms.OfType<SearchConditionWindow>().Single();
+                            All<DateTimePicker>(window).ElementAt(1).Value = new DateTime(2008, 3, 31);
+                            using (Timer closer = new Timer())
+                            {
+                                closer.Interval = 50;
+                                closer.Tick += delegate
+                                {
+                                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != window && f.Modal && f.Visible);
+                                    if (box != null)
+                                    {
+                                        closer.Stop();
+                                        message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                                        box.Close();
+                                    }
+                                };
+                                closer.Start();
+                                Ui.Click(window.Controls.Find("ExecButton", true).Single());
+                            }
+                            stayedOpen = window.Visible;
+                            window.Close();
+                        }));
+                        Ui.Click(PhotoProgram.Window.OperationPanel.BtnSearch);
+
+                        Assert.True(stayedOpen);
+                        Assert.Contains("録画期間の開始日が終了日より後", message);
+                    }
+                    finally
+                    {
+                        Search(0, null);
+                    }
+                    Assert.Equal(4, Titles().Length);
+                });
+            });
+        }
+
+        static void WaitUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+            }
+        }
+
+        [Fact]
+        public void AUserThumbnailShowsOnARecordingAndResetBringsItsFrameBack()
+        {
+            Ui.Run(delegate
+            {
+                InTVView(delegate
+                {
+                    string picture = Path.Combine(PhotoProgram.Root, "tv-user.png");
+                    using (Bitmap bitmap = new Bitmap(200, 100))
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                    {
+                        g.Clear(Color.Orange);
+                        bitmap.Save(picture, ImageFormat.Png);
+                    }
+                    MediaObjectBase drama = Item("月曜ドラマ").MediaObject;
+                    CommandListWindow tray = CommandTrayTests.Tray();
+                    try
+                    {
+                        Service.CommandTargets.Register(drama);
+                        CommandTrayTests.WhenShown<OpenFileDialog>(dialog =>
+                        {
+                            CommandTrayTests.Field<ComboBox>(dialog, "fileNameComboBox").Text = picture;
+                            CommandTrayTests.Field<Button>(dialog, "openSaveButton").PerformClick();
+                        });
+                        CommandTrayTests.Run(tray, Service.Commands.Items.OfType<SettingUserThumbnailCommand>().Single());
+
+                        // read again by the service's loaders: the user's picture, not the frame
+                        Func<bool> orange = () => drama.ThumbnailImage.ActualImage.GetPixel(5, 5).ToArgb() == Color.Orange.ToArgb();
+                        WaitUntil(() => drama.MyImageLoader is UserThumbnailImageLoader && orange());
+                        Assert.IsType<UserThumbnailImageLoader>(drama.MyImageLoader);
+                        Assert.True(orange());
+                        Service.PropertyProvider.SourceObject = drama;
+                        Assert.IsType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
+
+                        CommandTrayTests.Run(tray, Service.Commands.Items.OfType<ResettingUserThumbnailCommand>().Single());
+
+                        Assert.IsNotType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
+                        WaitUntil(() => drama.MyImageLoader is MovieFrameImageLoader && !orange());
+                        Color red = drama.ThumbnailImage.ActualImage.GetPixel(160, 120);
+                        Assert.True(red.R > 200 && red.G < 60 && red.B < 60, red.ToString());
+                    }
+                    finally
+                    {
+                        Service.CommandTargets.Unregister(drama);
+                        tray.Close();
+                    }
                 });
             });
         }

@@ -46,7 +46,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             base.OnHandleDestroyed(e);
         }
 
-        /// <summary>文字の項目を並べ、プレビューがあればパネルに置いて再生する。</summary>
+        /// <summary>文字の項目を並べ、プレビューがあればパネルに置いて再生する (前のプレビューの絵は描き直して消す)。</summary>
         void ShowContents()
         {
             StringBuilder text = new StringBuilder();
@@ -55,6 +55,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
                 text.AppendLine(item.Name + ": " + item.Description);
             }
             this.TextItemLabel.Text = text.ToString();
+            this.PreviewPanel.Invalidate();
             if (m_provider.PreviewItem != null)
             {
                 m_provider.PreviewItem.Owner = this.PreviewPanel;

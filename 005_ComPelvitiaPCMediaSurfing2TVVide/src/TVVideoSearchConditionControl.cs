@@ -24,6 +24,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
         public TVVideoSearchConditionControl(SearchConditionController controller)
         {
             m_controller = controller;
+            this.AutoScaleMode = AutoScaleMode.Inherit;
             this.Location = new Point(6, 18);
             this.Size = new Size(383, 292);
 
@@ -56,6 +57,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
         public override ISearchCondition SearchCondition
         {
             get { return m_controller; }
+        }
+
+        /// <summary>OK・適用で、録画期間の開始日が終了日より後ならメッセージを出して false を返す (ウィンドウは閉じない)。</summary>
+        public override bool VerifyCondition()
+        {
+            DateTimePeriodSearchCondition period = Condition<DateTimePeriodSearchCondition>();
+            if (!this.Enabled || period.VerifyValidCondition(period.BeginningDate, period.EndingDate))
+            {
+                return true;
+            }
+            MessageBox.Show(this, TVVideoResources.GetString("InvalidPeriodMessage"), TVVideoResources.GetString("ServiceDisplayName"));
+            return false;
         }
 
         T Condition<T>()

@@ -58,21 +58,24 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             GridView3DHeaderInfo headerInfo = new GridView3DHeaderInfo();
             headerInfo.DisplayName = TVVideoResources.GetString("GenreViewDisplayName");
             headerInfo.Description = TVVideoResources.GetString("GenreViewDescription");
+            headerInfo.AxisDescriptionText = TVVideoResources.GetString("GenreViewAxisDescription");
             GridView3DContentsSet.Add(new TVGenreViewContents(headerInfo, m_dateCalc, m_genreCalc));
             ObjectLibrary.AddCalculator(m_dateCalc);
             ObjectLibrary.AddCalculator(m_genreCalc);
         }
 
-        /// <summary>動画のフレームを先に試し、読めなければジャンルのアイコンにする。</summary>
+        /// <summary>利用者の指定した画像、動画のフレームの順に試し、読めなければジャンルのアイコンにする。</summary>
         protected override void SetUpImageLoaders()
         {
             ImageLoaderManager.ManagerContinuesOnImageLoadFailed = true;
             ImageLoaderManager.AddLoader(new GenreIconImageLoader());
             ImageLoaderManager.AddLoader(new MovieFrameImageLoader());
+            base.SetUpImageLoaders();
         }
 
         protected override void SetUpPropertyProviders()
         {
+            base.SetUpPropertyProviders();
             PropertyProvider.TextItemProviders.Add(new PropertyWindowItemProvider<TVVideoObject, PropertyWindowTextItemCollection>(ProvideTextItems));
             PropertyProvider.PreviewItemProviders.Add(new MoviePreviewItemProvider());
         }
