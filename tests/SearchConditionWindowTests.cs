@@ -167,6 +167,16 @@ namespace MediaSurfing2.Tests
                     Assert.Contains("c.jpg", shown);
                     Assert.DoesNotContain("a.jpg", shown);
                     Assert.DoesNotContain("search-landscape.jpg", shown);
+
+                    // only a beginning: from 5/1 to the end of each year
+                    shown = Narrowed(c =>
+                    {
+                        c.MonthDayCondition.BeginningMonth = 5;
+                        c.MonthDayCondition.BeginningDay = 1;
+                    });
+                    Assert.Contains("c.jpg", shown);
+                    Assert.Contains("search-landscape.jpg", shown);
+                    Assert.DoesNotContain("a.jpg", shown);
                 }
                 finally
                 {

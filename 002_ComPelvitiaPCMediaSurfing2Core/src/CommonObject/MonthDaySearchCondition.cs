@@ -323,8 +323,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
             }
 
             bool satisfy = false;
-            // Both month-day bounds must be set; with only one set, satisfy stays false even
-            // though Active may be true.
+            // With both month-day bounds set the span may wrap across the new year; an open
+            // bound (MinValue / MaxValue) leaves its side of the span open.
             if ( ( beginningDate > System.DateTime.MinValue ) && ( endingDate < System.DateTime.MaxValue ) )
             {
                 beginningMonth = this.BeginningMonth;
@@ -353,6 +353,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
                         satisfy = true;
                     }
                 }
+            }
+            else if ( (dateTime >= beginningDate && dateTime <= endingDate ) )
+            {
+                satisfy = true;
             }
             
 
