@@ -351,19 +351,22 @@ namespace MediaSurfing2.Tests
                         });
                         CommandTrayTests.Run(tray, Service.Commands.Items.OfType<SettingUserThumbnailCommand>().Single());
 
-                        // read again by the service's loaders: the user's picture, not the frame
-                        Func<bool> orange = () => drama.ThumbnailImage.ActualImage.GetPixel(5, 5).ToArgb() == Color.Orange.ToArgb();
-                        WaitUntil(() => drama.MyImageLoader is UserThumbnailImageLoader && orange());
+                        // read again by the service's loaders: the user's picture, not the frame (no picture while the grid has released it)
+                        Func<Color> shown = () => drama.ThumbnailImage.ActualImage == null ? Color.Empty : drama.ThumbnailImage.ActualImage.GetPixel(5, 5);
+                        WaitUntil(() => drama.MyImageLoader is UserThumbnailImageLoader && shown().ToArgb() == Color.Orange.ToArgb());
                         Assert.IsType<UserThumbnailImageLoader>(drama.MyImageLoader);
-                        Assert.True(orange());
+                        Assert.Equal(Color.Orange.ToArgb(), shown().ToArgb());
                         Service.PropertyProvider.SourceObject = drama;
                         Assert.IsType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
+                        // the preview reads the thumbnail table on a thread of its own: the reset writes it after that
+                        object previewLoader = CommandTrayTests.Field<object>(Service.PropertyProvider.PreviewItem, "m_thumbnailLoader");
+                        WaitUntil(() => !CommandTrayTests.Field<bool>(previewLoader, "m_running"));
 
                         CommandTrayTests.Run(tray, Service.Commands.Items.OfType<ResettingUserThumbnailCommand>().Single());
 
                         Assert.IsNotType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
-                        WaitUntil(() => drama.MyImageLoader is MovieFrameImageLoader && !orange());
-                        Color red = drama.ThumbnailImage.ActualImage.GetPixel(160, 120);
+                        WaitUntil(() => drama.MyImageLoader is MovieFrameImageLoader && shown().R > 200);
+                        Color red = shown();
                         Assert.True(red.R > 200 && red.G < 60 && red.B < 60, red.ToString());
                     }
                     finally
