@@ -204,7 +204,7 @@ namespace MediaSurfing2.Tests
                     typeof(PhotoSettingPage).GetMethod("AddImageFolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { added });
                     Find<TextBox>(page, "IgnoreFolderTextBox").Text = "Original\r\nBackup";
                     Ui.Click(Find<RadioButton>(page, size == ThumbnailSize.Large ? "LargeThumbnailRadioButton" : "SmallThumbnailRadioButton"));
-                    Ui.Click(Find<RadioButton>(Page<EventViewSettingPage>(window), "StartOldPhotoRadioButton"));
+                    Ui.Press(Find<RadioButton>(Page<EventViewSettingPage>(window), "StartOldPhotoRadioButton"));
                     Ui.Click(Find<Button>(window, "AcceptButton"));
                 }, Answer(DialogResult.Yes));
 
@@ -225,10 +225,11 @@ namespace MediaSurfing2.Tests
                     Find<ListBox>(page).SelectedItem = added;
                     Ui.Click(Find<Button>(page, "DeleteFolderButton"));
                     Find<TextBox>(page, "IgnoreFolderTextBox").Text = ignored;
-                    Ui.Click(Find<RadioButton>(page, original + "ThumbnailRadioButton"));
                     Ui.Click(Find<RadioButton>(Page<EventViewSettingPage>(window), oldFirst ? "StartOldPhotoRadioButton" : "StartNewPhotoRadioButton"));
                     Ui.Click(Find<Button>(window, "AcceptButton"));
                 }, Answer(DialogResult.Yes));
+                // the operation panel's size button, pressed as the mouse does
+                Ui.Press(Find<RadioButton>(Application.OpenForms.OfType<OperationPanel>().First(), "ThumbnailSize" + original + "RadioButton"));
 
                 Assert.DoesNotContain(PhotoProgram.Items(), i => i.MediaObject.PathText.EndsWith("added.jpg"));
                 Assert.Equal(original, PhotoProgram.Service.GridViewItemSize);

@@ -63,6 +63,18 @@ namespace MediaSurfing2.Tests
                 .Invoke(control, new object[] { EventArgs.Empty });
             Application.DoEvents();
         }
+
+        /// <summary>Presses a control as the mouse does: the left button down and up at its centre, the control holding the capture between.</summary>
+        public static void Press(Control control)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, control.Width / 2, control.Height / 2, 0);
+            control.Capture = true;
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { e });
+            }
+            Application.DoEvents();
+        }
     }
 
     /// <summary>

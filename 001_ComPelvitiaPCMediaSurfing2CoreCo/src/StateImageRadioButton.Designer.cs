@@ -561,12 +561,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
       /// <param name="mouseEventArg">MouseEventArgs</param>
       protected override void OnMouseUp(MouseEventArgs mouseEventArg)
       {
+          // The base raises Click only while the button still holds the capture (Mono).
+          base.OnMouseUp(mouseEventArg);
           if ((mouseEventArg.Button & MouseButtons.Left) == MouseButtons.Left)
           {
               m_pushed = false;
               Capture = false;
           }
-          base.OnMouseUp(mouseEventArg);
       }
 
       /// <summary>
