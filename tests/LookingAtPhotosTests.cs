@@ -136,6 +136,33 @@ namespace MediaSurfing2.Tests
         }
 
         [Fact]
+        public void TheDateEditOfAPhotoWithoutAnExifDateWritesTheDateIntoTheTemplatesExif()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                string path = Path.Combine(PhotoProgram.PhotoFolder, "noexif.jpg");
+                using (Bitmap bitmap = new Bitmap(320, 240))
+                {
+                    bitmap.Save(path, ImageFormat.Jpeg);
+                }
+                PhotoProgram.Refresh();
+                PhotoObject photo = (PhotoObject)PhotoProgram.Service.ObjectLibrary.ObjectSet.First(o => o.PathText == path);
+                Grid("OnItemClicked", new GridView3DItemClickedEventArgs(ItemOf(photo)));
+
+                WhenShown<PropertyEditWindow>(delegate (PropertyEditWindow edit)
+                {
+                    Find<DateTimePicker>(edit, "PhotographingDateTimePicker").Value = new DateTime(2016, 8, 9, 10, 11, 12);
+                    Find<Button>(edit, "OkButton").PerformClick();
+                });
+                Find<Button>(Application.OpenForms.OfType<PropertyWindow>().Single(w => w.Visible), "EditButton").PerformClick();
+
+                Assert.Equal("20160809101112", new Exif(path).DateTimeOriginal);
+                Assert.Equal(new DateTime(2016, 8, 9, 10, 11, 12), photo.PhotoInfo.PhotographingDateTime);
+            });
+        }
+
+        [Fact]
         public void DoubleClickOpensThePreviewWhichTurnsFitsAndHandsThePhotoToTheEditor()
         {
             Ui.Run(delegate

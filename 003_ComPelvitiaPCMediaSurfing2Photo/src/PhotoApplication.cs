@@ -1010,6 +1010,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 							PropertyItem propItem = null;
 							try
 							{
+								// libgdiplus throws a plain Exception for a missing item (Mono).
+								if (Array.IndexOf(image.PropertyIdList, 36867) < 0)
+								{
+									throw new ArgumentException();
+								}
 								propItem = image.GetPropertyItem(36867);
 							}
 							catch (ArgumentException)
@@ -1017,14 +1022,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 								// If the capture time tag is missing, a set of tags is copied from
 								// a template image to build it. Resolution and pixel sizes are
 								// then replaced with this image's own values.
-								Image template = PhotoResources.GetImage("ExifBase.jpg");
+								// libgdiplus reads property items only from a file, not from the resources (Mono).
+								Image template = Image.FromFile(Path.Combine(Path.GetDirectoryName(typeof(PhotoApplication).Assembly.Location), "ExifBase.jpg"));
 								propItem = template.GetPropertyItem(271);
 								image.SetPropertyItem(propItem);
 								propItem = template.GetPropertyItem(282);
 								propItem.Value = new byte[8];
 								// Resolution is stored as a rational with trailing zeros removed.
 								// Example: 72 dpi gives 7200000/100000, then 72/1.
-								uint denominator = (uint)(image.HorizontalResolution * 100000d);
+								// libgdiplus gives 0 dpi for a file without a resolution, where GDI+ gives 96 (Mono).
+								uint denominator = (uint)((image.HorizontalResolution > 0 ? image.HorizontalResolution : 96) * 100000d);
 								uint numerator = 100000;
 								while (true)
 								{
@@ -1038,7 +1045,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 								image.SetPropertyItem(propItem);
 								propItem = template.GetPropertyItem(283);
 								propItem.Value = new byte[8];
-								denominator = (uint)(image.VerticalResolution * 100000d);
+								denominator = (uint)((image.VerticalResolution > 0 ? image.VerticalResolution : 96) * 100000d);
 								numerator = 100000;
 								while (true)
 								{
