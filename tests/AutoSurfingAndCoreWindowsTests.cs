@@ -100,26 +100,45 @@ namespace MediaSurfing2.Tests
                 SetScreenSaverActive(1);
                 HashSet<Form> popups = new HashSet<Form>();
                 int screenSaverWhileSurfing = -1;
-                DateTime end = DateTime.Now.AddSeconds(30);
+                bool escLost = false;
+                Control stop = null;
+                DateTime end = DateTime.Now.AddSeconds(30), escSent = DateTime.MaxValue;
                 Timer timer = new Timer();
                 timer.Interval = 200;
                 timer.Tick += delegate
                 {
-                    popups.UnionWith(Application.OpenForms.OfType<AutoSurfingFinalWindow>());
-                    screenSaverWhileSurfing = ScreenSaverActive();
-                    if (popups.Count >= 2 || DateTime.Now > end)
+                    if (stop == null)
                     {
-                        timer.Dispose();
-                        Ui.Click(Find(Application.OpenForms.OfType<AutoSurfingDialog>().Single(), "StopButton"));
+                        popups.UnionWith(Application.OpenForms.OfType<AutoSurfingFinalWindow>());
+                        screenSaverWhileSurfing = ScreenSaverActive();
+                    }
+                    if (stop == null && (popups.Count >= 2 || DateTime.Now > end))
+                    {
+                        // Esc as Mono queues a key of the keyboard: to the control that holds the focus, left
+                        // to the dialog to pump while an item is shown
+                        stop = Find(Application.OpenForms.OfType<AutoSurfingDialog>().Single(), "StopButton");
+                        Form focused = Application.OpenForms.Cast<Form>().Single(f => f.ContainsFocus);
+                        Assembly forms = typeof(Form).Assembly;
+                        forms.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.NonPublic | BindingFlags.Static).Single(m => m.Name == "PostMessage" && m.GetParameters().Length == 4).Invoke(null, new object[] {
+                            (focused.ActiveControl ?? focused).Handle, Enum.ToObject(forms.GetType("System.Windows.Forms.Msg"), 0x100), (IntPtr)Keys.Escape, IntPtr.Zero });
+                        escSent = DateTime.Now;
+                    }
+                    else if (stop != null && stop.Visible && DateTime.Now > escSent.AddSeconds(5))
+                    {
+                        // Esc was lost: the stop button ends the run, and the test fails below
+                        escLost = true;
+                        Ui.Click(stop);
                     }
                 };
                 timer.Start();
 
                 PhotoProgram.Window.StartAutoSurfing();
+                timer.Dispose();
                 grid.Scroll -= scrolled;
                 manager.Dispose();
 
                 Assert.True(popups.Count >= 2);
+                Assert.False(escLost);
                 Assert.Equal(0, screenSaverWhileSurfing);
                 Assert.Equal(1, ScreenSaverActive());
                 Assert.All(popups, popup => Assert.True(popup.IsDisposed));

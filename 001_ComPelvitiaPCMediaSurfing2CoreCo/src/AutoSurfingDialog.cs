@@ -262,6 +262,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
         }
 
+        /// <summary>
+        /// Mono's Application.DoEvents, which pumps the messages while an item is shown, hands a key
+        /// to the focused control without first offering it to the dialog keys as Windows does: it
+        /// is offered here, so Esc still reaches the CancelButton.
+        /// </summary>
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            return (m.Msg == 0x100 && ProcessDialogKey((Keys)m.WParam.ToInt32() | ModifierKeys)) || base.ProcessKeyPreview(ref m);
+        }
+
         #endregion
 
 

@@ -1626,11 +1626,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
                 m_autoSurfingPopupWindow.Owner = owner;
 
-                m_autoSurfingPopupWindow.Show();
-
-                // Disabled after Show, so the popup takes no input and does not take focus from
-                // the grid.
+                // Disabled before Show, so the popup takes no input and does not take focus from
+                // the dialog: Mono focuses a form it shows, whatever its ShowWithoutActivation.
                 m_autoSurfingPopupWindow.Enabled = false;
+
+                m_autoSurfingPopupWindow.Show();
             }
         }
 
