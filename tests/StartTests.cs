@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -10,7 +13,7 @@ namespace MediaSurfing2.Tests
 {
     /// <summary>
     /// The program's own start path under the X display: splash, services started, main window
-    /// with its grid and panels.
+    /// with its grid and panels, and a new user's photo folder asked for and imported.
     /// </summary>
     public class StartTests
     {
@@ -41,21 +44,45 @@ namespace MediaSurfing2.Tests
             }
         }
 
-        [Fact]
-        public void StartCommandOpensTheMainWindowWithItsPanels()
+        /// <summary>Waits (a minute at most) until the program's top-level windows hold the name.</summary>
+        static string WaitForWindow(string name)
         {
+            string windows = string.Empty;
+            for (int i = 0; i < 600 && !windows.Contains(name); i++)
+            {
+                Thread.Sleep(100);
+                windows = TopLevelWindows();
+            }
+            return windows;
+        }
+
+        [Fact]
+        public void StartCommandAsksANewUserForThePhotoFolderImportsItAndOpensTheMainWindowWithItsPanels()
+        {
+            // a new user: no settings and no library, a photo in the pictures folder
+            string home = Path.Combine(Path.GetTempPath(), "ms2home-" + Guid.NewGuid().ToString("N"));
+            string photo = TestPhotos.Write(Directory.CreateDirectory(Path.Combine(home, "Pictures")).FullName, "first.jpg", new DateTime(2019, 2, 3, 4, 5, 6), "Canon", "EOS 5D", Color.Gold);
+            string index = Path.Combine(home, "data", "Pelvitia", "3DMediaSurfing", "Photo", "MediaSurfing2.3dms");
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + ProgramPath + "\"");
             info.UseShellExecute = false;
             info.RedirectStandardError = true;
             info.RedirectStandardOutput = true;
+            info.EnvironmentVariables["HOME"] = home;
+            info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, "data");
+            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, "config");
             using (Process program = Process.Start(info))
             {
-                string windows = string.Empty;
-                for (int i = 0; i < 600 && !windows.Contains("\"上面視点位置\""); i++)
+                // the folder dialog, shown over the main window, has the pictures folder chosen: OK
+                string dialog = WaitForWindow("\"Browse For Folder\"").Split('\n').FirstOrDefault(l => l.Contains("\"Browse For Folder\""));
+                if (dialog != null)
+                {
+                    Process.Start("xdotool", "key --window " + dialog.Trim().Split(' ')[0] + " Return").WaitForExit();
+                }
+                for (int i = 0; i < 600 && !(File.Exists(index) && Encoding.UTF8.GetString(File.ReadAllBytes(index)).Contains(photo)); i++)
                 {
                     Thread.Sleep(100);
-                    windows = TopLevelWindows();
                 }
+                string windows = WaitForWindow("\"上面視点位置\"");
                 bool exited = program.HasExited;
                 if (!exited)
                 {
@@ -63,6 +90,8 @@ namespace MediaSurfing2.Tests
                 }
                 string errors = program.StandardError.ReadToEnd() + program.StandardOutput.ReadToEnd();
 
+                Assert.NotNull(dialog);
+                Assert.Contains(photo, Encoding.UTF8.GetString(File.ReadAllBytes(index)));
                 Assert.False(exited, errors);
                 Assert.DoesNotContain("Exception", errors);
                 Assert.Contains("\"3D MediaSurfing\"", windows);

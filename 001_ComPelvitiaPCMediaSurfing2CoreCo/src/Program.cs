@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Photo;
@@ -21,22 +22,48 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
         /// <summary>
         /// スプラッシュを表示している間にサービスを作って開始し、メイン ウィンドウを作る。
+        /// スプラッシュは自分のスレッドでメッセージを処理するので、開始の間もアニメーションが動く。
         /// </summary>
         public static MainWindow Start()
         {
-            using (StartupWindow startupWindow = new StartupWindow())
+            ManualResetEvent shown = new ManualResetEvent(false);
+            ManualResetEvent started = new ManualResetEvent(false);
+            Thread splash = new Thread(delegate ()
             {
-                startupWindow.Show();
-                Application.DoEvents();
+                using (StartupWindow startupWindow = new StartupWindow())
+                {
+                    startupWindow.Show();
+                    Application.DoEvents();
+                    shown.Set();
+                    while (!started.WaitOne(50))
+                    {
+                        Application.DoEvents();
+                    }
+                }
+            });
+            splash.SetApartmentState(ApartmentState.STA);
+            splash.Start();
+            shown.WaitOne();
 
-                ServiceManager.Services.Add(new PhotoService());
-                ServiceManager.Services.Add(new TVVideoService());
-                ServiceManager.Services.StartAll();
+            PhotoService photoService = new PhotoService();
+            // 開始したら、加わったフォルダーと更新されたファイルを取り込むか聞く
+            photoService.DoAddNewPhotoFolderAfterStarted = true;
+            ServiceManager.Services.Add(photoService);
+            ServiceManager.Services.Add(new TVVideoService());
+            ServiceManager.Services.StartAll();
 
-                MainWindow mainWindow = new MainWindow();
-                startupWindow.Close();
-                return mainWindow;
-            }
+            MainWindow mainWindow = new MainWindow();
+            // 写真が無ければ、メイン ウィンドウを見せてから写真フォルダーを聞く
+            mainWindow.Shown += delegate
+            {
+                if (photoService.ObjectLibrary.ObjectSet.Count == 0)
+                {
+                    photoService.DoPhotoEmptyOperation();
+                }
+            };
+            started.Set();
+            splash.Join();
+            return mainWindow;
         }
     }
 }
