@@ -197,6 +197,30 @@ namespace MediaSurfing2.Tests
             });
         }
 
+        [Fact]
+        public void OpenWithTheKeyCursorOnAnEmptyCellOpensNoPhotoOfAnotherTableAndOnAPhotoOpensIt()
+        {
+            Ui.Run(delegate
+            {
+                PhotoObject photo = Import("open.jpg", new DateTime(2015, 10, 11, 12, 13, 14));
+                GridView3DContentsSet views = PhotoProgram.Service.GridView3DContentsSet;
+                views.SelectedItem = views.Items.First(v => v is DateListViewContents);
+                Show(photo);
+                Control open = Find<Control>(PhotoProgram.Window.OperationPanel, "BtnSelect");
+
+                // the photo is alone in its day's table: the cell beside it is empty
+                Grid("OnKeyDown", new KeyEventArgs(Keys.Right));
+                Ui.Click(open);
+                Assert.DoesNotContain(Application.OpenForms.OfType<PhotoPreviewWindow>(), w => w.Visible);
+
+                Grid("OnKeyDown", new KeyEventArgs(Keys.Left));
+                Ui.Click(open);
+                PhotoPreviewWindow preview = Application.OpenForms.OfType<PhotoPreviewWindow>().Single(w => w.Visible);
+                Assert.Same(photo, preview.Object);
+                preview.Close();
+            });
+        }
+
         /// <summary>Whether the photo's grid thumbnail, once loaded again, has its red block in the given corner.</summary>
         static bool RedAt(PhotoObject photo, bool right, bool bottom)
         {

@@ -58,6 +58,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_tabPanel = new FlowLayoutPanel();
             m_tabPanel.Dock = DockStyle.Top;
             m_tabPanel.AutoSize = true;
+            // モードとビューの名前を黒い背景の上に見せる
+            m_tabPanel.ForeColor = Color.White;
             m_specialWindowPanel = new FlowLayoutPanel();
             m_specialWindowPanel.Dock = DockStyle.Right;
             m_specialWindowPanel.AutoSize = true;
@@ -358,7 +360,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             window.ModeChanging = modeChanging;
             window.Location = CenterOf(window.Size);
             window.Show();
-            window.Update();
+            // 切り替える前に窓を描かせる
+            Application.DoEvents();
             return window;
         }
 
@@ -498,9 +501,14 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             {
                 return;
             }
-            MediaObjectBase target = m_gridView.GetFocusedObjectExcludeObjects(new List<MediaObjectBase>());
+            // キー カーソルの下の要素、無ければ選択された要素 (どちらも無ければ開かない)
+            GridView3DItem item = m_gridView.GetItemOnKeyCursor();
+            List<MediaObjectBase> selected = new List<MediaObjectBase>(m_service.ObjectLibrary.SelectedObjectSet);
+            MediaObjectBase target = item != null ? item.MediaObject : selected.Count > 0 ? selected[0] : null;
             if (target != null && m_service.CanOpen(target))
             {
+                // 開く窓 (写真のプレビューなど) はプロパティの提供者の要素を見せる
+                m_service.PropertyProvider.SourceObject = target;
                 m_service.Open(this, target);
             }
         }

@@ -156,7 +156,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             this.ViewNameLabel.Name = "ViewNameLabel";
             this.ViewNameLabel.Size = new System.Drawing.Size(86, 12);
             this.ViewNameLabel.TabIndex = 1;
-            this.ViewNameLabel.Text = "ViewNameLabel";
+            this.ViewNameLabel.Text = string.Empty;
             // 
             // ViewBindingSource
             // 
