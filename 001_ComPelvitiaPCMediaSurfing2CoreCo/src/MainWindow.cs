@@ -360,8 +360,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             window.ModeChanging = modeChanging;
             window.Location = CenterOf(window.Size);
             window.Show();
-            // 切り替える前に窓を描かせる
-            Application.DoEvents();
+            // 切り替える前に窓と文字を描く (ほかの窓のメッセージは処理しない)
+            window.Refresh();
+            foreach (Control control in window.Controls)
+            {
+                control.Update();
+            }
             return window;
         }
 
