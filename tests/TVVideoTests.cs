@@ -277,12 +277,14 @@ namespace MediaSurfing2.Tests
                 {
                     string message = null;
                     bool stayedOpen = false;
+                    DateTimePicker ending = null;
                     try
                     {
                         PhotoProgram.Window.BeginInvoke(new MethodInvoker(delegate
                         {
                             SearchConditionWindow window = Application.OpenForms.OfType<SearchConditionWindow>().Single();
-                            All<DateTimePicker>(window).ElementAt(1).Value = new DateTime(2008, 3, 31);
+                            ending = All<DateTimePicker>(window).ElementAt(1);
+                            ending.Value = new DateTime(2008, 3, 31);
                             using (Timer closer = new Timer())
                             {
                                 closer.Interval = 50;
@@ -306,6 +308,8 @@ namespace MediaSurfing2.Tests
 
                         Assert.True(stayedOpen);
                         Assert.Contains("録画期間の開始日が終了日より後", message);
+                        // the close box drops the refused period
+                        Assert.NotEqual(new DateTime(2008, 3, 31), ending.Value.Date);
                     }
                     finally
                     {

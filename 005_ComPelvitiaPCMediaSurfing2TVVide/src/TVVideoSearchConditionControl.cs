@@ -174,6 +174,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             ShowConditions();
         }
 
+        /// <summary>キャンセルや閉じるボタンで閉じたときは、保存していない変更を捨てる (OK は閉じる前に保存する)。</summary>
+        protected override void OnOwnerFormClosed()
+        {
+            m_controller.Load();
+            base.OnOwnerFormClosed();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
