@@ -17,6 +17,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Mono posts (a BackgroundWorker's RunWorkerCompleted) through one control, made on the thread
+            // that makes the first control: made here, not on the splash thread, whose messages end with it
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Application.Run(Start());
         }
 
