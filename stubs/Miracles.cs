@@ -184,15 +184,7 @@ namespace Com.Pelvitia.PC.MediaSurfing.Collaborators.Miracles
         {
             if (Image != null)
             {
-                try
-                {
-                    graphics.DrawImage(Image, DrawRectangle);
-                }
-                catch (ArgumentException)
-                {
-                    // The item released this image after handing it over (its visual cache was
-                    // dropped); the item is drawn again with its new image on the next redraw.
-                }
+                graphics.DrawImage(Image, DrawRectangle);
             }
         }
     }

@@ -75,21 +75,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core
             }
         }
 
+        /// <summary>
+        /// メタデータを取り除く。値は解放しない: グリッドの項目の画像 (GridView3DItemVisualCache) は
+        /// 項目が UI のスレッドで解放し、ローダーのスレッドが取り除くときには描画中のことがある。
+        /// </summary>
         public void RemoveMetadata(string className)
         {
-            IMetadata removed;
             lock (m_metadata)
             {
-                if (!m_metadata.TryGetValue(className, out removed))
-                {
-                    return;
-                }
                 m_metadata.Remove(className);
-            }
-            IDisposable disposable = removed.Value as IDisposable;
-            if (disposable != null)
-            {
-                disposable.Dispose();
             }
         }
 
