@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
@@ -97,6 +99,57 @@ namespace MediaSurfing2.Tests
                 Assert.NotNull(thumbnail);
                 Color corner = thumbnail.GetPixel(2, 2);
                 Assert.True(corner.R > 100 && corner.G < 60 && corner.B > 100, corner.ToString());
+            });
+        }
+
+        [Fact]
+        public void AThumbnailLoadedOnTheLoadersThreadLeavesTheGridThePictureItDrawsAndEachPhotoIsLoadedOnce()
+        {
+            Ui.Run(delegate
+            {
+                EnsureImported();
+                List<MediaObjectBase> photos = PhotoProgram.Items().Select(i => i.MediaObject).ToList();
+                foreach (MediaObjectBase photo in photos)
+                {
+                    photo.RemoveMetadata(InternalMetadataClassNames.GridView3DItemVisualCache);
+                }
+                PhotoProgram.Window.GridView.Refresh();
+                Application.DoEvents();
+                // the photos the grid has drawn first, each with the picture it draws
+                photos = photos.OrderBy(p => !p.ContainsMetadata(InternalMetadataClassNames.GridView3DItemVisualCache)).ToList();
+                Image drawn = ((Metadata<Image>)photos[0].GetMetadata(InternalMetadataClassNames.GridView3DItemVisualCache)).Value;
+                int loads = 0;
+                EventHandler<ServiceEventArgs> loaded = delegate { Interlocked.Increment(ref loads); };
+                PhotoProgram.Service.ThumbnailImageUpdated += loaded;
+                try
+                {
+                    foreach (MediaObjectBase photo in photos)
+                    {
+                        photo.ThumbnailImage = null;
+                    }
+                    ((ThumbnailImageLoaderManager)typeof(ServiceBase).GetProperty("ImageLoaderManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PhotoProgram.Service, null)).Load(photos);
+                    // the UI thread draws nothing while the loader's thread takes the first thumbnail in
+                    for (int i = 0; i < 1000 && loads == 0; i++)
+                    {
+                        Thread.Sleep(20);
+                    }
+                    Thread.Sleep(200);
+                    Assert.NotNull(photos[0].ThumbnailImage.ActualImage);
+                    // a released picture throws here
+                    Assert.True(drawn.Width > 0);
+
+                    // then all loaded, and a second more for any loaded again
+                    DateTime settled = DateTime.Now.AddSeconds(1), end = DateTime.Now.AddSeconds(20);
+                    while ((photos.Any(p => p.ThumbnailImage.ActualImage == null) || DateTime.Now < settled) && DateTime.Now < end)
+                    {
+                        Application.DoEvents();
+                    }
+                    Assert.Equal(photos.Count, loads);
+                }
+                finally
+                {
+                    PhotoProgram.Service.ThumbnailImageUpdated -= loaded;
+                }
             });
         }
 

@@ -199,7 +199,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             // garbage collector instead of being disposed here.
             e.TargetObject.SetThumbnailImageDataWithoutReleaseOldData(e.ThumbnailImages[0]);
             e.TargetObject.RemoveMetadata(InternalMetadataClassNames.GridView3DItemVisualCache);
-            OnThumbnailImageUpdated(new ServiceEventArgs(this));
+            // Only told: OnThumbnailImageUpdated would queue every item still without its image
+            // once more for each image loaded (80,000 loads for 400 photos).
+            Raise(ThumbnailImageUpdated, new ServiceEventArgs(this));
         }
 
         #endregion
