@@ -510,7 +510,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
             // キー カーソルの下の要素、無ければ選択された要素 (どちらも無ければ開かない)
             GridView3DItem item = m_gridView.GetItemOnKeyCursor();
-            List<MediaObjectBase> selected = new List<MediaObjectBase>(m_service.ObjectLibrary.SelectedObjectSet);
+            IList<MediaObjectBase> selected = m_service.ObjectLibrary.SelectedObjectSet;
             MediaObjectBase target = item != null ? item.MediaObject : selected.Count > 0 ? selected[0] : null;
             if (target != null && m_service.CanOpen(target))
             {
