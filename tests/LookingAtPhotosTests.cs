@@ -63,7 +63,7 @@ namespace MediaSurfing2.Tests
             return (Rectangle)typeof(GridView3D).GetMethod("GetItemRectangle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { ItemOf(photo) });
         }
 
-        static void Wait(Func<bool> done)
+        internal static void Wait(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!done() && DateTime.Now < end)

@@ -320,15 +320,6 @@ namespace MediaSurfing2.Tests
             });
         }
 
-        static void WaitUntil(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-            }
-        }
-
         [Fact]
         public void AUserThumbnailShowsOnARecordingAndResetBringsItsFrameBack()
         {
@@ -357,19 +348,19 @@ namespace MediaSurfing2.Tests
 
                         // read again by the service's loaders: the user's picture, not the frame (no picture while the grid has released it)
                         Func<Color> shown = () => drama.ThumbnailImage.ActualImage == null ? Color.Empty : drama.ThumbnailImage.ActualImage.GetPixel(5, 5);
-                        WaitUntil(() => drama.MyImageLoader is UserThumbnailImageLoader && shown().ToArgb() == Color.Orange.ToArgb());
+                        LookingAtPhotosTests.Wait(() => drama.MyImageLoader is UserThumbnailImageLoader && shown().ToArgb() == Color.Orange.ToArgb());
                         Assert.IsType<UserThumbnailImageLoader>(drama.MyImageLoader);
                         Assert.Equal(Color.Orange.ToArgb(), shown().ToArgb());
                         Service.PropertyProvider.SourceObject = drama;
                         Assert.IsType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
                         // the preview reads the thumbnail table on a thread of its own: the reset writes it after that
                         object previewLoader = CommandTrayTests.Field<object>(Service.PropertyProvider.PreviewItem, "m_thumbnailLoader");
-                        WaitUntil(() => !CommandTrayTests.Field<bool>(previewLoader, "m_running"));
+                        LookingAtPhotosTests.Wait(() => !CommandTrayTests.Field<bool>(previewLoader, "m_running"));
 
                         CommandTrayTests.Run(tray, Service.Commands.Items.OfType<ResettingUserThumbnailCommand>().Single());
 
                         Assert.IsNotType<UserThumbnailImagePreviewItem>(Service.PropertyProvider.PreviewItem);
-                        WaitUntil(() => drama.MyImageLoader is MovieFrameImageLoader && shown().R > 200);
+                        LookingAtPhotosTests.Wait(() => drama.MyImageLoader is MovieFrameImageLoader && shown().R > 200);
                         Color red = shown();
                         Assert.True(red.R > 200 && red.G < 60 && red.B < 60, red.ToString());
                     }
