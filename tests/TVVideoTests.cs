@@ -14,6 +14,7 @@ using Com.Pelvitia.PC.MediaSurfing2.Core;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls;
 using Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject;
+using Com.Pelvitia.PC.MediaSurfing2.Photo;
 using Com.Pelvitia.PC.MediaSurfing2.TVVideo;
 using Xunit;
 
@@ -385,6 +386,41 @@ namespace MediaSurfing2.Tests
                     Assert.True(tray.Visible);
                     tray.Close();
                 });
+            });
+        }
+
+        /// <summary>
+        /// The 日付 view's state saved away from its first front table (a thumbnail size press saves
+        /// it), another photo view, the TV mode, then the 日付 button: the photo mode comes back with
+        /// that view at its saved front table, on the grid and on the depth bar.
+        /// </summary>
+        [Fact]
+        public void APhotoViewWithASavedStateChosenInTheTVModeComesBackAtItsSavedFrontTable()
+        {
+            Ui.Run(delegate
+            {
+                PhotoLibraryTests.EnsureImported();
+                GridView3DContentsSet views = PhotoProgram.Service.GridView3DContentsSet;
+                GridView3DContents date = views.Items.First(v => v is DateListViewContents);
+                views.SelectedItem = date;
+                GridView3DController controller = PhotoProgram.Window.GridView.Controller;
+                List<GridView3DTable> tables = date.AllTables.ToList();
+                int front = tables.FindIndex(t => t != controller.FrontTable && t.Items.Count > 0);
+                controller.BringTableToFront(tables[front]);
+                string size = PhotoProgram.Service.GridViewItemSize.ToString();
+                Ui.Press(PhotoProgram.Window.OperationPanel.Controls.Find("ThumbnailSize" + (size == "Large" ? "Small" : "Large") + "RadioButton", true).Single());
+                string frontInfo = PhotoProgram.Window.DepthScrollBar.GetTopmostZInfo();
+                views.SelectedItem = views.Items.First(v => v != date);
+                InTVView(delegate
+                {
+                    ModeViewTab photoTab = All<ModeViewTab>(PhotoProgram.Window).Single(t => t.Service == PhotoProgram.Service);
+                    Ui.Click(All<RadioButton>(photoTab).Single(b => b.Tag == date));
+
+                    Assert.Same(PhotoProgram.Service, ServiceManager.Services.SelectedItem);
+                    Assert.Equal(front, date.AllTables.ToList().IndexOf(controller.FrontTable));
+                    Assert.Equal(frontInfo, PhotoProgram.Window.DepthScrollBar.GetTopmostZInfo());
+                });
+                Ui.Press(PhotoProgram.Window.OperationPanel.Controls.Find("ThumbnailSize" + size + "RadioButton", true).Single());
             });
         }
 

@@ -579,10 +579,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonComponents
             ServiceManager.RaiseStarted(this);
         }
 
-        /// <summary>選択されたビューを並べ直す。</summary>
+        /// <summary>選択されたサービスなら、選択されたビューを並べ直す (ほかのサービスのビューは、モードを変えたときに並ぶ)。</summary>
         protected virtual void OnSelectedGridView3DContentsChanged(ServiceEventArgs e)
         {
-            LayoutSelectedContents();
+            if (ServiceManager.Services.SelectedItem == this)
+            {
+                LayoutSelectedContents();
+            }
             Raise(SelectedGridView3DContentsChanged, e);
         }
 
