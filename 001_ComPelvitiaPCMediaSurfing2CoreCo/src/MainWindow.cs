@@ -166,6 +166,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // Mono closes no owned window with its owner: the property window is closed here so that its place is kept
+            ClosePropertyWindow();
+            base.OnFormClosed(e);
+        }
+
         /// <summary>
         /// サービスを選択し、そのメニュー、コマンド トレイ、選択されたビュー、特別な窓を表示する。
         /// </summary>
@@ -428,6 +435,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                     return;
                 }
                 m_propertyWindow.Owner = this;
+                // サービスが覚えている場所に開き (-1000,-1000 は覚えていない印)、閉じるときに覚えさせる
+                ServiceBase service = m_service;
+                if (service.PropertyWindowLocation != new Point(-1000, -1000))
+                {
+                    m_propertyWindow.Location = service.PropertyWindowLocation;
+                }
+                m_propertyWindow.FormClosing += delegate (object window, FormClosingEventArgs closing) { service.PropertyWindowLocation = ((Form)window).Location; };
                 m_propertyWindow.Show();
                 m_service.ShowPropertyWindow = true;
                 // 作った窓にも要素の変化 (顔の一覧など) を知らせる
