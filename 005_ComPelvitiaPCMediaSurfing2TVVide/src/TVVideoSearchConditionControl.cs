@@ -20,6 +20,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
         SearchConditionController m_controller;
         List<Action> m_showActions = new List<Action>();
         bool m_showing;
+        DateTimePicker m_endingDatePicker;
 
         public TVVideoSearchConditionControl(SearchConditionController controller)
         {
@@ -40,7 +41,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             DateTimePeriodSearchCondition period = Condition<DateTimePeriodSearchCondition>();
             AddLabel("録画期間", 216);
             AddPicker(DateTimePickerFormat.Short, 64, 212, () => period.BeginningDate, value => period.BeginningDate = value);
-            AddPicker(DateTimePickerFormat.Short, 204, 212, () => period.EndingDate, value => period.EndingDate = value);
+            m_endingDatePicker = AddPicker(DateTimePickerFormat.Short, 204, 212, () => period.EndingDate, value => period.EndingDate = value);
 
             TimeOfDayPeriodSearchCondition timeOfDay = Condition<TimeOfDayPeriodSearchCondition>();
             AddLabel("録画時刻", 242);
@@ -59,7 +60,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             get { return m_controller; }
         }
 
-        /// <summary>OK・適用で、録画期間の開始日が終了日より後ならメッセージを出して false を返す (ウィンドウは閉じない)。</summary>
+        /// <summary>OK・適用で、録画期間の開始日が終了日より後ならメッセージを出し、終了日を入力できるようにして false を返す (ウィンドウは閉じない)。</summary>
         public override bool VerifyCondition()
         {
             DateTimePeriodSearchCondition period = Condition<DateTimePeriodSearchCondition>();
@@ -68,6 +69,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
                 return true;
             }
             MessageBox.Show(this, TVVideoResources.GetString("InvalidPeriodMessage"), TVVideoResources.GetString("ServiceDisplayName"));
+            m_endingDatePicker.Focus();
             return false;
         }
 
@@ -129,7 +131,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             this.Controls.Add(checkBox);
         }
 
-        void AddPicker(DateTimePickerFormat format, int left, int top, Func<DateTime> get, Action<DateTime> set)
+        DateTimePicker AddPicker(DateTimePickerFormat format, int left, int top, Func<DateTime> get, Action<DateTime> set)
         {
             DateTimePicker picker = new DateTimePicker();
             picker.Format = format;
@@ -138,6 +140,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.TVVideo
             picker.ValueChanged += delegate { Change(delegate { set(picker.Value); }); };
             m_showActions.Add(delegate { picker.Value = get(); });
             this.Controls.Add(picker);
+            return picker;
         }
 
         /// <summary>画面の変更を条件に書く (条件の変更の通知で画面を書き直さない)。</summary>
