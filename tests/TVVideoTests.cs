@@ -407,8 +407,8 @@ namespace MediaSurfing2.Tests
                 List<GridView3DTable> tables = date.AllTables.ToList();
                 int front = tables.FindIndex(t => t != controller.FrontTable && t.Items.Count > 0);
                 controller.BringTableToFront(tables[front]);
-                string size = PhotoProgram.Service.GridViewItemSize.ToString();
-                Ui.Press(PhotoProgram.Window.OperationPanel.Controls.Find("ThumbnailSize" + (size == "Large" ? "Small" : "Large") + "RadioButton", true).Single());
+                ThumbnailSize size = PhotoProgram.Service.GridViewItemSize;
+                Ui.Press(PhotoProgram.Window.OperationPanel.Controls.Find("ThumbnailSize" + (size == ThumbnailSize.Large ? ThumbnailSize.Small : ThumbnailSize.Large) + "RadioButton", true).Single());
                 string frontInfo = PhotoProgram.Window.DepthScrollBar.GetTopmostZInfo();
                 views.SelectedItem = views.Items.First(v => v != date);
                 InTVView(delegate
