@@ -114,9 +114,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
     /// <summary>`ImeB
     /// </summary>
     public void AddItems(string[] strItems) {
-      m_strItemData = strItems;
+      int start = m_strItemData == null ? 0 : m_strItemData.Length;
+      Array.Resize(ref m_strItemData, start + strItems.Length);
+      strItems.CopyTo(m_strItemData, start);
       for(int Index = 0; Index < strItems.Length; ++Index) {
-        m_ListBox.Add(m_strItemData[Index]);
+        m_ListBox.Add(strItems[Index]);
       }
     }
 
