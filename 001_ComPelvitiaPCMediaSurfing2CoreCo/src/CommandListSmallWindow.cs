@@ -587,7 +587,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             // ThumbnailListView.Tag holds the service whose targets are currently shown. The list
             // is rebuilt only when that service changes, so calling this again with the same
             // service leaves the items untouched.
-            if (!service.Equals(this.ThumbnailListView.Tag))
+            if (!object.Equals(service, this.ThumbnailListView.Tag))
             {
                 this.ThumbnailListView.Tag = service;
 
@@ -596,9 +596,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 this.m_objectItemDictionary.Clear();
                 this.ThumbnailListView.Items.Clear();
 
-                foreach (MediaObjectBase target in service.CommandTargets.Targets)
+                if (service != null)
                 {
-                    AddTargetListViewItem(target);
+                    foreach (MediaObjectBase target in service.CommandTargets.Targets)
+                    {
+                        AddTargetListViewItem(target);
+                    }
                 }
                 ControlUnregisterButton();
             }
@@ -630,7 +633,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                         item = new ImageListViewItem();
                         // The thumbnail shown here may later be replaced by
                         // UpdateListViewItemImageList once a real thumbnail is available.
-                        item.Image = target.ThumbnailImage.ActualImage;
+                        item.Image = target.ThumbnailImage != null ? target.ThumbnailImage.ActualImage : null;
                         item.Tag = target;
                         m_objectItemDictionary[target] = item;
                     }
