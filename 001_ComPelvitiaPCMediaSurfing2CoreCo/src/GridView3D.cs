@@ -215,10 +215,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				SelectObjectOnCursorMove = true;
 
 				// ポップアップウィンドウを表示するまでの時間
-				m_startPopupPreviewTime = 200;
+				this.StartPopupPreviewTime = 200;
 
 				// ポップアップウィンドウを自動で非表示にするまでの時間
-				m_closePopupPreviewTime = 10000;
+				this.ClosePopupPreviewTime = 10000;
 
 				isRegularLeave = true;
 			}
@@ -1213,7 +1213,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				m_findingFocuseObjectOnDeleteObjects = false;
 			}
 
-			if (null == selectedItem)
+			if ((null == selectedItem) || excludeObjects.Contains(selectedItem.MediaObject))
 			{
 				return null;
 			}

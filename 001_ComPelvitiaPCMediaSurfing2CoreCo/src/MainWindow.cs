@@ -44,9 +44,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             m_gridView.ItemMouseLeaved += GridView_ItemMouseLeaved;
             m_gridView.ItemRotate += GridView_ItemRotate;
             m_gridView.EnableThumbnailTextInfo = true;
-            // 設定したときだけグリッドはポップアップのタイマーを作る
-            m_gridView.StartPopupPreviewTime = 200;
-            m_gridView.ClosePopupPreviewTime = 10000;
             m_gridView.ContextMenuStrip = new ContextMenuStrip();
             m_gridView.ContextMenuStrip.Opening += delegate (object sender, System.ComponentModel.CancelEventArgs e)
             {
