@@ -427,6 +427,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
                     if (!SingleSelection && shiftPress) {
                         // Shift adds the inclusive range between the anchor and this item. The
                         // anchor starts at 0 before any click.
+                        if (m_lastClickFace >= m_items.Count) {
+                            m_lastClickFace = m_items.Count - 1;
+                        }
                         int selectStart = Math.Min(itemIndex, m_lastClickFace);
                         if (selectStart <= Math.Max(itemIndex, m_lastClickFace)) {
                             do {
@@ -492,7 +495,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
 
             // Bitmaps are resampled only when the side length changes. Each resample starts from
             // the bitmap already held, not from the original image.
-            if (distance != m_imageHeight) {
+            if (distance > 0 && distance != m_imageHeight) {
                 m_imageWidth = (m_imageHeight = distance);
                 ObservableCollection<ImageListItem> items = m_items;
                 if (items != null && items.Count > 0) {
