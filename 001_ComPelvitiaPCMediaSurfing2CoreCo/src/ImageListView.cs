@@ -494,11 +494,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             if (ratioX < ratioY)
             {
                 width = m_itemImageSize.Width;
-                height = (int)(item.Image.Height * ratioX);
+                height = Math.Max((int)(item.Image.Height * ratioX), 1);
             }
             else
             {
-                width = (int)(item.Image.Width * ratioY);
+                width = Math.Max((int)(item.Image.Width * ratioY), 1);
                 height = m_itemImageSize.Height;
             }
 
@@ -607,10 +607,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             imageBounds.Inflate(-m_selectionLineWidth, -m_selectionLineWidth);
             // The image is centred inside the cell after the margin and the selection line are
             // taken away.
-            imageBounds.X += (imageBounds.Width - item.Image.Width) / 2;
-            imageBounds.Y += (imageBounds.Height - item.Image.Height) / 2;
-            imageBounds.Width = item.Image.Width;
-            imageBounds.Height = item.Image.Height;
+            if (item.Image != null)
+            {
+                imageBounds.X += (imageBounds.Width - item.Image.Width) / 2;
+                imageBounds.Y += (imageBounds.Height - item.Image.Height) / 2;
+                imageBounds.Width = item.Image.Width;
+                imageBounds.Height = item.Image.Height;
+            }
 
             if (item.Selected)
             {
@@ -631,7 +634,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 ControlPaint.DrawFocusRectangle(graphics, focusBounds);
             }
 
-            graphics.DrawImage(item.Image, imageBounds);
+            if (item.Image != null)
+                graphics.DrawImage(item.Image, imageBounds);
         }
 
         private void ScrollBar_ValueChanged(object sender, EventArgs e)
