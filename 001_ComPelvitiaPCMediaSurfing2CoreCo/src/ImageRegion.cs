@@ -265,9 +265,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
                     }
                     // If none of the 8 neighbors is a shape pixel (a single isolated pixel), the
-                    // loop restarts without changing position.
+                    // shape is just that pixel; the bits are unlocked and its 1x1 region returned.
                     if (!found)
-                        continue;
+                    {
+                        bitmap.UnlockBits(bitmapData);
+                        return new Region(new Rectangle(startCol, startRow, 1, 1));
+                    }
 
                     // 通过判断是否再次通过起始点来判断是否为整个形状的边界
                     if (jj == startRow && m == startCol)
