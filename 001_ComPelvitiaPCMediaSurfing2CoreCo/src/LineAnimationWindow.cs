@@ -31,8 +31,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
                 this.m_from = from;
                 this.m_to = to;
                 // Orders the corners so that Location is the top-left of the box and Size is the
-                // absolute difference. Example: from (300,50) to (100,200) gives Location (100,50)
-                // and Size 200×150.
+                // absolute difference plus the line size. Example: from (300,50) to (100,200) gives
+                // Location (100,50) and Size 201×151.
                 Point start = this.m_from;
                 Point last = this.m_to;
                 if (start.X > last.X) {
@@ -48,8 +48,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
                 // Setting Location and Size here replaces the placeholder size from
                 // InitializeComponent. Manual start position keeps Location as set.
                 this.Location = start;
-                // A purely horizontal or vertical line gives a zero height or width.
-                Size size = new Size(last.X - start.X, last.Y - start.Y);
+                // The line size is added so both end pixels lie inside, even for a purely horizontal or vertical line.
+                Size size = new Size(last.X - start.X + s_lineSize, last.Y - start.Y + s_lineSize);
                 this.Size = size;
                 created = true;
             } finally {
