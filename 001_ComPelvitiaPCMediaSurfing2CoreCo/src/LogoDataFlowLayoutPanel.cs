@@ -144,8 +144,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
         private void UnRegisterDataSource(ReadOnlyObservableCollection<LogoData> dataSource)
         {
-            // Removes every child control, whatever collection is passed.
+            // Removes and disposes every child control, whatever collection is passed.
+            Control[] children = new Control[this.Controls.Count];
+            this.Controls.CopyTo(children, 0);
             this.Controls.Clear();
+            foreach (Control child in children)
+            {
+                child.DataBindings.Clear();
+                child.Dispose();
+            }
         }
 
         /// <summary>
