@@ -86,8 +86,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                 cbBounds.Height = sm_checkBoxSize.Height;
                 ControlPaint.DrawCheckBox(g, cbBounds, buttonState);
 
-                // A non-string item gives null here, and Regex.Split throws on null input.
-                string[] text = Regex.Split(this.Items[e.Index] as string, Environment.NewLine);
+                // The item's display text is used, so items that are not strings are drawn too.
+                string[] text = Regex.Split(this.GetItemText(this.Items[e.Index]), Environment.NewLine);
                 if ((text != null) && (text.Length > 0))
                 {
                     int fontHeight = e.Font.Height;
@@ -135,7 +135,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         {
             base.OnMeasureItem(e);
 
-            string text = this.Items[e.Index] as string;
+            string text = this.GetItemText(this.Items[e.Index]);
             SizeF size = e.Graphics.MeasureString(text, this.Font);
 
             int itemHeight = (int)size.Height;
