@@ -332,12 +332,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 
             string strPlus = m_popupStrings;
             popupString = strPlus;
-            // The animation stops once m_stringNum passes the text length, so the full text shows
-            // for one tick before the counter resets. When there is no animation, m_stringNum
+            // The animation stops once m_stringNum passes the text length, and the counter is then
+            // held at the length so the full text stays shown. When there is no animation, m_stringNum
             // equals the length, so Substring returns the whole text.
             if (m_stringNum > strPlus.Length)
             {
-                m_stringNum = 0;
+                m_stringNum = strPlus.Length;
                 myTimer.Stop();
             }
             else
