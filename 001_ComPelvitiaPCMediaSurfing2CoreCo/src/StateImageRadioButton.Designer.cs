@@ -436,7 +436,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
               Image image;
               if (Checked)
               {
-                  image = m_selectedImage;
+                  image = m_selectedImage ?? m_normalImage;
                   if (!Enabled && m_selectedDisabledImage != null)
                   {
                       image = m_selectedDisabledImage;
