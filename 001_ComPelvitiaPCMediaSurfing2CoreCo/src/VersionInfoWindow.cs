@@ -220,6 +220,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			SuspendLayout();
 			skinResourceManager.ApplyResources(ProductVersionLabel, "ProductVersionLabel");
 			skinResourceManager.ApplyResources(CopyrightLabel, "CopyrightLabel");
+			skinResourceManager.ApplyResources(ModuleListDataGridView, "ModuleListDataGridView");
 			skinResourceManager.ApplyResources(originalFilenameDataGridViewTextBoxColumn, "originalFilenameDataGridViewTextBoxColumn");
 			skinResourceManager.ApplyResources(fileVersionDataGridViewTextBoxColumn, "fileVersionDataGridViewTextBoxColumn");
 			skinResourceManager.ApplyResources(fileDescriptionDataGridViewTextBoxColumn, "fileDescriptionDataGridViewTextBoxColumn");
