@@ -120,10 +120,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
                 // 背景幅画像(中)の表示。
                 for (int i = (int)middleBounds.Left; i < middleBounds.Right; i += m_backgroundMiddle.Width)
                 {
-                    // The fourth argument is passed as a height but holds the bottom coordinate,
-                    // so the tile extends past the image bottom when Top is not zero; the excess
-                    // is clipped.
-                    Rectangle rectangle = new Rectangle(i, (int)middleBounds.Top, m_backgroundMiddle.Width, (int)middleBounds.Bottom);
+                    // The fourth argument is the tile height, so the tile spans from Top to
+                    // Bottom like the side pieces.
+                    Rectangle rectangle = new Rectangle(i, (int)middleBounds.Top, m_backgroundMiddle.Width, (int)middleBounds.Bottom - (int)middleBounds.Top);
                     // 右部にはみ出す場合は、はみ出した分だけ幅を切り詰める。
                     if (((float)(m_backgroundMiddle.Width + i)) >= rightBounds.X)
                         rectangle.Width = rectangle.Width - (int)((float)(m_backgroundMiddle.Width + i) - rightBounds.X);
