@@ -92,10 +92,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject {
 		/// <returns>The converted raw data.</returns>
 		/// <exception cref="System.NotSupportedException">The calculator object cannot restore raw data, because <see cref="ICorrelationCalculator.CanRestoreRawData"/> is <c>false</c>.</exception>
 		public override DateTime RestoreRawData(int correlationValue) {
-			// The correlation value is taken as a position counted from FirstDayOfWeek, which
-			// differs from Calculate's reference-relative result. Only one wrap of 7 is applied,
-			// so the value is expected to stay within -7..13.
-			var targetDayOfWeek = (int)this.FirstDayOfWeek + correlationValue;
+			// The correlation value is relative to the reference day's position counted from
+			// FirstDayOfWeek, as in Calculate. Only one wrap of 7 is applied, so the resulting
+			// sum is expected to stay within -7..13.
+			var targetDayOfWeek = (int)this.FirstDayOfWeek + CalcDifferenceOfDayOfWeek(this.ReferenceDayOfWeek) + correlationValue;
 
 			if (targetDayOfWeek < 0) {
 				targetDayOfWeek += 7;
