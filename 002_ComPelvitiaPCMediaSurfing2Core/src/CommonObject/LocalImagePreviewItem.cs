@@ -56,6 +56,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
             if (disposing)
             {
                 this.DetachEventHandler();
+
+                if (this.m_bitmap != null)
+                {
+                    this.m_bitmap.Dispose();
+                    this.m_bitmap = null;
+                }
             }
         }
 
