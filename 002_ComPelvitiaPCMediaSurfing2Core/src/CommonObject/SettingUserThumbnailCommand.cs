@@ -139,13 +139,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
                     Bitmap f_concatenatedImage = null;
                     foreach (string f_currentFilePath in this.m_thumnailImageFiles)
                     {
-                        Bitmap f_currentImage = null;
+                        Image f_currentImage = null;
                         try
                         {
                             // Image.FromFile reports unreadable or unknown image formats as
                             // OutOfMemoryException; it is rethrown as InvalidDataException so the
                             // matching message is shown.
-                            f_currentImage = (Bitmap)Image.FromFile(f_currentFilePath);
+                            f_currentImage = Image.FromFile(f_currentFilePath);
                         }
                         catch (OutOfMemoryException exception)
                         {
