@@ -592,10 +592,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		/// <returns>満たしているかどうか</returns>
 		public override bool Satisfy(MediaObjectBase target)
 		{
-			// An inactive condition rejects objects rather than letting them through.
+			// An inactive condition lets every object through.
 			if (!this.Active)
 			{
-				return false;
+				return true;
 			}
 			if (!this.CanDeal(target))
 			{
