@@ -13,6 +13,7 @@
 //    XPTitle (40091) or else ImageDescription (270), Subject XPSubject (40095), Comment XPComment
 //    (40092) or else UserComment (37510), Keywords XPKeywords (40094) and Author XPAuthor (40093)
 //    or else Artist (315), the last two split at ';'.
+//  - Format.BitsPerPixel is the bits per pixel of System.Drawing's pixel format for the frame.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -26,12 +27,13 @@ namespace System.Windows.Media.Imaging
 {
     public sealed class BitmapFrame
     {
-        private BitmapFrame(int pixelWidth, int pixelHeight, double dpiX, double dpiY, BitmapMetadata metadata)
+        private BitmapFrame(int pixelWidth, int pixelHeight, double dpiX, double dpiY, int bitsPerPixel, BitmapMetadata metadata)
         {
             PixelWidth = pixelWidth;
             PixelHeight = pixelHeight;
             DpiX = dpiX;
             DpiY = dpiY;
+            Format = new PixelFormat(bitsPerPixel);
             Metadata = metadata;
         }
 
@@ -42,6 +44,8 @@ namespace System.Windows.Media.Imaging
         public double DpiX { get; private set; }
 
         public double DpiY { get; private set; }
+
+        public PixelFormat Format { get; private set; }
 
         public BitmapDecoder Decoder { get; private set; }
 
@@ -116,7 +120,7 @@ namespace System.Windows.Media.Imaging
                         image.SelectActiveFrame(dimension, i);
                     }
                     frames.Add(new BitmapFrame(image.Width, image.Height, Dpi(image.HorizontalResolution),
-                        Dpi(image.VerticalResolution), new BitmapMetadata(image.PropertyItems, bigEndian)));
+                        Dpi(image.VerticalResolution), Image.GetPixelFormatSize(image.PixelFormat), new BitmapMetadata(image.PropertyItems, bigEndian)));
                 }
             }
         }
@@ -407,5 +411,18 @@ namespace System.Windows.Media.Imaging
             }
             return new ReadOnlyCollection<string>(parts);
         }
+    }
+}
+
+namespace System.Windows.Media
+{
+    public struct PixelFormat
+    {
+        internal PixelFormat(int bitsPerPixel)
+        {
+            BitsPerPixel = bitsPerPixel;
+        }
+
+        public int BitsPerPixel { get; private set; }
     }
 }

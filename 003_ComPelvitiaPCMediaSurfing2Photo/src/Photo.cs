@@ -101,8 +101,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     m_horizontalResolution = bitmapFrame.DpiX.ToString();
                     m_verticalResolution = bitmapFrame.DpiY.ToString();
                     m_frameCount = bitmapFrame.Decoder.Frames.Count.ToString();
-                    // This is always the constant 24, not taken from the frame's pixel format.
-                    m_pixelFormatSize = (24).ToString();
+                    // This is taken from the frame's pixel format.
+                    m_pixelFormatSize = bitmapFrame.Format.BitsPerPixel.ToString();
 
                     // Metadata is null or not BitmapMetadata for some formats; every
                     // metadata-derived field then keeps its empty default.
