@@ -730,6 +730,24 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			}
 		}
 
+		private static void AddSubDirectories(string folder, List<string> list)
+		{
+			string[] dirs;
+			try
+			{
+				dirs = Directory.GetDirectories(folder);
+			}
+			catch (UnauthorizedAccessException)
+			{
+				return;
+			}
+			foreach (string dir in dirs)
+			{
+				list.Add(dir);
+				AddSubDirectories(dir, list);
+			}
+		}
+
 		/// <summary>
 		/// Lists folders that need a rescan. New folders under the image roots come first (ignored
 		/// ones skipped), then remembered folders that are no longer found, then remembered folders
@@ -753,9 +771,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					updateFolders.Add(folder);
 					// Every subfolder is listed explicitly because each folder's write time
 					// changes only when its own direct entries change.
-					string[] directories = Directory.GetDirectories(folder, "*", SearchOption.AllDirectories);
-
-					updateFolders.AddRange(directories);
+					AddSubDirectories(folder, updateFolders);
 				}
 			}
 
@@ -1865,7 +1881,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			{
 			}
 
+			this.m_mutex.WaitOne();
 			m_items.Remove(eventArgs.FilePath);
+			this.m_mutex.ReleaseMutex();
 		}
 
 		/// <summary>
@@ -2617,6 +2635,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 							(short)(maxNum + 1);
 					}
 				}
+			}
+			else if (!eventArgs.Cancel)
+			{
+				return 0;
 			}
 
 			IClusteringWindow.ClusteringProcessEventArgs tempEventArgs2 =
