@@ -90,8 +90,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             // input.
             this.Table.GetCorrelationValue(ref corValue, metadataValue);
 
-            // X is the photo's position inside its event, not inside its Y sub-group, because
-            // CalculateY2 finishes by ranking the whole event.
+            // X is the photo's position inside its Y sub-group, because CalculateY2 finishes
+            // by ranking each sub-group.
             return corValue.X;
         }
     }

@@ -1076,9 +1076,21 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                 }
             }
 
-            // X is assigned across the whole event list, not per Y group, so here X is the rank
-            // within the event.
-            this.CalculateX(photographingDateTimeListY);
+            // X is assigned per Y group, so here X is the rank within the sub-group.
+            List<DateTime> xKeyList = new List<DateTime>();
+            DateTime firstXKey = photographingDateTimeListY[0];
+            int groupY = m_CorrelationTable[firstXKey].Y;
+            foreach (DateTime xKey in photographingDateTimeListY)
+            {
+                if (m_CorrelationTable[xKey].Y != groupY)
+                {
+                    this.CalculateX(xKeyList);
+                    xKeyList.Clear();
+                    groupY = m_CorrelationTable[xKey].Y;
+                }
+                xKeyList.Add(xKey);
+            }
+            this.CalculateX(xKeyList);
         }
         #endregion Y軸計算処理区 
 
