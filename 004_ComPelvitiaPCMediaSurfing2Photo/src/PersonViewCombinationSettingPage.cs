@@ -293,6 +293,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             AttachViewDataSetChangeEventHandler(viewDataSet);
 
             // モデルを UI クラスにセット
+            this.PersonViewListBox.Items.Clear();
             foreach (PersonViewDataBase viewData in viewDataSet)
             {
                 PersonViewDataGroup viewGroupData = viewData as PersonViewDataGroup;
