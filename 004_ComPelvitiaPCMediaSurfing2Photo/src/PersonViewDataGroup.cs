@@ -268,7 +268,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					}
 				}
 			}
-			if ( e.Action == NotifyCollectionChangedAction.Remove )
+			if ( e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace )
 			{
 				foreach ( PersonViewDataBase oldItem in e.OldItems )
 				{
@@ -286,6 +286,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 						continue;
 					}
 					m_viewNameSet.Remove( oldItem.Name );
+				}
+			}
+			if ( e.Action == NotifyCollectionChangedAction.Replace )
+			{
+				foreach ( PersonViewDataBase newItem in e.NewItems )
+				{
+					if ( m_viewNameSet.Contains( newItem.Name ) == false )
+					{
+						m_viewNameSet.Add( newItem.Name );
+					}
 				}
 			}
 			// Reset clears the names list entirely, and the children are not looked at.
