@@ -531,7 +531,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 						if ( viewName.Equals( childWindow.Name ) )
 						{
 							RestoreChildPersonView( childWindow );
-							viewgroup.ViewSet.Add( childWindow );
+							if ( !viewgroup.ViewSet.Contains( childWindow ) )
+							{
+								viewgroup.ViewSet.Add( childWindow );
+							}
 							break;
 						}
 					}
