@@ -479,10 +479,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			PhotoFaceInfo faceInfo=RepresentativeFacePictureBox.Tag as PhotoFaceInfo;
 			if (faceInfo!=null)
 			{
-				// The list index is taken from m_faces, so this assumes the list control holds one
-				// item per face in the same order.
+				// The list index is counted over the faces before it in m_faces whose file exists,
+				// since only those faces are added to the list control.
 				int index=m_faces.IndexOf(faceInfo);
-				if (index>=0)
+				if (index>=0&&!string.IsNullOrEmpty(faceInfo.Path)&&File.Exists(faceInfo.Path))
+				{
+					index=m_faces.Take(index).Count(f=>!string.IsNullOrEmpty(f.Path)&&File.Exists(f.Path));
+				}
+				else
+				{
+					index=-1;
+				}
+				if (index>=0&&index<SelectFaceImageListControl.Items.Count)
 				{
 					foreach (ImageListControl.ImageListItem item in SelectFaceImageListControl.Items)
 					{
