@@ -849,6 +849,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             if (table == null)
             {
+                m_frontTable = null;
                 m_faceInfo = new List<PhotoFaceInfo>();
                 PersonSearchButton.Enabled = false;
                 this.SetScrollBar(false);
