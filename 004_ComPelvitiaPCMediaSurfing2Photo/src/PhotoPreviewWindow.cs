@@ -149,16 +149,23 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     {
                         // Copy the loaded image so the file handle opened by the using block is
                         // released at its end; the window then never keeps the photo file locked.
+                        if (m_originalBitmap != null)
+                        {
+                            m_originalBitmap.Dispose();
+                        }
                         m_originalBitmap = new Bitmap(originalBitmap);
                     }
                 }
                 // 壊れたファイルを読み込めないため
                 catch (ArgumentException)
                 {
+                    ChangeObject(null, initFlag);
+                    m_photoObject = @object;
+                    return;
                 }
 
-                // If the ArgumentException above was caught, m_originalBitmap is not replaced, and
-                // the rotation is rebuilt from whatever it held before.
+                // If the ArgumentException above was caught, both bitmaps were released and the
+                // method returned, so the rotation is built only from the newly loaded image.
                 MakeRotateBitmap();
                 SetScrollBar(initFlag);
                 LeftButton.Enabled = true;
