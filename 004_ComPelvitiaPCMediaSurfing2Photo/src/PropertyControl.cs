@@ -350,10 +350,22 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             FaceListMetadata FaceInfoList = (FaceListMetadata)m_provider.SourceObject.GetMetadata(FaceListMetadata.MyClassName);
             List<PhotoFaceInfo> faceInfos = FaceInfoList.Value;
             m_selectedFaces.Clear();
-            // selectIdx[0] is used as an index into the full metadata list, so it only picks the
-            // intended face when no entries were skipped while the list was filled.
+            // selectIdx[0] counts only the faces that were shown, so entries skipped while the
+            // list was filled are skipped here as well.
             // SingleSelection is set in the designer, so only the first index is taken.
-            m_selectedFaces.Add(faceInfos[selectIdx[0]]);
+            int shown = -1;
+            foreach (PhotoFaceInfo fi in faceInfos)
+            {
+                if (!string.IsNullOrEmpty(fi.Path) && File.Exists(fi.Path) && ++shown == selectIdx[0])
+                {
+                    m_selectedFaces.Add(fi);
+                    break;
+                }
+            }
+            if (m_selectedFaces.Count == 0)
+            {
+                return;
+            }
 
             //表示可能なファイルならば、人物ビューを表示
             if (File.Exists(m_selectedFaces[0].Path))
