@@ -146,7 +146,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
                             break;
                         }
 
-                        Bitmap image = null;
+                        Image image = null;
                         try
                         {
                             //（２）ファイルを１つずつ読み込んBitmapイメージを生成
@@ -158,7 +158,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
                             }
                             // Image.FromFile locks the file until dispose; the finally block
                             // releases it once a scaled copy is made.
-                            image = (Bitmap)Image.FromFile(path);
+                            image = Image.FromFile(path);
 
                             //（３）サムネイルのサイズをレターボックスに収めたときのサイズに調整し、調整したデータを生成
                             Size imageSize = GraphicsUtility.GetLettorBoxRectangle(
