@@ -368,6 +368,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		{
 			m_viewDataSet = viewDataSet;
 
+			PersonViewListBox.Items.Clear();
 			foreach (PersonViewDataBase viewData in viewDataSet)
 			{
 				PersonViewFaceData personViewFaceData = viewData as PersonViewFaceData;
