@@ -541,8 +541,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 			}
 			// Buttons and list rows are rebuilt only when the service differs from the Tag stored
 			// on the panel or list view. Calling this again with the same service does nothing.
-			this.SetServiceToCommandButtonPanel(service);
-			this.SetServiceToListView(service);
+			if (service != null)
+			{
+				this.SetServiceToCommandButtonPanel(service);
+				this.SetServiceToListView(service);
+			}
 		}
 
 		/// <summary>
