@@ -8,7 +8,7 @@ using Xunit;
 namespace MediaSurfing2.Tests
 {
     /// <summary>
-    /// The Core rules that the views and the search window rest on, through 002's own classes.
+    /// The Core rules that the views and the search window rest on, through the Core's own classes.
     /// </summary>
     public class CoreRulesTests
     {
