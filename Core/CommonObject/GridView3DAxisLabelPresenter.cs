@@ -291,17 +291,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 
 		protected virtual System.Drawing.Font GetTextFont(Graphics g, string text, RectangleF textBounds, System.Drawing.Font prototypeFont, StringFormat format, bool shouldShowAllText, bool vertical)
 		{
-			SizeF sizeF;
-			double width;
-			double height;
 			System.Drawing.Font font;
-			SizeF sizeF1;
-			SizeF sizeF2;
-			SizeF sizeF3;
 			RectangleF inflate = textBounds;
 			// Shrinks each side by 10% of the size, so the usable box is 80% in each direction;
 			// for example 100 x 20 becomes 80 x 16, starting the font at 16 pixels.
-			inflate.Inflate((float)((double)textBounds.Width * -0.10000000149011612), (float)((double)textBounds.Height * -0.10000000149011612));
+			inflate.Inflate(textBounds.Width * -0.1f, textBounds.Height * -0.1f);
 			// A vertical font lays glyphs across the box width, so the em size starts from the
 			// width instead of the height.
 			float emSize = (vertical ? inflate.Width : inflate.Height);
@@ -315,34 +309,29 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 					// after the loop is returned, and the caller owns it.
 					using (font = new System.Drawing.Font(prototypeFont.FontFamily, emSize, prototypeFont.Style, System.Drawing.GraphicsUnit.Pixel, prototypeFont.GdiCharSet, vertical))
 					{
-						sizeF1 = inflate.Size;
-						sizeF3 = g.MeasureString(text, font, sizeF1, format);
-						sizeF2 = inflate.Size;
-						width = (double)sizeF3.Width;
-						if (width < (double)sizeF2.Width)
+						SizeF measured = g.MeasureString(text, font, inflate.Size, format);
+						if (measured.Width < inflate.Width)
 						{
-							sizeF = inflate.Size;
-							height = (double)sizeF3.Height;
 							// Both measured dimensions must be strictly smaller than the box for
 							// the loop to stop.
-							if (height < (double)sizeF.Height)
+							if (measured.Height < inflate.Height)
 							{
 								break;
 							}
 						}
 						// Each failed fit cuts the size by 10%, for example 16, 14.4, 12.96 and so
 						// on.
-						emSize = (float)((double)emSize * 0.8999999761581421);
+						emSize = emSize * 0.9f;
 					}
 					// Text that never fits stops the loop once the size reaches 1 pixel or less.
-					if ((double)emSize <= 1)
+					if (emSize <= 1)
 					{
 						break;
 					}
 				}
 				// The size is clamped to 1 pixel so the returned font never has an em size below
 				// 1.
-				if ((double)emSize <= 1)
+				if (emSize <= 1)
 				{
 					emSize = 1;
 				}
@@ -356,15 +345,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 			this.m_textFontPrototype = SystemFonts.IconTitleFont.Clone() as System.Drawing.Font;
 			Color textColor = this.m_resources.GetTextColor();
 			this.m_textBrushPrototype = new SolidBrush(textColor);
-			(this.m_xTextFormat = new StringFormat(StringFormat.GenericDefault)).Alignment = StringAlignment.Center;
+			this.m_xTextFormat = new StringFormat(StringFormat.GenericDefault);
+			this.m_xTextFormat.Alignment = StringAlignment.Center;
 			this.m_xTextFormat.LineAlignment = StringAlignment.Center;
-			// Masking out the DirectionRightToLeft bit and XOR-ing it back clears it whether or
-			// not it was set; the next pair does the same for DirectionVertical, so X labels run
-			// horizontally.
-			int num = (int)this.m_xTextFormat.FormatFlags & 1;
-			this.m_xTextFormat.FormatFlags = (StringFormatFlags)((int)(this.m_xTextFormat.FormatFlags ^ (StringFormatFlags)num));
-			int num1 = (int)this.m_xTextFormat.FormatFlags & 2;
-			this.m_xTextFormat.FormatFlags = (StringFormatFlags)((int)(this.m_xTextFormat.FormatFlags ^ (StringFormatFlags)num1));
+			// DirectionRightToLeft and DirectionVertical are cleared, so X labels run horizontally.
+			this.m_xTextFormat.FormatFlags &= ~StringFormatFlags.DirectionRightToLeft;
+			this.m_xTextFormat.FormatFlags &= ~StringFormatFlags.DirectionVertical;
 			this.m_xTextFormat.FormatFlags = this.m_xTextFormat.FormatFlags | StringFormatFlags.MeasureTrailingSpaces;
 			this.m_xTextFormat.FormatFlags = this.m_xTextFormat.FormatFlags | StringFormatFlags.NoFontFallback;
 			// The trimming ends as None, matching ShouldShowAllXText being true, so text is shrunk
@@ -376,7 +362,8 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 			this.m_xLabelFontIsVertical = false;
 			this.m_xLabelRotationAngle = GridView3DAxisLabelPresenter.LabelRotation.RotationAngle0;
 
-			(this.m_yTextFormat = new StringFormat(StringFormat.GenericDefault)).Alignment = StringAlignment.Center;
+			this.m_yTextFormat = new StringFormat(StringFormat.GenericDefault);
+			this.m_yTextFormat.Alignment = StringAlignment.Center;
 			this.m_yTextFormat.LineAlignment = StringAlignment.Center;
 			// Unlike the X format, Y labels run vertically, right to left.
 			this.m_yTextFormat.FormatFlags = this.m_yTextFormat.FormatFlags | StringFormatFlags.DirectionRightToLeft;
@@ -398,34 +385,25 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 		/// </summary>
 		private void DisposeMembers()
 		{
-			IDisposable disposable1;
-			IDisposable disposable2;
-			IDisposable disposable3;
-			IDisposable disposable4;
-			IDisposable disposable5 = this.m_textFontPrototype;
-			if (disposable5 != null)
+			if (this.m_textFontPrototype != null)
 			{
-				disposable5.Dispose();
+				this.m_textFontPrototype.Dispose();
 			}
-			disposable1 = this.m_textBrushPrototype;
-			if (disposable1 != null)
+			if (this.m_textBrushPrototype != null)
 			{
-				disposable1.Dispose();
+				this.m_textBrushPrototype.Dispose();
 			}
-			disposable4 = this.m_xTextFormat;
-			if (disposable4 != null)
+			if (this.m_xTextFormat != null)
 			{
-				disposable4.Dispose();
+				this.m_xTextFormat.Dispose();
 			}
-			disposable3 = this.m_yTextFormat;
-			if (disposable3 != null)
+			if (this.m_yTextFormat != null)
 			{
-				disposable3.Dispose();
+				this.m_yTextFormat.Dispose();
 			}
-			disposable2 = this.m_resources;
-			if (disposable2 != null)
+			if (this.m_resources != null)
 			{
-				disposable2.Dispose();
+				this.m_resources.Dispose();
 			}
 			this.m_textFontPrototype = null;
 			this.m_textBrushPrototype = null;
@@ -442,16 +420,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 		{
 			Brush brush;
 			float width;
-			RectangleF rectangleF;
+			RectangleF cellBounds;
 			GraphicsState graphicsState;
 			int real;
 			int realSize;
-			IDisposable brush1;
-			float num7;
+			float swap;
 			if (this.m_xLabelOptions != GridView3DAxisLabelPresenterOptions.None)
 			{
-				bool flag = (byte)((this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText ? 1 : 0) != 0;
-				bool flag1 = (byte)((this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground ? 1 : 0) != 0;
+				bool presentsText = (this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText;
+				bool presentsBackground = (this.m_xLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground;
 				real = 0;
 				float top = presentArgs.Bounds.Top;
 				float height = (float)presentArgs.Bounds.Height;
@@ -465,37 +442,36 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 					float x = (float)((float)bounds.X + (double)((float)real) * (double)width);
 					realSize = presentArgs.Layout.XAxisLayoutInfo.GetRealSizeAt(i);
 					real = realSize + real;
-					rectangleF = new RectangleF(x, top, (float)((double)realSize * (double)width), height);
+					cellBounds = new RectangleF(x, top, (float)((double)realSize * (double)width), height);
 					bounds = presentArgs.Bounds;
 					// The last cell is clipped so it never extends past the right edge of the
 					// bounds.
-					if ((double)rectangleF.Right > bounds.Right)
+					if ((double)cellBounds.Right > bounds.Right)
 					{
-						float left = rectangleF.Left;
+						float left = cellBounds.Left;
 						bounds = presentArgs.Bounds;
-						rectangleF.Width = (float)((double)bounds.Right - (double)left);
+						cellBounds.Width = (float)((double)bounds.Right - (double)left);
 					}
 					brush = null;
-					if (flag1)
+					if (presentsBackground)
 					{
-						brush = this.GetXBackground(presentArgs, i, rectangleF);
+						brush = this.GetXBackground(presentArgs, i, cellBounds);
 						if (brush == null)
 						{
 							continue;
 						}
 					}
 					Pair<string, Brush> xText = new Pair<string, Brush>(null, null);
-					if (flag)
+					if (presentsText)
 					{
-						xText = this.GetXText(presentArgs, i, rectangleF);
+						xText = this.GetXText(presentArgs, i, cellBounds);
 						// A label without text or brush skips the cell; both brushes are disposed
 						// first so nothing leaks.
 						if (xText.First == null || xText.Second == null)
 						{
-							IDisposable second = xText.Second;
-							if (second != null)
+							if (xText.Second != null)
 							{
-								second.Dispose();
+								xText.Second.Dispose();
 							}
 							if (brush != null)
 							{
@@ -505,40 +481,40 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 						}
 					}
 					// The background is filled before the text so the text draws on top.
-					if (flag1)
+					if (presentsBackground)
 					{
-						presentArgs.Graphics.FillRectangle(brush, rectangleF);
+						presentArgs.Graphics.FillRectangle(brush, cellBounds);
 						if (brush != null)
 						{
 							brush.Dispose();
 						}
 					}
-					if (flag)
+					if (presentsText)
 					{
-						RectangleF rectangleF2 = this.GetXTextBounds(rectangleF);
+						RectangleF textBounds = this.GetXTextBounds(cellBounds);
 						graphicsState = null;
 						// Rotates about the cell centre; the saved state is restored after drawing
 						// so later cells are not rotated.
 						if (this.m_xLabelRotationAngle != GridView3DAxisLabelPresenter.LabelRotation.RotationAngle0)
 						{
 							graphicsState = presentArgs.Graphics.Save();
-							presentArgs.Graphics.TranslateTransform((float)((double)rectangleF2.X + (double)rectangleF2.Width * 0.5), (float)((double)rectangleF2.Y + (double)rectangleF2.Height * 0.5));
+							presentArgs.Graphics.TranslateTransform((float)((double)textBounds.X + (double)textBounds.Width * 0.5), (float)((double)textBounds.Y + (double)textBounds.Height * 0.5));
 							// Each enum step is 90 degrees, so RotationAngle270 turns 270 degrees.
 							presentArgs.Graphics.RotateTransform((float)((int)this.m_xLabelRotationAngle * 90.0));
 							// At 90 or 270 degrees the box axes swap, so width and height are
 							// swapped to keep the text box matching the cell.
 							if (this.m_xLabelRotationAngle != GridView3DAxisLabelPresenter.LabelRotation.RotationAngle180)
 							{
-								num7 = rectangleF2.Width;
-								rectangleF2.Width = rectangleF2.Height;
-								rectangleF2.Height = num7;
+								swap = textBounds.Width;
+								textBounds.Width = textBounds.Height;
+								textBounds.Height = swap;
 							}
 							// Recentres the box on the origin, which is now the cell centre.
-							rectangleF2.X = rectangleF2.Width * -0.5f;
-							rectangleF2.Y = rectangleF2.Height * -0.5f;
+							textBounds.X = textBounds.Width * -0.5f;
+							textBounds.Y = textBounds.Height * -0.5f;
 						}
-						System.Drawing.Font font = this.GetTextFont(presentArgs.Graphics, xText.First, rectangleF2, this.m_textFontPrototype, this.m_xTextFormat, this.m_shouldShowAllXText, this.m_xLabelFontIsVertical);
-						presentArgs.Graphics.DrawString(xText.First, font, xText.Second, rectangleF2, this.m_xTextFormat);
+						System.Drawing.Font font = this.GetTextFont(presentArgs.Graphics, xText.First, textBounds, this.m_textFontPrototype, this.m_xTextFormat, this.m_shouldShowAllXText, this.m_xLabelFontIsVertical);
+						presentArgs.Graphics.DrawString(xText.First, font, xText.Second, textBounds, this.m_xTextFormat);
 						if (graphicsState != null)
 						{
 							presentArgs.Graphics.Restore(graphicsState);
@@ -547,18 +523,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 						{
 							font.Dispose();
 						}
-						brush1 = xText.Second;
-						if (brush1 != null)
+						if (xText.Second != null)
 						{
-							brush1.Dispose();
+							xText.Second.Dispose();
 						}
 					}
 					using (System.Drawing.Pen pen = new System.Drawing.Pen(GraphicsUtility.GetTransformedColor(presentArgs.GridLineColor, presentArgs.ColorMatrix)))
 					{
 						// Draws the left and right edges of the column; ending at Bottom minus 1
 						// keeps the line inside the cell.
-						presentArgs.Graphics.DrawLine(pen, rectangleF.X, rectangleF.Y, rectangleF.X, rectangleF.Bottom - 1f);
-						presentArgs.Graphics.DrawLine(pen, rectangleF.Right, rectangleF.Y, rectangleF.Right, rectangleF.Bottom - 1f);
+						presentArgs.Graphics.DrawLine(pen, cellBounds.X, cellBounds.Y, cellBounds.X, cellBounds.Bottom - 1f);
+						presentArgs.Graphics.DrawLine(pen, cellBounds.Right, cellBounds.Y, cellBounds.Right, cellBounds.Bottom - 1f);
 					}
 				}
 			}
@@ -572,16 +547,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 		{
 			Brush brush;
 			float height;
-			RectangleF rectangleF;
+			RectangleF cellBounds;
 			GraphicsState graphicsState;
 			int real;
 			int realSize;
-			IDisposable brush1;
-			float num7;
+			float swap;
 			if (this.m_yLabelOptions != GridView3DAxisLabelPresenterOptions.None)
 			{
-				bool flag = (byte)((this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText ? 1 : 0) != 0;
-				bool flag1 = (byte)((this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground ? 1 : 0) != 0;
+				bool presentsText = (this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentText) == GridView3DAxisLabelPresenterOptions.PresentText;
+				bool presentsBackground = (this.m_yLabelOptions & GridView3DAxisLabelPresenterOptions.PresentBackground) == GridView3DAxisLabelPresenterOptions.PresentBackground;
 				real = 0;
 				float left = presentArgs.Bounds.Left;
 				float width = (float)presentArgs.Bounds.Width;
@@ -594,36 +568,35 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 					float y = (float)((float)bounds.Top + (double)((float)real) * (double)height);
 					realSize = presentArgs.Layout.YAxisLayoutInfo.GetRealSizeAt(i);
 					real = realSize + real;
-					rectangleF = new RectangleF(left, y, width, (float)((double)realSize * (double)height));
+					cellBounds = new RectangleF(left, y, width, (float)((double)realSize * (double)height));
 					bounds = presentArgs.Bounds;
 					// The last row is clipped so it never extends below the bottom of the bounds.
-					if ((double)rectangleF.Bottom > bounds.Bottom)
+					if ((double)cellBounds.Bottom > bounds.Bottom)
 					{
-						float top = rectangleF.Top;
+						float top = cellBounds.Top;
 						bounds = presentArgs.Bounds;
-						rectangleF.Height = (float)((double)bounds.Bottom - (double)top);
+						cellBounds.Height = (float)((double)bounds.Bottom - (double)top);
 					}
 					brush = null;
-					if (flag1)
+					if (presentsBackground)
 					{
-						brush = this.GetYBackground(presentArgs, i, rectangleF);
+						brush = this.GetYBackground(presentArgs, i, cellBounds);
 						if (brush == null)
 						{
 							continue;
 						}
 					}
 					Pair<string, Brush> yText = new Pair<string, Brush>(null, null);
-					if (flag)
+					if (presentsText)
 					{
-						yText = this.GetYText(presentArgs, i, rectangleF);
+						yText = this.GetYText(presentArgs, i, cellBounds);
 						// A label without text or brush skips the row; both brushes are disposed
 						// first.
 						if (yText.First == null || yText.Second == null)
 						{
-							IDisposable second = yText.Second;
-							if (second != null)
+							if (yText.Second != null)
 							{
-								second.Dispose();
+								yText.Second.Dispose();
 							}
 							if (brush != null)
 							{
@@ -632,36 +605,36 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 							continue;
 						}
 					}
-					if (flag1)
+					if (presentsBackground)
 					{
-						presentArgs.Graphics.FillRectangle(brush, rectangleF);
+						presentArgs.Graphics.FillRectangle(brush, cellBounds);
 						if (brush != null)
 						{
 							brush.Dispose();
 						}
 					}
-					if (flag)
+					if (presentsText)
 					{
-						RectangleF rectangleF2 = this.GetYTextBounds(rectangleF);
+						RectangleF textBounds = this.GetYTextBounds(cellBounds);
 						graphicsState = null;
 						if (this.m_yLabelRotationAngle != GridView3DAxisLabelPresenter.LabelRotation.RotationAngle0)
 						{
 							graphicsState = presentArgs.Graphics.Save();
-							presentArgs.Graphics.TranslateTransform((float)((double)rectangleF2.X + (double)rectangleF2.Width * 0.5), (float)((double)rectangleF2.Y + (double)rectangleF2.Height * 0.5));
+							presentArgs.Graphics.TranslateTransform((float)((double)textBounds.X + (double)textBounds.Width * 0.5), (float)((double)textBounds.Y + (double)textBounds.Height * 0.5));
 							presentArgs.Graphics.RotateTransform((float)((int)this.m_yLabelRotationAngle * 90.0));
 							// At 90 or 270 degrees the box axes swap, so width and height are
 							// swapped.
 							if (this.m_yLabelRotationAngle != GridView3DAxisLabelPresenter.LabelRotation.RotationAngle180)
 							{
-								num7 = rectangleF2.Width;
-								rectangleF2.Width = rectangleF2.Height;
-								rectangleF2.Height = num7;
+								swap = textBounds.Width;
+								textBounds.Width = textBounds.Height;
+								textBounds.Height = swap;
 							}
-							rectangleF2.X = rectangleF2.Width * -0.5f;
-							rectangleF2.Y = rectangleF2.Height * -0.5f;
+							textBounds.X = textBounds.Width * -0.5f;
+							textBounds.Y = textBounds.Height * -0.5f;
 						}
-						System.Drawing.Font font = this.GetTextFont(presentArgs.Graphics, yText.First, rectangleF2, this.m_textFontPrototype, this.m_yTextFormat, this.m_shouldShowAllYText, this.m_yLabelFontIsVertical);
-						presentArgs.Graphics.DrawString(yText.First, font, yText.Second, rectangleF2, this.m_yTextFormat);
+						System.Drawing.Font font = this.GetTextFont(presentArgs.Graphics, yText.First, textBounds, this.m_textFontPrototype, this.m_yTextFormat, this.m_shouldShowAllYText, this.m_yLabelFontIsVertical);
+						presentArgs.Graphics.DrawString(yText.First, font, yText.Second, textBounds, this.m_yTextFormat);
 						if (graphicsState != null)
 						{
 							presentArgs.Graphics.Restore(graphicsState);
@@ -670,18 +643,17 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 						{
 							font.Dispose();
 						}
-						brush1 = yText.Second;
-						if (brush1 != null)
+						if (yText.Second != null)
 						{
-							brush1.Dispose();
+							yText.Second.Dispose();
 						}
 					}
 					using (System.Drawing.Pen pen = new System.Drawing.Pen(GraphicsUtility.GetTransformedColor(presentArgs.GridLineColor, presentArgs.ColorMatrix)))
 					{
 						// Draws the top and bottom edges of the row; ending at Right minus 1 keeps
 						// the line inside the cell.
-						presentArgs.Graphics.DrawLine(pen, rectangleF.X, rectangleF.Y, rectangleF.Right - 1f, rectangleF.Y);
-						presentArgs.Graphics.DrawLine(pen, rectangleF.X, rectangleF.Bottom, rectangleF.Right - 1f, rectangleF.Bottom);
+						presentArgs.Graphics.DrawLine(pen, cellBounds.X, cellBounds.Y, cellBounds.Right - 1f, cellBounds.Y);
+						presentArgs.Graphics.DrawLine(pen, cellBounds.X, cellBounds.Bottom, cellBounds.Right - 1f, cellBounds.Bottom);
 					}
 				}
 			}
