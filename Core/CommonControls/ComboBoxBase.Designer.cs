@@ -70,10 +70,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls {
 
     /// <summary>ComboBoxBaseޗp e(ValueChanged)oB
     /// </summary>
-    protected void raise_ValueChanged(object value0, EventArgs value1) {
+    protected void raise_ValueChanged(object sender, EventArgs e) {
       ComboBoxValueChanged handler = ValueChanged;
       if(handler != null) {
-        handler(value0, value1);
+        handler(sender, e);
       }
     }
   }

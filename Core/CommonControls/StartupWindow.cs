@@ -36,7 +36,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		{
 			// Stays false if any step throws, so the finally block disposes the half-built form
 			// instead of leaking its components.
-			bool flag = false;
+			bool created = false;
 			try
 			{
 				InitializeComponent();
@@ -47,15 +47,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				// resources.
 				if (base.DesignMode)
 				{
-					flag = true;
+					created = true;
 					return;
 				}
 				InitializeSkin();
-				flag = true;
+				created = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!created)
 				{
 					base.Dispose(true);
 				}

@@ -524,16 +524,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
       protected override void OnMouseMove(MouseEventArgs mouseEventArg)
       {
           bool trueValue = true;
-          bool flag;
+          bool inRegion;
           Point location = new Point(mouseEventArg.X, mouseEventArg.Y);
           Region region = Region;
           if (region != null && Capture == trueValue)
           {
-              flag = region.IsVisible(location) == trueValue;
-              if (flag != m_pushed)
+              inRegion = region.IsVisible(location) == trueValue;
+              if (inRegion != m_pushed)
               {
-                  m_pushed = flag;
-                  m_mouseOn = flag;
+                  m_pushed = inRegion;
+                  m_mouseOn = inRegion;
                   Invalidate();
                   Update();
               }

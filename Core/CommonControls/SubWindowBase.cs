@@ -343,18 +343,18 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
         /// <summary>
         /// ウインドウ状態変更中の通知イベントを発生させる
         /// </summary>
-        /// <param name="value0">
+        /// <param name="sender">
         /// </param>
-        /// <param name="value1">
+        /// <param name="e">
         /// </param>
         [System.Runtime.CompilerServices.SpecialName()]
-        protected void raise_WindowStateChanging(object value0, WindowStateChangingEventArgs value1)
+        protected void raise_WindowStateChanging(object sender, WindowStateChangingEventArgs e)
         {
             // The handler is copied first so a concurrent remove cannot make it null between the
             // check and the call.
-            WindowStateChangingEventHandler e = this.windowStateChangingHandler;
-            if ((e != null)) {
-                e(value0, value1);
+            WindowStateChangingEventHandler handler = this.windowStateChangingHandler;
+            if ((handler != null)) {
+                handler(sender, e);
             }
         }
 

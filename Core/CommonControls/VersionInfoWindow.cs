@@ -42,7 +42,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 		public VersionInfoWindow()
 		{
 			// Stays false if any step throws, so the finally block disposes the half-built form.
-			bool flag = false;
+			bool created = false;
 			try
 			{
 				InitializeComponent();
@@ -51,15 +51,15 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
 				// resources.
 				if (base.DesignMode)
 				{
-					flag = true;
+					created = true;
 					return;
 				}
 				InitializeSkin();
-				flag = true;
+				created = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!created)
 				{
 					base.Dispose(true);
 				}
