@@ -243,11 +243,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			this.PhotoPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 			this.PhotoPictureBox.TabIndex = 0;
 			this.PhotoPictureBox.TabStop = false;
-			SizeF sizeF = new SizeF(6f,12f);
-			base.AutoScaleDimensions = sizeF;
+			base.AutoScaleDimensions = new SizeF(6f,12f);
 			base.AutoScaleMode = AutoScaleMode.Font;
-			Color control = SystemColors.Control;
-			base.BackColor = control;
+			base.BackColor = SystemColors.Control;
 			Size size = new Size(466,412);
 			base.ClientSize = size;
 			base.ControlBox = false;
@@ -255,8 +253,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			base.FormBorderStyle = FormBorderStyle.None;
 			base.MaximizeBox = false;
 			base.MinimizeBox = false;
-			Size size2 = new Size(1,1);
-			base.MinimumSize = size2;
+			base.MinimumSize = new Size(1,1);
 			base.Name = "AutoSurfingFinalWindow";
 			base.ShowIcon = false;
 			base.ShowInTaskbar = false;

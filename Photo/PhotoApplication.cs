@@ -908,8 +908,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 							Rectangle temp = pfi.FaceRectangle;
 							photoFaceInfo.FaceRectangle = temp;
 							photoFaceInfo.ClusterNumber = pfi.ClusterNumber;
-							DateTime tempDateTime = pfi.PhotoDate;
-							photoFaceInfo.PhotoDate = tempDateTime;
+							photoFaceInfo.PhotoDate = pfi.PhotoDate;
 							pfi.FaceModelData.CopyTo(photoFaceInfo.FaceModelData, 0);
 
 							return true;
@@ -1802,8 +1801,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 							photoFaceInfo.FaceType = (short)result.FaceRecFlag;
 							photoFaceInfo.FaceScore = result.FaceScore;
 							photoFaceInfo.SmileScore = result.SmileScore;
-							Rectangle tempRectangle = result.FaceRectangle;
-							photoFaceInfo.FaceRectangle = tempRectangle;
+							photoFaceInfo.FaceRectangle = result.FaceRectangle;
 							photoFaceInfo.ClusterNumber = -1;
 							photoFaceInfo.PhotoDate =
 								photoInfo.PhotographingDateTime.Date;

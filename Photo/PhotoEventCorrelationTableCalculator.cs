@@ -627,8 +627,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                         eventRange.StartDate = value5;
 
                         DateTime value2 = zKeyList[index - 1];
-                        DateTime value6 = value2.Date;
-                        eventRange.EndDate = value6;
+                        eventRange.EndDate = value2.Date;
                     }
 
                     // 同日で分割されたイベントには、日内の通し番号を振る

@@ -2410,8 +2410,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             m_timeOfDayCalcForDateTimeViewX.ReferenceTime = referenceDate;
             m_timeOfDayCalcForDateTimeViewX.BeginningTimeOfDay = dateTimeUtility.FirstTimeOfDay;
-            TimeSpan fourHourUnitTime = new TimeSpan(0, 1, 0);
-            m_timeOfDayCalcForDateTimeViewX.UnitTimeSpan = fourHourUnitTime;
+            m_timeOfDayCalcForDateTimeViewX.UnitTimeSpan = new TimeSpan(0, 1, 0);
             // One-minute units with 60*24/6 = 240 units as the cap.
             m_timeOfDayCalcForDateTimeViewX.MaxUnits = 60 * 24 / 6;
 
@@ -2523,8 +2522,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     m_temporaryPersonView.ViewData = personViewData.TemporaryViewData;
 
                     // checks the temporary person view has any face. if not, update flags and icon image 
-                    var canSelect2 = personViewData.TemporaryViewData.Faces.Count > 0;
-                    m_temporaryPersonView.CanSelect = canSelect2;
+                    m_temporaryPersonView.CanSelect = personViewData.TemporaryViewData.Faces.Count > 0;
                     if (m_temporaryPersonView.CanSelect)
                     {
                         System.Drawing.Size iconSize = GridView3DContentsManager.DisplayImageSize;

@@ -142,8 +142,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                         pos.Z += s_distanceToSeparator;
                         object1.Position = pos;
                         // And the size
-                        var object1size = base.Size;
-                        object1.Size = object1size;
+                        object1.Size = base.Size;
                         // And the visibility
                         object1.Visible = Visible;
                     }
@@ -274,8 +273,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             // The scene calls these delegates for the native table's drawing and hit testing.
             PrepareDrawCallBack call = PrepareDrawCallBack;
             m_actualTable.PrepareDrawCallBackDelegate = call;
-            HitTestCallBack callback2 = HitTestCallBack;
-            m_actualTable.HitTestCallBackDelegate = callback2;
+            m_actualTable.HitTestCallBackDelegate = HitTestCallBack;
 
             // The table is added to the scene only after its callbacks are set.
             OwnerGridView.GcMvScene.AddObject(m_actualTable);

@@ -463,8 +463,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
             }
 
             // 右下端?
-            Point sizePanelTemp = new Point(this.Width - SizePanel.Width, this.Height - SizePanel.Height);
-            this.SizePanel.Location = sizePanelTemp;
+            this.SizePanel.Location = new Point(this.Width - SizePanel.Width, this.Height - SizePanel.Height);
 
             // Putting the grip first in the z-order keeps it above other child controls added by
             // derived forms.

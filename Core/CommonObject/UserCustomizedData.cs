@@ -14,8 +14,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject {
 		/// Initializes a new instance of the <see cref="UserCustomizedData"/> class.
 		/// </summary>
 		public UserCustomizedData() {
-			string emptyKey = string.Empty;
-			m_key = emptyKey;
+			m_key = string.Empty;
 			// New instances hold an empty key and an empty list, not null, so Data.Count can be
 			// read at once.
 			m_data = new StringCollection();
