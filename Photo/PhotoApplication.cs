@@ -757,7 +757,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		/// </summary>
 		List<string> GetUpdateFolderList(IList<string> imageFolders, IList<string> ignoreFolders, bool firstFolderOnly)
 		{
-			const bool TRUE = true;
 
 			List<string> list = new List<string>();
 
@@ -788,7 +787,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				if (ContainedIgnoreFolder(path, ignoreFolders) == false)
 				{
 					list.Add(path);
-					if (firstFolderOnly == TRUE) return list;
+					if (firstFolderOnly) return list;
 				}
 			}
 
@@ -796,7 +795,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			if (delPaths.Count > 0)
 			{
 				list.AddRange(delPaths);
-				if (firstFolderOnly == TRUE) return list;
+				if (firstFolderOnly) return list;
 			}
 
 			// 更新フォルダを追加
@@ -805,32 +804,32 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				if (Directory.Exists(path) == false)
 				{
 					list.Add(path);
-					if (firstFolderOnly == TRUE) return list;
+					if (firstFolderOnly) return list;
 					continue;
 				}
 
-				if (ContainedIgnoreFolder(path, ignoreFolders) == TRUE)
+				if (ContainedIgnoreFolder(path, ignoreFolders))
 				{
 					list.Add(path);
-					if (firstFolderOnly == TRUE) return list;
+					if (firstFolderOnly) return list;
 					continue;
 				}
 
 				DateTime lastWriteTime = Directory.GetLastWriteTime(path);
 
 				DateTime time;
-				if (m_foldeUpdateTimeDictionary.TryGetValue(path, out time) == TRUE)
+				if (m_foldeUpdateTimeDictionary.TryGetValue(path, out time))
 				{
 					if (lastWriteTime != time)
 					{
 						list.Add(path);
-						if (firstFolderOnly == TRUE) return list;
+						if (firstFolderOnly) return list;
 					}
 					continue;
 				}
 
 				list.Add(path);
-				if (firstFolderOnly == TRUE) return list;
+				if (firstFolderOnly) return list;
 			}
 
 			return list;
@@ -855,8 +854,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 				folderUpdateTimeEnabled = settings.FolderUpdateTimeEnabled;
 			}
 
-			const bool TRUE = true;
-			if (folderUpdateTimeEnabled == TRUE)
+			if (folderUpdateTimeEnabled)
 			{
 				List<string> list = GetUpdateFolderList(imageFolders, ignoreFolders, true);
 				if (list.Count > 0) return true;
@@ -1197,7 +1195,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 			RefreshTarget refreshTarget,
 			string[] orgNewFolders)
 		{
-			const bool TRUE = true;
 			this.m_cancel = false;
 			eventArgs.FileFolderNow = 0;
 
@@ -1397,7 +1394,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 								}
 							}
 						}
-						if (foundFlag == TRUE)
+						if (foundFlag)
 						{
 							ps.NewFolders = folders.ToArray();
 							ps.Save();
@@ -1421,7 +1418,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		/// </summary>
 		public void RefreshWorker(object sender, DoWorkEventArgs args)
 		{
-			const bool TRUE = true;
 
 			// Reset here; any worker that fails on a file sets it to 1, and the dialog is then
 			// told that invalid files exist.
@@ -1465,7 +1461,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					for (int i = folderPathList.Count - 1; i >= 0; i--)
 					{
 						if (folderPathList[i].StartsWith(removesPath,
-							true, CultureInfo.CurrentUICulture) == TRUE)
+							true, CultureInfo.CurrentUICulture))
 						{
 							folderPathList.RemoveAt(i);
 						}
@@ -2291,13 +2287,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		// フォルダパスを元に画像情報を削除
 		public void DeleteDataFromFolder(string folderPath)
 		{
-			const bool TRUE = true;
 			if (!string.IsNullOrEmpty(folderPath))
 			{
 				List<string> filePathKeys = new List<string>();
 				foreach (string filePath in this.m_items.Keys)
 				{
-					if (filePath.StartsWith(folderPath + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture) == TRUE)
+					if (filePath.StartsWith(folderPath + Path.DirectorySeparatorChar, true, CultureInfo.CurrentUICulture))
 					{
 						filePathKeys.Add(filePath);
 					}
@@ -2349,18 +2344,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 		// 除外フォルダ判定
 		public bool ContainedIgnoreFolder(string path, IList<string> ignoreFolders)
 		{
-			const bool TRUE = true;
-			const bool FALSE = false;
 
 			if (ignoreFolders == null || ignoreFolders.Count <= 0)
 			{
-				return FALSE;
+				return false;
 			}
 
 			string[] folders = path.Split(Path.DirectorySeparatorChar);
 			foreach (string folder in folders)
 			{
-				if (string.IsNullOrEmpty(folder) == TRUE)
+				if (string.IsNullOrEmpty(folder))
 					continue;
 
 				foreach (string ignoreFolder in ignoreFolders)
@@ -2368,11 +2361,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 					if (string.Compare(folder,
 						ignoreFolder, true, CultureInfo.CurrentUICulture) == 0)
 					{
-						return TRUE;
+						return true;
 					}
 				}
 			}
-			return FALSE;
+			return false;
 		}
 
 		public bool ContainedIgnoreFolder(string path)

@@ -1207,7 +1207,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         public void PreviewWindow_Closing(object sender,
             FormClosingEventArgs e)
         {
-            var trueValue = true;
 
             // Location, size and view mode of the preview window are saved as it closes, so the
             // next CreatePreviewWindow restores them.
@@ -1222,7 +1221,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     settings.PreviewWindowLocation = position;
                     System.Drawing.Size size = previewWindow.Size;
                     settings.PreviewWindowSize = size;
-                    if (previewWindow.AdjustWindowRadioButton.Checked == trueValue)
+                    if (previewWindow.AdjustWindowRadioButton.Checked)
                     {
                         settings.PreviewWindowViewMode = ImageViewMode.BoundedImage;
                     }
@@ -1234,7 +1233,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     // The window is marked hidden for the next session only when the user closed
                     // it. CloseSpecialWindow clears ClosedByUser first, so a close done by the
                     // service keeps it shown.
-                    if (e.CloseReason == CloseReason.UserClosing && previewWindow.ClosedByUser == trueValue)
+                    if (e.CloseReason == CloseReason.UserClosing && previewWindow.ClosedByUser)
                     {
                         settings.ShowPreviewWindow = false;
                     }
@@ -1261,7 +1260,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <returns>True if view has the valid object.</returns>
         public override bool IsViewHavingObject(GridView3DContents view, MediaObjectBase @object)
         {
-            var trueValue = true;
             PhotoObject photoObject = @object as PhotoObject;
             if (photoObject == null)
             {
@@ -1270,7 +1268,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             // A photo hidden in this view is never part of it, whatever the search condition says.
             var excludeList = GetExcludePhotoList(view);
-            if (excludeList.Contains(photoObject.PhotoInfo.GetID()) == trueValue)
+            if (excludeList.Contains(photoObject.PhotoInfo.GetID()))
             {
                 excludeList.Clear();
                 return false;
@@ -1298,14 +1296,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <param name="gridView">The target GridView3D.</param>
         public override void StartSpecialWindow(System.Windows.Forms.Form owner, IGridView3D gridView)
         {
-            const bool trueValue = true;
 
             PhotoSettings settings = new PhotoSettings();
 
             if (settings != null)
             {
                 m_personWindow.CheckBox.Enabled = true;
-                if (settings.ShowPersonWindow == trueValue)
+                if (settings.ShowPersonWindow)
                 {
                     m_personWindow.Show();
                 }
@@ -1315,7 +1312,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
 
                 m_previewWindowManager.CheckBox.Enabled = true;
-                if (settings.ShowPreviewWindow == trueValue)
+                if (settings.ShowPreviewWindow)
                 {
                     m_previewWindowManager.Show();
                 }
@@ -1327,7 +1324,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     if (GridView3DContentsSet.SelectedItem.Equals(m_eventView))
                     {
                         m_eventSliderWindow.CheckBox.Enabled = true;
-                        if (settings.ShowSliderWindow == trueValue)
+                        if (settings.ShowSliderWindow)
                         {
                             m_eventSliderWindow.Show();
                         }
@@ -1345,17 +1342,16 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         public override void CloseSpecialWindow()
         {
-            const bool trueValue = true;
 
             // WindowStateIsTrue is set before Close on these windows, and ClosedByUser is cleared
             // on the preview, so a close done by the service is not saved as the user turning the
             // window off.
-            if (m_personWindow.Visible == trueValue)
+            if (m_personWindow.Visible)
             {
                 ((PersonWindow)m_personWindow.Instance).WindowStateIsTrue = true;
                 m_personWindow.Close();
             }
-            if (m_eventSliderWindow.Visible == trueValue)
+            if (m_eventSliderWindow.Visible)
             {
                 ((EventViewSliderWindow)m_eventSliderWindow.Instance).WindowStateIsTrue = true;
                 m_eventSliderWindow.Close();
@@ -1363,7 +1359,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
             ClosePopup();
 
-            if (m_previewWindowManager.Visible == trueValue)
+            if (m_previewWindowManager.Visible)
             {
                 ((PhotoPreviewWindow)m_previewWindowManager.Instance).ClosedByUser = false;
                 m_previewWindowManager.Close();
@@ -1375,22 +1371,21 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         public override void ShowSpecialWindow()
         {
-            const bool trueValue = true;
 
             PhotoSettings settings = new PhotoSettings();
             if (settings != null)
             {
-                if (settings.ShowPersonWindow == trueValue)
+                if (settings.ShowPersonWindow)
                 {
                     m_personWindow.Instance.Visible = true;
                 }
                 // The slider is shown again only when the event view is selected.
-                if (settings.ShowSliderWindow == trueValue
+                if (settings.ShowSliderWindow
                     && GridView3DContentsSet.SelectedItem.Equals(m_eventView))
                 {
                     m_eventSliderWindow.Show();
                 }
-                if (settings.ShowPreviewWindow == trueValue)
+                if (settings.ShowPreviewWindow)
                 {
                     m_previewWindowManager.Instance.Visible = true;
                 }
@@ -1404,21 +1399,20 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         {
             // These windows are only made invisible, not closed, so ShowSpecialWindow can bring
             // back the same instances.
-            const bool trueValue = true;
 
-            if (m_personWindow.Visible == trueValue)
+            if (m_personWindow.Visible)
             {
                 m_personWindow.Instance.Visible = false;
             }
 
-            if (m_eventSliderWindow.Visible == trueValue)
+            if (m_eventSliderWindow.Visible)
             {
                 m_eventSliderWindow.Instance.Visible = false;
             }
 
             ClosePopup();
 
-            if (m_previewWindowManager.Visible == trueValue)
+            if (m_previewWindowManager.Visible)
             {
                 m_previewWindowManager.Instance.Visible = false;
             }
@@ -1546,7 +1540,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// </summary>
         public void DoPhotoEmptyOperation()
         {
-            const bool trueValue = true;
 
 
             using (var dialog = new FolderBrowserDialog())
@@ -1564,7 +1557,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                         // settings are saved only when that queue changed.
                         bool added = settings.AddImageFolders(dialog.SelectedPath);
 
-                        if (added == trueValue)
+                        if (added)
                         {
                             bool changed = settings.AddNewFolders(dialog.SelectedPath);
                             if (changed)
@@ -1657,7 +1650,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <returns>True if the Service start auto surfing.</returns>
         public override bool OnAutoSurfingStart()
         {
-            const bool trueValue = true;
             CommandTargets targets = new CommandTargets(this);
 
             var gridView = GridView3DContentsSet.SelectedItem.ContentsView as Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls.GridView3D;
@@ -1703,7 +1695,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     }
                 }
 
-                if (frontTableFound == trueValue)
+                if (frontTableFound)
                 {
                     break;
                 }
@@ -1725,8 +1717,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <returns>True if the parameter is a media object supported by this service.</returns>
         public override bool IsSupportedObjectType(MediaObjectBase target)
         {
-            const bool trueValue = true;
-            bool isSupported = target as PhotoObject is null ? false : trueValue;
+            bool isSupported = target as PhotoObject is null ? false : true;
             return isSupported;
         }
 
@@ -2114,7 +2105,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <param name="e">A <see cref="ServiceEventArgs" /> that contains the event data.</param>
         protected override void OnSelectedGridView3DContentsChanged(ServiceEventArgs e)
         {
-            const bool trueValue = true;
 
             // Skipped while the contents set is being rebuilt or reselected by code.
             if (!m_isResettingContentsSet)
@@ -2150,7 +2140,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                             ServiceManager.Services.SelectedItem.Equals(this))
                         {
                             m_eventSliderWindow.CheckBox.Enabled = true;
-                            if (photoSettings.ShowSliderWindow == trueValue)
+                            if (photoSettings.ShowSliderWindow)
                             {
                                 m_eventSliderWindow.Show();
                             }
@@ -2880,7 +2870,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <param name="settingManager">The value of PhotoSettingControlManager</param>
         private void UpdateSettings(PhotoSettingControlManager settingManager)
         {
-            const bool trueValue = true;
 
             // The view to show after the update, in order of preference: the view before a try,
             // the current selection, else the event view.
@@ -3037,7 +3026,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     changeFolder = true;
                 }
 
-                if (settingManager.IsExcludePhotoListChanged(GridView3DContentsSet.SelectedItem) == trueValue)
+                if (settingManager.IsExcludePhotoListChanged(GridView3DContentsSet.SelectedItem))
                 {
                     changeFolder = true;
 
@@ -3374,7 +3363,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <param name="e"></param>
         private void PropertyControl_AttentionMarkVisibilityChanged(object sender, EventArgs e)
         {
-            const bool trueValue = true;
             PhotoObject photoObject = PropertyProvider.SourceObject as PhotoObject;
             if (photoObject != null)
             {
@@ -3397,7 +3385,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
                     }
                 }
 
-                if (photoObject.PhotoInfo.IsCheck == trueValue)
+                if (photoObject.PhotoInfo.IsCheck)
                 {
                     if (!m_markedObjects.Contains(photoObject))
                     {
@@ -3906,7 +3894,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
         /// <returns>True</returns>
         private bool ConfirmToClearAllCommandTarget()
         {
-            const bool trueValue = true;
 
             // Returns true at once when there are no command targets; otherwise only on OK.
             if ((CommandTargets.Targets.Count > 0) &&
@@ -3915,7 +3902,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
             {
                 return false;
             }
-            return trueValue;
+            return true;
         }
 
         /// <summary>
@@ -4068,14 +4055,13 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Photo
 
         private List<PhotoInfo.PhotoInfoID> GetExcludePhotoList(GridView3DContents view)
         {
-            const bool trueValue = true;
 
             var result = new List<PhotoInfo.PhotoInfoID>();
 
             var manager = new ExcludePhotoManager();
 
             // A try view takes the hidden list of the saved view it was cloned from.
-            if ((view.Equals(m_tryPersonView) == trueValue))
+            if ((view.Equals(m_tryPersonView)))
             {
                 view = FindView(new FindViewCallbackArgs(FindViewType.PersonView, m_tryPersonView.ViewData));
             }

@@ -100,7 +100,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_normalImage = value;
 
               if (value == null)
@@ -116,7 +115,7 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
                       backColor);
 
                   if (!Checked &&
-                      Enabled == trueValue &&
+                      Enabled &&
                       m_mouseOn == false &&
                       Focused == false &&
                       m_pushed == false)
@@ -140,12 +139,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_pushImage = value;
 
               if (!Checked &&
-                  Enabled == trueValue &&
-                  m_pushed == trueValue)
+                  Enabled &&
+                  m_pushed)
               {
                   Invalidate();
                   Update();
@@ -165,12 +163,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_mouseOnImage = value;
 
               if (!Checked &&
-                  Enabled == trueValue &&
-                  m_mouseOn == trueValue &&
+                  Enabled &&
+                  m_mouseOn &&
                   m_pushed == false)
               {
                   Invalidate();
@@ -191,13 +188,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_focusedImage = value;
 
               if (!Checked &&
-                  Enabled == trueValue &&
+                  Enabled &&
                   m_mouseOn == false &&
-                  Focused == trueValue &&
+                  Focused &&
                   m_pushed == false)
               {
                   Invalidate();
@@ -242,11 +238,10 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_selectedImage = value;
 
-              if (Checked == trueValue &&
-                  Enabled == trueValue &&
+              if (Checked &&
+                  Enabled &&
                   m_mouseOn == false &&
                   Focused == false &&
                   m_pushed == false)
@@ -270,12 +265,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_selectedPushImage = value;
 
-              if (Checked == trueValue &&
-                  Enabled == trueValue &&
-                  m_pushed == trueValue)
+              if (Checked &&
+                  Enabled &&
+                  m_pushed)
               {
                   Invalidate();
                   Update();
@@ -296,12 +290,11 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_selectedMouseOnImage = value;
 
-              if (Checked == trueValue &&
-                  Enabled == trueValue &&
-                  m_mouseOn == trueValue &&
+              if (Checked &&
+                  Enabled &&
+                  m_mouseOn &&
                   m_pushed == false)
               {
                   Invalidate();
@@ -323,13 +316,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_selectedFocusedImage = value;
 
-              if (Checked == trueValue &&
-                  Enabled == trueValue &&
+              if (Checked &&
+                  Enabled &&
                   m_mouseOn == false &&
-                  Focused == trueValue &&
+                  Focused &&
                   m_pushed == false)
               {
                   Invalidate();
@@ -351,10 +343,9 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
           }
           set
           {
-              bool trueValue = true;
               m_selectedDisabledImage = value;
 
-              if (Checked == trueValue &&
+              if (Checked &&
                   !Enabled)
               {
                   Invalidate();
@@ -523,13 +514,12 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonControls
       /// <param name="mouseEventArg">MouseEventArgs</param>
       protected override void OnMouseMove(MouseEventArgs mouseEventArg)
       {
-          bool trueValue = true;
           bool inRegion;
           Point location = new Point(mouseEventArg.X, mouseEventArg.Y);
           Region region = Region;
-          if (region != null && Capture == trueValue)
+          if (region != null && Capture)
           {
-              inRegion = region.IsVisible(location) == trueValue;
+              inRegion = region.IsVisible(location);
               if (inRegion != m_pushed)
               {
                   m_pushed = inRegion;
