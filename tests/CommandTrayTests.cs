@@ -339,11 +339,15 @@ namespace MediaSurfing2.Tests
             {
                 PhotoLibraryTests.EnsureImported();
                 string picture = Path.Combine(PhotoProgram.Root, "user.png");
-                using (Bitmap bitmap = new Bitmap(200, 100))
-                using (Graphics g = Graphics.FromImage(bitmap))
+                string second = Path.Combine(PhotoProgram.Root, "user2.png");
+                foreach (Color color in new[] { Color.Orange, Color.Blue })
                 {
-                    g.Clear(Color.Orange);
-                    bitmap.Save(picture, ImageFormat.Png);
+                    using (Bitmap bitmap = new Bitmap(200, 100))
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                    {
+                        g.Clear(color);
+                        bitmap.Save(color == Color.Orange ? picture : second, ImageFormat.Png);
+                    }
                 }
                 TestPhotos.Write(PhotoProgram.PhotoFolder, "user.jpg", new DateTime(2017, 3, 3, 3, 0, 0), "Canon", "EOS 5D", Color.Purple);
                 PhotoProgram.Refresh();
@@ -353,7 +357,7 @@ namespace MediaSurfing2.Tests
 
                 WhenShown<OpenFileDialog>(dialog =>
                 {
-                    Field<ComboBox>(dialog, "fileNameComboBox").Text = picture;
+                    Field<ComboBox>(dialog, "fileNameComboBox").Text = "\"" + picture + "\" \"" + second + "\"";
                     Field<Button>(dialog, "openSaveButton").PerformClick();
                 });
                 Run(tray, PhotoProgram.Service.Commands.Items.OfType<SettingUserThumbnailCommand>().Single());
@@ -362,6 +366,27 @@ namespace MediaSurfing2.Tests
                 Assert.Equal(Color.Orange.ToArgb(), photo.ThumbnailImage.ActualImage.GetPixel(5, 5).ToArgb());
                 PhotoProgram.Service.PropertyProvider.SourceObject = photo;
                 Assert.IsType<UserThumbnailImagePreviewItem>(PhotoProgram.Service.PropertyProvider.PreviewItem);
+                // the property panel's slideshow goes round, also when a new panel plays it again after all were read
+                Func<Control, char> shown = delegate (Control panel)
+                {
+                    PictureBox box = Field<PictureBox>(panel, "PreviewPictureBox");
+                    using (Bitmap drawn = new Bitmap(box.Width, box.Height))
+                    {
+                        box.DrawToBitmap(drawn, new Rectangle(Point.Empty, drawn.Size));
+                        int argb = drawn.GetPixel(drawn.Width / 2, drawn.Height / 2).ToArgb();
+                        return argb == Color.Orange.ToArgb() ? 'o' : argb == Color.Blue.ToArgb() ? 'b' : '-';
+                    }
+                };
+                using (Control panel = PhotoProgram.Service.PropertyViewItem)
+                {
+                    LookingAtPhotosTests.Wait(() => shown(panel) == 'b');
+                }
+                string seen = "";
+                using (Control panel = PhotoProgram.Service.PropertyViewItem)
+                {
+                    LookingAtPhotosTests.Wait(() => (seen += shown(panel)).Contains("bo"));
+                }
+                Assert.Matches("o+b+o", seen);
 
                 Run(tray, PhotoProgram.Service.Commands.Items.OfType<ResettingUserThumbnailCommand>().Single());
 

@@ -115,9 +115,6 @@ namespace Com.Pelvitia.PC.MediaSurfing2.Core.CommonObject
 
             // The index starts at -1 so the first tick, which fires at once, moves it to 0.
             this.m_thumbnailDataIndex = -1;
-            // Resetting this flag stops wrap-around until the loader reports completion again, so
-            // after a replay the show stops on the last picture once the loader has finished.
-            this.m_allThumbnailLoaded = false;
 
             //再生タイマ起動
             this.m_timer = new System.Threading.Timer(new TimerCallback(this.TimerCallback), null, 0, 1000);
